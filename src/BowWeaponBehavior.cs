@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BowWeaponBehavior : BaseWeaponBehavior
+{
+    public override void ResetWeapon() {}
+}

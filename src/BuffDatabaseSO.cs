@@ -1,0 +1,27 @@
+using AYellowpaper.SerializedCollections;
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "BuffDatabaseSO", menuName = "Scriptable Objects/BuffDatabaseSO")]
+public class BuffDatabaseSO : ScriptableObject
+{
+    [SerializeField] SerializedDictionary<eEntityPattern, BuffIcon> patternIcons = new SerializedDictionary<eEntityPattern, BuffIcon>();
+    [SerializeField] SerializedDictionary<eBuffType, BuffIcon> buffSprite = new SerializedDictionary<eBuffType, BuffIcon>();
+    [SerializeField] SerializedDictionary<eDebuffType, BuffIcon> debuffSprite = new SerializedDictionary<eDebuffType, BuffIcon>();
+
+    /// <summary>
+    /// A missing kind logs a warning and returns an icon whose sprite is null, so callers never get
+    /// null.
+    /// </summary>
+    public BuffIcon GetPatternIcon(eEntityPattern iconKind)
+    {
+        if(patternIcons.TryGetValue(iconKind, out var sprite))
+        {
+            return sprite;
+        }
+        else
+        {
+            Debug.LogWarning($"Pattern icon not found for kind: {iconKind}");
+            return new BuffIcon();
+        }
+    }
+}

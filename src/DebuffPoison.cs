@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no effect beyond StatusBase.
+/// </summary>
+public class DebuffPoison : StatusBase
+{
+    private void Start()
+    {
+       
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Has no effect beyond StatusBase.
+/// </summary>
+public class DebuffSuppression : StatusBase
+{
+}

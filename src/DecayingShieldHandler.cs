@@ -1,0 +1,9 @@
+using Lean.Pool;
+using UnityEngine;
+
+/// <summary>
+/// Holds no members.
+/// </summary>
+public class DecayingShieldHandler
+{
+}

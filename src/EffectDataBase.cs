@@ -1,0 +1,6 @@
+using UnityEngine;
+[CreateAssetMenu(fileName = "EffectDataBase", menuName = "Scriptable Objects/EffectDataBase")]
+
+public class EffectDataBase : ScriptableObject
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+[CreateAssetMenu(fileName = "HalfShieldDamageData", menuName = "Scriptable Objects/HalfShieldDamageData")]
+
+public class HalfShieldDamageData : ScriptableObject
+{
+}

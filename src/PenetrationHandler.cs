@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// 관통
+public class PenetrationHandler
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SwordWeaponBehavior : BaseWeaponBehavior
+{
+    public override void ResetWeapon() {}
+}
