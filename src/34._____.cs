@@ -190,7 +190,7 @@ public class OgreChiefAbility : EnemyAbilityBase
         // This blocks other actions until all three rocks have landed.
         _selfEnemy.enemyActionTime = true;
         int index = Random.Range(0, 4);
-        _selfEnemy.SetMassageActive($"EntityDialogue/Boss_2_Msg_{index}");
+        _selfEnemy.SetMassageActive($"EntityDialogue/Boss_2_Msg_{index}", true);
         AudioController.PlaySound(_msgSnd[Random.Range(0, _msgSnd.Length)]);
         yield return new WaitForSeconds(2f);
 

@@ -20,6 +20,7 @@ public abstract class BaseDeckEffect : IScrollEffect
     /// Never assigned in the code shown, so it keeps the float default of zero.
     /// </summary>
     protected float delay;
+    protected GameDataManager _GDM => SingletonPass<GameDataManager>.instance;
 
     protected virtual string description
     {

@@ -24,4 +24,18 @@ public class BuffDatabaseSO : ScriptableObject
             return new BuffIcon();
         }
     }
+
+    /// <summary>
+    /// The icon of an eEntityPattern, eBuffType or eDebuffType value; like GetPatternIcon, a missing
+    /// kind logs a warning and returns an icon whose sprite is null.
+    /// </summary>
+    public BuffIcon GetIcon<T>(T kind)
+    {
+        if (kind is eEntityPattern pattern) return GetPatternIcon(pattern);
+        if (kind is eBuffType buff && buffSprite.TryGetValue(buff, out var buffIcon)) return buffIcon;
+        if (kind is eDebuffType debuff && debuffSprite.TryGetValue(debuff, out var debuffIcon)) return debuffIcon;
+
+        Debug.LogWarning($"Icon not found for kind: {kind}");
+        return new BuffIcon();
+    }
 }

@@ -15,6 +15,6 @@ public class BuffPierce : StatusBase, IPreAttackModifier
         FixedCountPassThrough passThrough = new FixedCountPassThrough(owner, 1);
         attackEffect.SetPassThroughStrategy(passThrough);
         // 버프 발동 효과, 버프 삭제 
-        owner.StatusMgr.OnEffectActive(eStatusType.Buff, (int)BuffType.Pierce);
+        owner.StatusMgr.OnEffectActive(eStatusType.Buff, (int)eBuffType.Pierce);
     }
 }

@@ -201,7 +201,7 @@ public class CopyTigerAbility : EnemyAbilityBase
         if(patternIndex == 1 && isDisarray == false)
         {
             isDisarray = true;
-            BaseDebuff buff = _battleSystem.Player.StatusMgr.GetDebuffBaseForType(eDebuffType.Disarray);
+            StatusBase buff = _battleSystem.Player.StatusMgr.GetDebuffBaseForType(eDebuffType.Disarray);
             _battleSystem.Player.StatusMgr.AddBuff(buff, mimicryDisarrayTurn, null);
         }
     }
@@ -241,7 +241,7 @@ public class CopyTigerAbility : EnemyAbilityBase
             _selfEnemy.EntityAnimator.SetBool(_selfEnemy.SkillAnimBool, true);
             _selfEnemy.SkillDelayCoroutine(0.5f);
 
-            BaseDebuff buff = _battleSystem.Player.StatusMgr.GetDebuffBaseForType(eDebuffType.Disarray);
+            StatusBase buff = _battleSystem.Player.StatusMgr.GetDebuffBaseForType(eDebuffType.Disarray);
             _battleSystem.Player.StatusMgr.AddBuff(buff, auditoryHallucinationDisarrayTurn, null);
         }
     }

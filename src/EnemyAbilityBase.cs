@@ -12,6 +12,10 @@ public class EnemyAbilityBase: MonoBehaviour
     
     protected BuffIcon _IconSec;
     protected DescInfo _descInfoSec;
+
+    // Prefixes of the localization keys of pattern names and pattern descriptions.
+    protected const string _patternNameLoc = "PatternNameDesc/";
+    protected const string _patternDescLoc = "PatternInfoDesc/";
     
     protected bool _isAlwaysFirstAbility;
     protected bool _isSelectPattern;

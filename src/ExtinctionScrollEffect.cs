@@ -48,7 +48,7 @@ public class ExtinctionScrollEffect : BaseDeckEffect
         // 처리 대기열에 등록 (DeckEffectManager가 처리)
         if (removed != null && removed.Count > 0)
         {
-            yield return user.DeckEffectManager.ProcessRemovedScrolls(user, removed);
+            yield return user.DeckEffectManager.ProcessRemovedScrolls(user, removed, true);
         }
 
         // Buffs run only when an enemy is alive and all target the first one, applied one after
@@ -83,7 +83,7 @@ public class ExtinctionScrollEffect : BaseDeckEffect
         // 처리 대기열에 등록 (DeckEffectManager가 처리)
         if (removed != null && removed.Count > 0)
         {
-            yield return enemy.BattleSystem.Player.DeckEffectManager.ProcessRemovedScrolls(enemy, removed);
+            yield return enemy.BattleSystem.Player.DeckEffectManager.ProcessRemovedScrolls(enemy, removed, true);
         }
 
         {

@@ -188,6 +188,7 @@ public class GameDataManager : SingletonPass<GameDataManager>
                 Debug.LogWarning("SteamManager initialization timed out.");
             }
         });
+        SaveService.IsReadySteamCloud();
         
         LoadPublicSaveData();
         LoadSlotData();

@@ -405,7 +405,7 @@ public class GateOfTheHellAbility : EnemyAbilityBase
             stunEff.Play();
             AudioController.PlaySound(stunSnd);
             _selfEnemy.SpriteController.SetIdleIndex(2);
-            _selfEnemy.StatusMgr.AddBuff(_selfEnemy.StatusMgr.GetDebuffBaseForType(eDebuffType.Fainting));
+            _selfEnemy.StatusMgr.AddBuff(_selfEnemy.StatusMgr.GetDebuffBaseForType(eDebuffType.Fainting), 1);
 
             isFainting = true;
             // Subscribes to status changes so the idle sprite is restored once the Fainting debuff

@@ -405,7 +405,7 @@ public class NineTailedFoxAbility : EnemyAbilityBase
                 if (_selfEnemy.HitEffectPrefab != null)
                 {
                     LeanPool.Despawn(LeanPool.Spawn(_selfEnemy.HitEffectPrefab, _battleSystem.Player.EffectTrs.position, _selfEnemy.HitEffectPrefab.transform.rotation), 1);
-                    AudioController.PlaySound(_selfEnemy.HitSound, volumeScale: 0.6f);
+                    AudioController.PlaySound(_selfEnemy.HitSound, volumePercentage: 0.6f);
                 }
 
                 _selfEnemy.SpriteController.SetSkillIndex(0);

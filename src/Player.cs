@@ -284,7 +284,7 @@ public class Player : Entity
         }
     }
 
-    public override int TakeDamage(int _damage, Entity attacker)
+    public override int TakeDamage(int _damage, Entity attacker = null)
     {
         int dmg = base.TakeDamage(_damage, attacker);
         // No damage record, event or camera shake once the hit has killed the player.
@@ -413,7 +413,7 @@ public class Player : Entity
     public int GetRelicDamage(ScrollSO scrollSO)
     {
         int bonusDamage = 0;
-        if(scrollSO.Rarity == eItemRarity.Common && RelicMgr.HasRelic<BasicDamageUpEffect>() == true)
+        if(scrollSO.Rarity == eObjectRarity.Common && RelicMgr.HasRelic<BasicDamageUpEffect>() == true)
         {
             bonusDamage = RelicMgr.GetRelic<BasicDamageUpEffect>().BonusDamage;
         }

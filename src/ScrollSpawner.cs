@@ -237,7 +237,7 @@ public class ScrollSpawner : MonoBehaviour
         }
         else
         {
-            item.Setup(data, triggerAction: () => { triggerAction?.Invoke(); });
+            item.Setup(data, onTriggerEvent: () => { triggerAction?.Invoke(); });
             spawnedEnemyObs.Add(item);
         }
 

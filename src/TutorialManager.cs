@@ -437,7 +437,7 @@ public class TutorialManager : BaseStageManager
     {
         isMsgConfirmed = false;
         AudioController.PlaySound(AudioController.Sounds.messageOpen, 0.5f);
-        player.SetMassageActive(msg);
+        player.SetMassageActive(msg, false);
         msgConfirmBtn.gameObject.SetActive(true);
 
         yield return new WaitUntil(() => isMsgConfirmed);

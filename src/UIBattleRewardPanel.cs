@@ -421,7 +421,7 @@ public class UIBattleRewardPanel : MonoBehaviour
                     AudioController.PlaySound(AudioController.Sounds.rewardGet);
 
                     // 이벤트 기록
-                    SingletonPass<UGSAnalyticsManager>.instance.RecordLog_DeckEvent(addedDeck, eItemEvent.Select, SingletonPass<GameDataManager>.instance.currentNode, eScene.Battle, collection: -1);
+                    SingletonPass<UGSAnalyticsManager>.instance.RecordLog_DeckEvent(addedDeck, eItemEvent.Select, SingletonPass<GameDataManager>.instance.currentNode, eScene.Battle, mesteryId: -1);
 
                     OnClickNextRewardLevel();
                     break;
@@ -451,7 +451,7 @@ public class UIBattleRewardPanel : MonoBehaviour
                         }
 
                         selectedRelicSO = (RelicSO)rewardDatas[selectedIndex].data;
-                        SingletonPass<UGSAnalyticsManager>.instance.RecordLog_RelicEvent(selectedRelicSO, eItemEvent.Select, SingletonPass<GameDataManager>.instance.currentNode, eScene.Battle, collection: -1);
+                        SingletonPass<UGSAnalyticsManager>.instance.RecordLog_RelicEvent(selectedRelicSO, eItemEvent.Select, SingletonPass<GameDataManager>.instance.currentNode, eScene.Battle, mesteryId: -1);
                     }
 
                     SingletonPass<GameDataManager>.instance.AddRelic(selectedRelicSO);

@@ -153,8 +153,8 @@ public class UISchoolShopPanel : MonoBehaviour
     {
         //RelicMgr에 상점 관련 효과가 없으므로,
         //OnShopVisit 트리거만 전달해서 내부에서 구현되지 않은 효과는 무시되도록 함
-        RelicMgr relicMgr = relicInventory.RelicMgr;
-        relicMgr.Trigger(RelicEffectTrigger.OnShopVisit);
+        RelicManager relicMgr = relicInventory.RelicMgr;
+        relicMgr.Trigger(RelicEffectTrigger.OnShopVisit, null);
 
         //결정화: 상점에서 설정된 체력 퍼센트에 맞게 최대 체력에 비례하여 회복
         InfoUIEventDispatcher.NotifyHpChanged();
@@ -390,8 +390,8 @@ public class UISchoolShopPanel : MonoBehaviour
             (
             kind: slotType,
             item: item,
-            originalPrice: price,
-            isRareGuarantee: true
+            price: price,
+            isRare: true
             );
     }
     //비용 지출 계산 정보를 상점 슬롯에 삽입
