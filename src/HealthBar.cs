@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// <summary>
 /// 체력바. 메인 체력바는 즉시, 보조 체력바는 딜레이를 두고 줄어듭니다.
 /// </summary>
-public class HealthBar : MonoBehaviour
+public class HealthBar : MonoBehaviour, IDamageable
 {
     [Header("체력바 UI")]
     [SerializeField] private Image mainFillImage;    // 메인 체력바 (즉시)
