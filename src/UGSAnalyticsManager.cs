@@ -20,6 +20,7 @@ public class UGSAnalyticsManager : SingletonPass<UGSAnalyticsManager>
 
     public void Start()
     {
+        Init(eServicePlatform.STEAM);
     }
 
     /// <summary>
