@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -24,8 +25,8 @@ public class FinalResult : MonoBehaviour
     }
 
     /// <summary>
-    /// Groups the deck by SO and fills inactive child slots in order; once none are free, remaining
-    /// types are not shown.
+    /// Groups the deck by scroll ID and fills inactive child slots in order; once none are free,
+    /// remaining types are not shown.
     /// </summary>
     private void SetDeckScroll()
     {
@@ -33,10 +34,12 @@ public class FinalResult : MonoBehaviour
 
         foreach (var deck in SingletonPass<GameDataManager>.instance.PlayerDeck.DeckList)
         {
-            if (deckDataDict.ContainsKey(deck.SO))
-                deckDataDict[deck.SO]++;
+            // Each deck holds its own clone of the SO, so copies are matched by ID.
+            var so = deckDataDict.Keys.FirstOrDefault(k => k.ID == deck.SO.ID) ?? deck.SO;
+            if (deckDataDict.ContainsKey(so))
+                deckDataDict[so]++;
             else
-                deckDataDict.Add(deck.SO, 1);
+                deckDataDict.Add(so, 1);
         }
 
         foreach (var item in deckDataDict)

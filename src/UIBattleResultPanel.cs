@@ -132,8 +132,8 @@ public class UIBattleResultPanel : MonoBehaviour
         brpSeq.Join(brpResultUnlockPanel.DOFade(1f, 0.5f));
         if (levelUpCount != 0)
         {
-            // The coroutine waits on each level-up callback, but the sequence is still being built
-            // and plays on its own, so each wait lasts until that step has actually animated.
+            // The coroutine waits on each level-up callback. A sequence that has played takes no new
+            // steps, so the steps after each wait go into a fresh sequence.
             for (int i = 0; i < levelUpCount; i++)
             {
                 bool isEndAnim = false;
@@ -171,6 +171,7 @@ public class UIBattleResultPanel : MonoBehaviour
                     isEndAnim = true;
                 });
                 yield return new WaitUntil(() => isEndAnim);
+                brpSeq = DOTween.Sequence();
             }
 
             // After level-ups, the rest of allScore fills the new level's bar from 0, unless the

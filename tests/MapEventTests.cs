@@ -140,6 +140,28 @@ public class MapEventTests : GameTest
         Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
     }
 
+    [Fact]
+    public void ClearedBossTakesTheRunUpAFloorWithANewMap()
+    {
+        var gdm = NewRun();
+        var floor2Stage = Asset<StageSO>();
+        Set(gdm.FloorSO, "_floor1DataList", new List<StageSO> { floor2Stage });
+        var boss = new Node { point = new Vector2Int(2, 15), nodeType = NodeType.Boss, blueprintName = "Boss_1" };
+        gdm.mapDataSave = new Map.Map { path = { boss.point }, preClearCheck = true };
+        gdm.mapDataSave.nodes.Add(boss);
+        MapScene();
+        Host.Frame();
+
+        Assert.Equal(1, gdm.stageProgressData.currentFloor);
+        Assert.Same(floor2Stage, gdm.currentStageSO);
+        Assert.Empty(gdm.mapDataSave.path);
+        Assert.Equal(NodeType.Enemy, gdm.mapDataSave.nodes.First().nodeType);
+        Map.Map saved = null;
+        SaveService.Load<Map.Map>(gdm.GetSaveKey(SaveKey.Map) + 0, (ok, m) => saved = m);
+        Host.Frame();
+        Assert.Empty(saved.path);
+    }
+
     [Theory]
     [InlineData(8, 0, 0, -1, "02_Battle")]
     [InlineData(0, 100, 0, -1, "05_SchoolShop")]

@@ -35,7 +35,7 @@ namespace Map
 
             if (gameDataManager.mapDataSave != null)
             {
-                view.ShowMap(gameDataManager.mapDataSave);
+                ShowMap(gameDataManager);
                 return;
             }
 
@@ -51,8 +51,27 @@ namespace Map
                     gameDataManager.SaveMap();
                 }
 
-                view.ShowMap(gameDataManager.mapDataSave);
+                ShowMap(gameDataManager);
             });
+        }
+
+        /// <summary>
+        /// Once the floor's boss is cleared the run goes up a floor, with a new stage and map.
+        /// </summary>
+        private void ShowMap(GameDataManager gameDataManager)
+        {
+            Map map = gameDataManager.mapDataSave;
+            if (map.preClearCheck && map.path.Count > 0 && map.GetNode(map.path[map.path.Count - 1]).nodeType == NodeType.Boss)
+            {
+                gameDataManager.stageProgressData.currentFloor++;
+                gameDataManager.currentStageSO = gameDataManager.FloorSO.GetFloorData();
+                gameDataManager.stageProgressData.InitFloor(gameDataManager.currentStageSO.WeaklyCount);
+                gameDataManager.mapDataSave = GenerateMap();
+                gameDataManager.SaveMap();
+                gameDataManager.SaveStageProgressData();
+            }
+
+            view.ShowMap(gameDataManager.mapDataSave);
         }
 
         /// <summary>
