@@ -75,7 +75,8 @@ public class BattleSystem : BaseStageManager
     #region Setup
     protected override void SetupStage()
     {
-        background.BackgroundSpriteRenderer.sprite = gameDataManager.GetStageBackground();
+        // The background's renderer property is only filled by its sizing, so the sprite is set on the component.
+        background.GetComponent<SpriteRenderer>().sprite = gameDataManager.GetStageBackground();
         base.SetupStage();
     }
 

@@ -1,10 +1,11 @@
 using System;
 
 /// <summary>
-/// Tooltip text of an enemy pattern or ability icon. Type is the enum whose value names the icon
+/// Tooltip text of an enemy pattern or ability icon, held by value (abilities fill theirs before they
+/// create it). Type is the enum whose value names the icon
 /// (eAbilityType, eBuffType or eEntityPattern), as Description.spriteType.
 /// </summary>
-public class DescInfo
+public struct DescInfo
 {
     public string Title;
     public string Description;

@@ -372,7 +372,7 @@ public class Enemy : Entity
         // Intents still waiting to play come first.
         foreach (var item in actionIconList)
         {
-            if (item.gameObject.activeSelf && item.DescInfo != null)
+            if (item.gameObject.activeSelf && item.DescInfo.Title != null)
                 _descList.Add(new Description(item.DescInfo.Title, item.DescInfo.Description, item.DescInfo.Type));
         }
 

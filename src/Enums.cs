@@ -115,7 +115,7 @@ public enum RelicEffectTrigger
     OnBattleStart, OnAttack, AfterScrollCollectPhase, PlayerTurnEnd, OnBattleEnd, OnShopVisit
 }
 
-public enum RelicEffectUsageScope { Global, Battle, BattleOnly, ShopOnly, AcquireOnly }
+public enum RelicEffectUsageScope { Global, Battle, BattleOnly = Battle, ShopOnly, AcquireOnly }
 
 public enum RewardType { Scroll, Relic }
 

@@ -60,6 +60,7 @@ namespace DG.Tweening
                 loop = loops - 1;
                 local = d;
             }
+            else if (float.IsPositiveInfinity(d)) local = t; // a sequence holding an endless loop
             else if (d > 0f)
             {
                 loop = (int)(t / d);
@@ -153,7 +154,7 @@ namespace DG.Tweening
                 if (loopType == LoopType.Restart) RunTo(0f);
                 curLoop = loop;
             }
-            RunTo(duration > 0f ? Eased(time / duration) * duration : time);
+            RunTo(duration > 0f && !float.IsPositiveInfinity(duration) ? Eased(time / duration) * duration : time);
         }
 
         void RunTo(float time)

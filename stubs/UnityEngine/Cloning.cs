@@ -87,7 +87,7 @@ namespace UnityEngine
         {
             foreach (var f in Fields(from.GetType()))
             {
-                var value = CloneValue(f.GetValue(from), map, depth, f.DeclaringType.Assembly == stubs, out bool skip);
+                var value = CloneValue(f.GetValue(from), map, depth, f.DeclaringType.Assembly == stubs, out bool skip, f.IsDefined(typeof(SerializeReference)));
                 if (!skip) f.SetValue(to, value);
             }
         }
@@ -104,8 +104,8 @@ namespace UnityEngine
             return fieldCache[type] = list.ToArray();
         }
 
-        /// <summary>Objects stay references (remapped into the copy), plain serializable data is copied deep.</summary>
-        static object CloneValue(object value, Dictionary<Object, Object> map, int depth, bool stubsField, out bool skip)
+        /// <summary>Objects stay references (remapped into the copy), plain serializable data (any class under [SerializeReference]) is copied deep.</summary>
+        static object CloneValue(object value, Dictionary<Object, Object> map, int depth, bool stubsField, out bool skip, bool byReference = false)
         {
             skip = false;
             switch (value)
@@ -119,7 +119,7 @@ namespace UnityEngine
             var type = value.GetType();
             if (type.IsValueType) return value;
             bool system = type.Namespace != null && type.Namespace.StartsWith("System");
-            if (depth > 10 || system && !stubsField && !(value is IList) || !system && type.Assembly != stubs && !type.IsDefined(typeof(SerializableAttribute), false))
+            if (depth > 10 || system && !stubsField && !(value is IList) || !system && !type.IsArray && !byReference && type.Assembly != stubs && !type.IsDefined(typeof(SerializableAttribute), false))
             {
                 skip = true;
                 return null;
@@ -127,13 +127,13 @@ namespace UnityEngine
             if (value is Array array)
             {
                 var copy = Array.CreateInstance(type.GetElementType(), array.Length);
-                for (int i = 0; i < array.Length; i++) copy.SetValue(CloneValue(array.GetValue(i), map, depth + 1, stubsField, out _), i);
+                for (int i = 0; i < array.Length; i++) copy.SetValue(CloneValue(array.GetValue(i), map, depth + 1, stubsField, out _, byReference), i);
                 return copy;
             }
             if (value is IList list && type.IsGenericType)
             {
                 var copy = (IList)New(type);
-                foreach (var item in list) copy.Add(CloneValue(item, map, depth + 1, stubsField, out _));
+                foreach (var item in list) copy.Add(CloneValue(item, map, depth + 1, stubsField, out _, byReference));
                 return copy;
             }
             if (value is IDictionary dict)

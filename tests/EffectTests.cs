@@ -1,0 +1,386 @@
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Jobs 7, 8, 10: enemy abilities, deck (scroll) effects, statuses, on the battle scene of BattleFixture.</summary>
+public class EffectTests : BattleTest
+{
+    /// <summary>The battle set up (BattleSystem.Start); without the round loop the rules are driven alone.</summary>
+    void Scene(EnemySO enemy = null, ScrollSO[] deck = null, bool roundLoop = false)
+    {
+        Build(enemy ?? EnemyOf(40, Attack(3)), deck ?? new ScrollSO[0]);
+        WithStatuses();
+        if (!roundLoop) Battle.StopAllCoroutines();
+    }
+
+    /// <summary>What the scene adds for statuses: the icon manager, damage texts, and the status templates each
+    /// EntityStatusManager lists (prefab + BuffSO data). Poison and bleeding count down only as they act.</summary>
+    void WithStatuses()
+    {
+        var icon = Host.Prefab("BuffIcon", typeof(UIEntityBuffItem));
+        Set(icon.GetComponent<UIEntityBuffItem>(), "iconImg", Part<Image>(icon.transform));
+        Set(icon.GetComponent<UIEntityBuffItem>(), "valueTxt", Part<TextMeshProUGUI>(icon.transform));
+        Make<PlayerBuffIconManager>(m => Set(m, "buffItem", icon.GetComponent<UIEntityBuffItem>()));
+        var texts = Singleton<TextEventManager>.instance;
+        var canvas = new GameObject("TextCanvas", typeof(RectTransform), typeof(Canvas)).transform;
+        foreach (var parent in new[] { "_damageParent", "_shieldParent", "_healingParent" })
+            if (Get<Transform>(texts, parent) == null)
+            {
+                var t = Part<Transform>(canvas);
+                Part<TextMeshProUGUI>(t).gameObject.SetActive(false);
+                Set(texts, parent, t);
+            }
+        Host.Frame(); // BattleSystem.Start: stage, player, enemies
+        var templates = new List<StatusBase>
+        {
+            Debuff<DebuffPoison>(eDebuffType.Poison, eBuffTickTiming.OnEffectActive),
+            Debuff<DebuffBleeding>(eDebuffType.Bleeding, eBuffTickTiming.OnEffectActive),
+            Debuff<DebuffVulnerable>(eDebuffType.Vulnerable, eBuffTickTiming.OnTurnEnd),
+            Debuff<DebuffChills>(eDebuffType.Chills, eBuffTickTiming.OnTurnEnd),
+            Debuff<DebuffSuppression>(eDebuffType.Suppression, eBuffTickTiming.OnTurnEnd),
+            Debuff<DebuffStrengthDown>(eDebuffType.StrengthDown, eBuffTickTiming.OnMyTurnEnd, turns: false),
+            Debuff<DebuffShieldBlock>(eDebuffType.ShieldBlock, eBuffTickTiming.OnTurnEnd),
+            Buff<BuffStrength>(eBuffType.Strength, eBuffTickTiming.OnEffectActive, turns: false),
+            Buff<BuffImmunity>(eBuffType.DebuffImmunity, eBuffTickTiming.OnEffectActive),
+            Buff<BuffDelayAttack>(eBuffType.Storm, eBuffTickTiming.OnMyTurnEnd),
+            Buff<BuffAvoidance>(eBuffType.Avoidance, eBuffTickTiming.OnEffectActive),
+            Buff<BuffGuaranteedCritical>(eBuffType.GuaranteedCritical, eBuffTickTiming.OnMyTurnEnd),
+        };
+        foreach (var e in new Entity[] { Player, Enemy })
+            Get<List<StatusBase>>(e.StatusMgr, "statusDataList").AddRange(templates);
+    }
+
+    static StatusBase Debuff<T>(eDebuffType type, eBuffTickTiming tick, bool turns = true) where T : StatusBase
+        => Template<T>(eStatusType.DeBuff, tick, turns, so => Set(so, "debuffType", type));
+
+    static StatusBase Buff<T>(eBuffType type, eBuffTickTiming tick, bool turns = true) where T : StatusBase
+        => Template<T>(eStatusType.Buff, tick, turns, so => Set(so, "buffType", type));
+
+    static StatusBase Template<T>(eStatusType kind, eBuffTickTiming tick, bool turns, System.Action<BuffSO> type) where T : StatusBase
+    {
+        var so = Asset<BuffSO>(s => { Set(s, "statusType", kind); Set(s, "tickTiming", tick); Set(s, "isDisplayTurn", turns); type(s); });
+        return Set(Host.Prefab(typeof(T).Name, typeof(T)).GetComponent<T>(), "statusSO", so);
+    }
+
+    /// <summary>A deck effect as its asset holds it: Unity's serializer never leaves the EffectSet field null.</summary>
+    static T Fx<T>(int value) where T : BaseDeckEffect, new() => Set(Effect<T>(value), "effectSet", new EffectSet());
+
+    static StatusBase Add(Entity e, eDebuffType type, int value) => e.StatusMgr.AddBuff(e.StatusMgr.GetDebuffBaseForType(type), value);
+    static StatusBase Add(Entity e, eBuffType type, int value) => e.StatusMgr.AddBuff(e.StatusMgr.GetBuffBaseForType(type), value);
+
+    static void NoExceptions() => Assert.False(Host.Log.Any(l => l.StartsWith("Exception")), string.Join("\n", Host.Log.Where(l => l.StartsWith("Exception"))));
+
+    // ---- Job 10: statuses ----
+
+    [Fact]
+    public void PoisonHurtsAtEachTurnStartThenWearsOff()
+    {
+        Scene();
+        Add(Player, eDebuffType.Poison, 3);
+        var icon = Player.StatusMgr.GetComponentInChildren<UIEntityBuffItem>();
+        var shown = new List<(int, string)> { (Player.CurrentHp, Get<TextMeshProUGUI>(icon, "valueTxt").text) };
+        for (int turn = 0; turn < 3; turn++)
+        {
+            Player.StartTurn();
+            shown.Add((Player.CurrentHp, Get<TextMeshProUGUI>(icon, "valueTxt").text));
+        }
+        Assert.Equal(new[] { (30, "3"), (27, "2"), (25, "1"), (24, "1") }, shown);
+        Assert.False(Player.StatusMgr.HasAnyStatus);
+        Player.StartTurn();
+        Host.Frames(10);
+        Assert.Equal(24, Player.CurrentHp);
+        Assert.False(icon.gameObject.activeInHierarchy);
+        NoExceptions();
+    }
+
+    static void Apply(Entity attacker, Entity target, string statuses)
+    {
+        foreach (var s in statuses.Split(' ', System.StringSplitOptions.RemoveEmptyEntries))
+        {
+            var (who, name, value) = (s[0] == '>' ? target : attacker, s.TrimStart('>').Split(':')[0], int.Parse(s.Split(':')[1]));
+            if (name == "Shield") who.AddShield(value);
+            else if (System.Enum.TryParse<eBuffType>(name, out var buff)) Add(who, buff, value);
+            else Add(who, System.Enum.Parse<eDebuffType>(name), value);
+        }
+    }
+
+    /// <summary>Enemy hits player: attacker statuses plain, the target's prefixed with '>'.</summary>
+    [Theory]
+    [InlineData("", 6, 6)]
+    [InlineData(">Vulnerable:2", 5, 8)]          // x1.5, half rounds up
+    [InlineData("Strength:2", 5, 7)]
+    [InlineData("Strength:1 Strength:2", 5, 8)]  // strength stacks
+    [InlineData("Chills:2", 7, 6)]               // weakened: x0.8 rounded
+    [InlineData("Strength:3 Chills:1", 10, 11)]  // strength added after the ratio
+    [InlineData("Suppression:2", 5, 3)]
+    [InlineData("Suppression:9", 5, 1)]          // any hit deals at least 1
+    [InlineData(">Shield:5", 8, 3)]              // the shield absorbs first
+    [InlineData(">Shield:5 >Vulnerable:1", 4, 1)]
+    [InlineData(">Avoidance:1", 5, 0)]           // dodged once the shield is spent
+    public void DamageModifiersAndShield(string statuses, int damage, int hpLost)
+    {
+        Scene();
+        Apply(Enemy, Player, statuses);
+        Enemy.Attack(Player, damage);
+        Assert.Equal(hpLost, 30 - Player.CurrentHp);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ShieldLeftAfterAHitIsClearedAtTurnStart()
+    {
+        Scene();
+        Player.AddShield(10);
+        Enemy.Attack(Player, 4);
+        Assert.Equal((30, 6), (Player.CurrentHp, Player.ShieldPoint));
+        Player.StartTurn();
+        Assert.Equal(0, Player.ShieldPoint);
+        Add(Player, eDebuffType.ShieldBlock, 1);
+        Player.AddShield(5);
+        Assert.Equal(0, Player.ShieldPoint);
+    }
+
+    [Fact]
+    public void SameDebuffStacksIntoOneInstanceAndImmunityBlocksOne()
+    {
+        Scene();
+        var first = Add(Enemy, eDebuffType.Vulnerable, 2);
+        Assert.Same(first, Add(Enemy, eDebuffType.Vulnerable, 1));
+        Assert.Equal(3, first.GetDisplayValue());
+        Enemy.StatusMgr.OnTurnEnd();
+        Enemy.StatusMgr.OnTurnEnd();
+        Assert.True(Enemy.StatusMgr.HasDebuffType(eDebuffType.Vulnerable));
+        Enemy.StatusMgr.OnTurnEnd();
+        Assert.False(Enemy.StatusMgr.HasDebuffType(eDebuffType.Vulnerable));
+
+        Add(Player, eBuffType.DebuffImmunity, 1);
+        Assert.Null(Add(Player, eDebuffType.Poison, 4));
+        Assert.False(Player.StatusMgr.HasBuffType(eBuffType.DebuffImmunity));
+        Assert.NotNull(Add(Player, eDebuffType.Poison, 4));
+        NoExceptions();
+    }
+
+    // ---- Job 8: deck (scroll) effects ----
+
+    /// <summary>The shot's pickups as the collector holds them once they have landed (extra damage/shield from amplifiers).</summary>
+    CollectedScroll Collected(ScrollSO so, int extraDamage = 0, int extraShield = 0)
+    {
+        var deck = new DeckData(so);
+        var orb = Make<UIPlayerDeckItem>(d => Set(d, "orb", Part<OrbLayoutElement>(d.transform)));
+        var c = new CollectedScroll { scrollSO = (ScrollSO)deck.SO, DeckData = deck, orbObject = orb, isMoved = true, extraDamage = extraDamage, extraShield = extraShield };
+        Player.ScrollCollector.CollectedScrolls.Add(c);
+        return c;
+    }
+
+    /// <summary>BattleSystem's call after the collect phase; deck shots reach the enemy as the physics would deliver them.</summary>
+    void UseDeck()
+    {
+        Player.UseDeck(true);
+        Assert.True(RunDeliveringDeckHits(() => !Player.ScrollCollector.HasUsableScrolls, 900), string.Join("\n", Host.Log));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void UsedScrollsHurtPoisonAndShield()
+    {
+        Scene();
+        Collected(ScrollOf(Fx<AttackEffect>(5)));
+        Collected(ScrollOf(Fx<ShieldEffect>(4), Fx<PoisonEffect>(3)));
+        UseDeck();
+        Assert.Equal((35, 4), (Enemy.CurrentHp, Player.ShieldPoint));
+        Enemy.StartTurn();
+        Assert.Equal(32, Enemy.CurrentHp);
+    }
+
+    /// <summary>Attack scroll damage: value, the landed scroll's extra damage, crit doubling both, then the fight's modifiers.</summary>
+    [Theory]
+    [InlineData("", 0, 5)]
+    [InlineData("", 3, 8)]
+    [InlineData("GuaranteedCritical:1", 3, 16)]
+    [InlineData("Strength:2", 0, 7)]
+    [InlineData(">Vulnerable:1", 0, 8)]
+    public void AttackScrollDamage(string statuses, int extraDamage, int hpLost)
+    {
+        Scene();
+        Apply(Player, Enemy, statuses);
+        Collected(ScrollOf(Fx<AttackEffect>(5)), extraDamage);
+        UseDeck();
+        Assert.Equal(hpLost, 40 - Enemy.CurrentHp);
+    }
+
+    [Fact]
+    public void ShieldScrollAddsItsLandedExtraAndStrengthThisTurnIsTakenBackAtTurnEnd()
+    {
+        Scene();
+        Collected(ScrollOf(Fx<ShieldEffect>(4)), extraShield: 2);
+        Collected(ScrollOf(Fx<StrengthDownOnTurnEndEffect>(3)));
+        UseDeck();
+        Assert.Equal((6, 3), (Player.ShieldPoint, Player.PowerPoint));
+        Player.StatusMgr.OnMyTurnEnd();
+        Assert.Equal(0, Player.PowerPoint);
+        Assert.False(Player.StatusMgr.HasAnyStatus);
+    }
+
+    [Fact]
+    public void DelayedAttackScrollStrikesEveryEnemyWhenItsStormRunsOut()
+    {
+        Scene();
+        Collected(ScrollOf(Fx<DelayedAttackEffect>(2)));
+        UseDeck();
+        Add(Enemy, eDebuffType.Vulnerable, 3);
+        Player.StatusMgr.OnMyTurnEnd();
+        Host.Frames(30);
+        Assert.Equal(40, Enemy.CurrentHp);
+        Player.StatusMgr.OnMyTurnEnd();
+        Host.Frames(30);
+        Assert.Equal(40 - 30, Enemy.CurrentHp);
+        NoExceptions();
+    }
+
+    // ---- Job 7: enemy abilities ----
+
+    /// <summary>The enemy's prefab carries the ability component, as its asset does.</summary>
+    static EnemySO EnemyWith<T>(int hp, params Pattern[] patterns) where T : EnemyAbilityBase
+    {
+        var so = EnemyOf(hp, patterns);
+        so.EnemyObj.AddComponent<T>();
+        return so;
+    }
+
+    [Fact]
+    public void BloodfishAttackPatternBleedsThePlayerWhoBleedsAtHisTurnStart()
+    {
+        Scene(EnemyWith<RazorScaledBloodfishAbility>(40, Attack(3)), roundLoop: true);
+        Assert.True(Host.RunUntil(() => Player.CanAim, 600), string.Join("\n", Host.Log));
+        DragAndRelease();
+        ShotTouchesScrolls(0);
+        Assert.True(Host.RunUntil(() => Player.CurrentHp < 30, 1200), string.Join("\n", Host.Log));
+        Assert.Equal(27, Player.CurrentHp);
+        Assert.True(Player.StatusMgr.HasDebuffType(eDebuffType.Bleeding));
+        Assert.True(Host.RunUntil(() => Player.CanAim, 1200));
+        Assert.Equal(25, Player.CurrentHp);
+        Assert.False(Player.StatusMgr.HasDebuffType(eDebuffType.Bleeding));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void AttackIntentFollowsTheEnemysModifiersAndMatchesItsHit()
+    {
+        Scene();
+        Enemy.EnemyPatternSetup(Player);
+        var intent = Enemy.ActionIconList.Single();
+        var shown = new List<int> { intent.GetValue() };
+        Add(Enemy, eBuffType.Strength, 2);
+        shown.Add(intent.GetValue());
+        Add(Enemy, eDebuffType.Chills, 1);
+        shown.Add(intent.GetValue());
+        Assert.Equal(new[] { 3, 5, 4 }, shown);
+        Enemy.StartCoroutine(Enemy.EnemyPatternPlay(Player));
+        Assert.True(Host.RunUntil(() => Enemy.isPatternEnd, 300));
+        Assert.Equal(26, Player.CurrentHp);
+        NoExceptions();
+    }
+
+    /// <summary>A boss replaying a scroll (CopyTiger, GateOfTheHell) runs its enemy side, scaled by the fold.</summary>
+    [Theory]
+    [InlineData("Attack", 5, 2f, 10, 0, 0)]
+    [InlineData("Shield", 4, 1.5f, 0, 6, 0)]
+    [InlineData("Poison", 3, 2f, 0, 0, 6)]
+    public void ScrollReplayedByAnEnemyScalesByItsFold(string kind, int value, float fold, int playerHpLost, int enemyShield, int playerPoison)
+    {
+        Scene();
+        BaseDeckEffect effect = kind == "Attack" ? Fx<AttackEffect>(value) : kind == "Shield" ? Fx<ShieldEffect>(value) : Fx<PoisonEffect>(value);
+        var so = (ScrollSO)new DeckData(ScrollOf(effect)).SO;
+        bool done = false;
+        Enemy.StartCoroutine(Run(so.GetEffectsByLevel(0)[0].Execute(Enemy, so, fold), () => done = true));
+        Assert.True(Host.RunUntil(() => done, 300));
+        Assert.Equal((playerHpLost, enemyShield, playerPoison), (30 - Player.CurrentHp, Enemy.ShieldPoint, Player.StatusMgr.GetDebuffValue(eDebuffType.Poison)));
+        NoExceptions();
+    }
+
+    static System.Collections.IEnumerator Run(System.Collections.IEnumerator inner, System.Action after)
+    {
+        yield return inner;
+        after();
+    }
+
+    /// <summary>The fox demon heals by the hp its hit took, not by what the shield absorbed.</summary>
+    [Theory]
+    [InlineData(0, 6)]
+    [InlineData(4, 2)]
+    [InlineData(6, 0)]
+    public void FoxDemonHealsByTheHpItsHitTook(int playerShield, int healed)
+    {
+        Scene(EnemyWith<BloodthirstyFoxDemon>(40, Attack(6)));
+        Player.Attack(Enemy, 10);
+        Player.AddShield(playerShield);
+        Enemy.Attack(Player, 6);
+        Assert.Equal(30 + healed, Enemy.CurrentHp);
+        NoExceptions();
+    }
+
+    /// <summary>A scroll whose debuff holder has one child per ScrollDebuff (the prefab's order), each a DeckDebuff.</summary>
+    static ScrollSO Sealable(ScrollSO so)
+    {
+        var holder = so.GetObject.GetComponent<Scroll>().GetComponentInChildren<DeckDebuffManager>(true).transform;
+        for (int i = 0; i < System.Enum.GetValues(typeof(ScrollDebuff)).Length; i++)
+            Part<DeckDebuff>(holder).gameObject.SetActive(false);
+        return so;
+    }
+
+    /// <summary>The player's turn with a shot that picks nothing up, then the enemies' turn, up to the next aim.</summary>
+    void PassTurn()
+    {
+        DragAndRelease();
+        ShotTouchesScrolls(0);
+        Assert.True(Host.RunUntil(() => Battle.TurnState == eTurnState.EnemyTurn, 1200));
+        Assert.True(Host.RunUntil(() => Player.CanAim, 1200), string.Join("\n", Host.Log));
+    }
+
+    [Fact]
+    public void RatSageSealsTheBoardForTwoTurnsThenTheSealDissolves()
+    {
+        var sage = EnemyWith<SorcerousRatSageAbility>(40, new Pattern { patternName = EnemyPattern.Ability });
+        Set(sage, "_skillSoundList", new List<AudioClip> { new AudioClip(), new AudioClip() });
+        Scene(sage, new[] { Sealable(ScrollOf(Fx<AttackEffect>(1))), Sealable(ScrollOf(Fx<ShieldEffect>(1))) }, roundLoop: true);
+        Assert.True(Host.RunUntil(() => Player.CanAim, 600));
+        var scrolls = Battle.ScrollSpawner.SpawnedList.Select(i => i.CurrentItem).ToList();
+        Assert.Equal(2, scrolls.Count);
+        int projectile = 1 << LayerMask.NameToLayer("Projectile");
+        var seals = new List<int>();
+        for (int turn = 0; turn < 3; turn++)
+        {
+            PassTurn();
+            seals.Add(scrolls.Count(s => s.debuffTurn.ContainsKey(ScrollDebuff.Seal) && (s.GetComponent<Collider2D>().excludeLayers.value & projectile) != 0));
+        }
+        Assert.Equal(new[] { 2, 2, 0 }, seals);
+        Assert.All(scrolls, s => Assert.False(s.GetComponentInChildren<DeckDebuffManager>(true).transform.GetChild((int)ScrollDebuff.Seal).gameObject.activeSelf));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void GreedyWraithStealsGoldWithEachHitAndReturnsItWhenKilled()
+    {
+        var wraith = EnemyWith<GreedyWraithAbility>(40, Attack(2));
+        Set(wraith, "_skillSoundList", new List<AudioClip> { new AudioClip(), new AudioClip() });
+        Set(wraith, "_skillEffectObjList", new List<GameObject> { Host.Prefab("Hit"), Host.Prefab("Coins") });
+        Scene(wraith);
+        Gdm.stageProgressData.gold = 25;
+        var gold = new List<int>();
+        for (int turn = 0; turn < 3; turn++)
+        {
+            Enemy.EnemyPatternSetup(Player);
+            Enemy.StartCoroutine(Enemy.EnemyPatternPlay(Player));
+            Assert.True(Host.RunUntil(() => Enemy.isPatternEnd, 300));
+            gold.Add(Gdm.stageProgressData.gold);
+        }
+        Assert.Equal(new[] { 15, 5, 0 }, gold);
+        Player.Attack(Enemy, 40);
+        Host.Frames(5);
+        Assert.Equal(25, Gdm.stageProgressData.gold);
+        NoExceptions();
+    }
+}
