@@ -37,7 +37,6 @@ namespace UnityEngine
         {
             if (obj) Host.QueueDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) => Host.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;

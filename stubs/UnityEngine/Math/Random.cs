@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public static float value => (float)(rng.Next(0, 16777217) / 16777216.0);
 
-        public static void InitState(int seed) => rng = new System.Random(seed);
 
         public static Color ColorHSV() => Color.HSVToRGB(value, value, value);
     }

@@ -23,7 +23,5 @@ namespace UnityEngine.U2D.Animation
             return true;
         }
 
-        public string GetCategory() => category;
-        public string GetLabel() => label;
     }
 }
