@@ -83,7 +83,7 @@ public abstract class BattleTest : GameTest
         Set(panel, "statHealthBar", Part<HealthBar>(panel.transform));
         Parts(panel, "powerObj", "shieldObj", "powerTxt", "shieldTxt");
         Set(entity, "uiEntityStatPanel", panel);
-        Set(entity, "entityMessage", Part<EntityMessagePanel>(root));
+        Set(entity, "entityMessage", Parts(Part<EntityMessagePanel>(root), "_massagePanel", "_massageBox", "_massageTMP", "_downArrowTMP"));
     }
 
     /// <summary>Fills the named serialized fields of c, each with a component of the field's type on a new child.</summary>
@@ -159,6 +159,7 @@ public abstract class BattleTest : GameTest
         var graphics = Host.Prefab("Graphics", typeof(CharacterGraphics));
         var body = Part<SpriteRenderer>(graphics.transform);
         Set(graphics.GetComponent<CharacterGraphics>(), "animator", body.gameObject.AddComponent<Animator>());
+        body.gameObject.AddComponent<UnityEngine.U2D.Animation.SpriteResolver>();
         Set(graphics.GetComponent<CharacterGraphics>(), "shadow", body);
         var character = Asset<PlayerCharacterSO>(c =>
         {
@@ -300,7 +301,7 @@ public abstract class BattleTest : GameTest
     }
 
     /// <summary>A panel the scene holds inactive until the battle's end opens it.</summary>
-    static T Panel<T>(Transform parent) where T : Component
+    protected static T Panel<T>(Transform parent) where T : Component
     {
         var go = new GameObject(typeof(T).Name);
         go.SetActive(false);
