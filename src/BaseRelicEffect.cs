@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Base of every relic effect. Setup hands it the player, the relic's sprite and the UI helper that
+/// Base of every relic effect. Setup hands it the player, the relic's sprite and the visual util that
 /// flashes the relic's icon; subclasses hook their own events in Setup and release them in Cleanup.
 /// </summary>
 [Serializable]

@@ -6,11 +6,9 @@ using UnityEngine;
 public class ComboFX : MonoBehaviour
 {
     [SerializeField] private SpriteRenderer marbleRenderer;
-    [SerializeField] private ParticleSystem spawnEff;
 
     public void SetData(Color comboColor)
     {
         marbleRenderer.color = comboColor;
-        if (spawnEff != null) spawnEff.Play();
     }
 }

@@ -1,5 +1,5 @@
-// The game's global enums, with the values its code uses. Where a value is read as a number (an
-// array or child index, an int cast), the order below matches that use.
+// Global enums. Where a value is read as a number (an array or child index, an int cast), the
+// order below matches that use.
 
 public enum eAbilityType
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using Newtonsoft.Json;
 using UnityEngine;
 
-// The game's interfaces, with the members their callers use and their implementers share.
+// Shared interfaces.
 
 public interface IAmplifyBuff
 {
@@ -37,7 +37,6 @@ public interface IDynamicDescription
 
 public interface IEffectHandler
 {
-    void Handle(Player user, Entity target, ScrollSO scrollSO);
 }
 
 public interface IEventCondition
@@ -62,8 +61,6 @@ public interface IFocusable
     void OnFocusEnter();
     void OnFocusExit();
     void OnClick();
-    void SetClickAction(Action action);
-    RectTransform GetRectTransform();
 }
 
 public interface IItemData
@@ -77,12 +74,6 @@ public interface IItemData
 
 public interface IItemEffect
 {
-    bool AutoShowIcon { get; }
-    IEnumerator ExecuteEffect(Player user, ScrollSO scrollSO);
-    bool CompleteEffect();
-    void GetPlayerData();
-    void GetTargetData();
-    BattleSystem GetBattleSystem(Player user);
 }
 
 public interface IModifyTakeDamage
@@ -105,7 +96,6 @@ public interface IOnProjectileHitScroll
 public interface IPassThroughPattern
 {
     int PassThroughCount { get; set; }
-    int GetPassThroughCount(Entity entity);
 }
 
 public interface IPermanentDataEffect
@@ -159,14 +149,6 @@ public interface ISaveStorage
 
 public interface IScrollEffect
 {
-    int Value { get; }
-    EffectSet EffectSet { get; }
-    string Description { get; }
-    string GetDescription(Player user, ScrollSO scrollSO);
-    IEnumerator Execute(Player player, ScrollSO scrollSO);
-    IEnumerator Execute(Enemy enemy, ScrollSO scrollSO, float fold = 1.0f);
-    void OnCollected(Player player, Scroll scroll);
-    void OnRemoved(Player player, ScrollSO scrollSO);
 }
 
 public interface IShootPattern

@@ -51,14 +51,12 @@ public class SellGameCupTemp : MonoBehaviour, IPointerEnterHandler, IPointerExit
     {
         if (!isFinish) return;
         sgCupEff.shadowFade = 1f;
-        transform.DOScale(1.1f, 0.2f).SetEase(Ease.OutBack);
     }
 
     public void OnPointerExit(PointerEventData eventData)
     {
         if (!isFinish) return;
         sgCupEff.shadowFade = 0f;
-        transform.DOScale(1f, 0.2f).SetEase(Ease.OutBack);
     }
 
     private void OnClickCup()
