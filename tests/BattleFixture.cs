@@ -86,46 +86,8 @@ public abstract class BattleTest : GameTest
         Set(entity, "entityMessage", Parts(Part<EntityMessagePanel>(root), "_massagePanel", "_massageBox", "_massageTMP", "_downArrowTMP"));
     }
 
-    /// <summary>Fills the named serialized fields of c, each with a component of the field's type on a new child.</summary>
-    protected static T Parts<T>(T c, params string[] fields) where T : Component
-    {
-        foreach (var name in fields)
-        {
-            var f = FieldOf(c.GetType(), name);
-            var part = Child(c.transform, name, f.FieldType == typeof(GameObject) ? typeof(Transform) : f.FieldType);
-            f.SetValue(c, f.FieldType == typeof(GameObject) ? part.gameObject : part);
-        }
-        return c;
-    }
-
-    static System.Reflection.FieldInfo FieldOf(Type type, string name)
-    {
-        for (var t = type; t != null; t = t.BaseType)
-        {
-            var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
-            if (f != null) return f;
-        }
-        throw new MissingFieldException(type.Name, name);
-    }
-
     /// <summary>A component on a new (UI-ready) child of parent; under a prefab the child is part of the prefab asset.</summary>
-    protected static T Part<T>(Transform parent) where T : Component => (T)Child(parent, typeof(T).Name, typeof(T));
-
-    static Component Child(Transform parent, string name, Type type)
-    {
-        GameObject go;
-        if (Get<bool>(parent.gameObject, "asset"))
-            go = UnityEngine.Object.Instantiate(type == typeof(Transform) ? Host.Prefab(name, typeof(RectTransform)) : Host.Prefab(name, typeof(RectTransform), type), parent);
-        else
-        {
-            go = new GameObject(name, typeof(RectTransform));
-            go.SetActive(false);
-            go.transform.SetParent(parent);
-            if (type != typeof(Transform)) go.AddComponent(type);
-            go.SetActive(true);
-        }
-        return go.GetComponent(type);
-    }
+    protected static T Part<T>(Transform parent) where T : Component => UI<T>(parent: parent);
 
     /// <summary>
     /// The scene: a run on slot 0 with the character at full hp, in an Enemy node of a stage whose normal group is
@@ -133,9 +95,6 @@ public abstract class BattleTest : GameTest
     /// </summary>
     protected void Build(EnemySO enemy, ScrollSO[] deck, int playerHp = 30, params RelicSO[] relics)
     {
-        SetStatic(typeof(SingletonPass<GameDataManager>), "instance", null);
-        SetStatic(typeof(AudioController), "audioController", null);
-        SetStatic(typeof(FadeSceneManager), "Instance", null);
         SetStatic(typeof(BattleSystem), "instance", null);
         SetStatic(typeof(SingletonPass<UGSAnalyticsManager>), "instance", null);
 
@@ -161,12 +120,10 @@ public abstract class BattleTest : GameTest
         Set(graphics.GetComponent<CharacterGraphics>(), "animator", body.gameObject.AddComponent<Animator>());
         body.gameObject.AddComponent<UnityEngine.U2D.Animation.SpriteResolver>();
         Set(graphics.GetComponent<CharacterGraphics>(), "shadow", body);
-        var character = Asset<PlayerCharacterSO>(c =>
+        var character = CharacterOf(playerHp, configure: c =>
         {
-            Set(c, "stats", new Stats { defaultMaxHp = playerHp });
             Set(c, "weaponSO", weaponSO);
             Set(c, "graphicsPrefab", graphics.GetComponent<CharacterGraphics>());
-            Set(c, "startDecks", new SerializedDictionary<SpawnableSO, int>());
         });
         var stage = Asset<StageSO>(s =>
         {
@@ -175,15 +132,11 @@ public abstract class BattleTest : GameTest
             Set(s, "backgroundSpriteList", Enumerable.Range(0, 4).Select(_ => Art(1920, 1080)).ToList());
         });
 
-        Gdm = Make<GameDataManager>(g =>
+        Gdm = BootedGameDataManager(stage, g =>
         {
-            g.enabled = false; // its Start (boot) ran in the boot scene
-            Set(g, "_descManager", Part<DescriptionManager>(g.transform));
-            Set(g, "_floorSO", Asset<FloorSO>());
             Set(g, "characterSOs", new[] { character });
             Set(g, "buffDatabaseSO", Asset<BuffDatabaseSO>());
         });
-        new AudioController().Init(Asset<AudioSettings>(a => { Set(a, "music", new Music()); Set(a, "sounds", new Sounds()); }), Gdm.gameObject);
         var progress = new StageProgressData();
         progress.InitData();
         progress.InitFloor(0);
@@ -200,7 +153,6 @@ public abstract class BattleTest : GameTest
         Gdm.currentNode = Map.NodeType.Enemy;
         Gdm.mapDataSave = new Map.Map();
         Make<UGSAnalyticsManager>();
-        Make<FadeSceneManager>(f => Set(f, "fadeImage", Part<Image>(f.transform)));
         Make<TextEventManager>(t =>
         {
             t.gameObject.AddComponent<RectTransform>();
@@ -301,13 +253,7 @@ public abstract class BattleTest : GameTest
     }
 
     /// <summary>A panel the scene holds inactive until the battle's end opens it.</summary>
-    protected static T Panel<T>(Transform parent) where T : Component
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        go.transform.SetParent(parent);
-        return go.AddComponent<T>();
-    }
+    protected static T Panel<T>(Transform parent) where T : Component => UI<T>(parent: parent, active: false);
 
     // ---- The host's part: input and contacts as the player and the physics engine would deliver them ----
 
@@ -349,15 +295,5 @@ public abstract class BattleTest : GameTest
                     Send(p, "OnTriggerEnter2D", Battle.Enemies[0].GetComponentInChildren<BoxCollider2D>());
             return done();
         }, maxFrames);
-    }
-
-    protected static void Send(object target, string message, object arg)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var m = t.GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
-            if (m != null) { m.Invoke(target, new[] { arg }); return; }
-        }
-        throw new MissingMethodException(target.GetType().Name, message);
     }
 }

@@ -12,7 +12,7 @@ using Xunit;
 
 public class BootTests : GameTest
 {
-    static bool AtTitle() => SceneManager.GetActiveScene().name == "00_Title";
+    static bool AtTitle() => ActiveScene == "00_Title";
 
     /// <summary>The boot scene's objects; the game's statics start fresh as in a new player.</summary>
     static GameDataManager Boot()
@@ -23,11 +23,10 @@ public class BootTests : GameTest
         SetStatic(typeof(AudioController), "audioController", null);
         SetStatic(typeof(GameDataManager), "OnCompletedInit", null);
         Make<SteamManager>();
-        Make<FadeSceneManager>(f => Ui<Image>(f, "fadeImage", f.gameObject));
+        Make<FadeSceneManager>(f => Parts(f, "fadeImage"));
         Make<GameSettingManager>(s => Ui<TMP_Dropdown>(s, "resolutionDropdown").options.Add(new TMP_Dropdown.OptionData("1920x1080")));
         Make<UGSAnalyticsManager>();
-        var audio = Set(Set(Asset<AudioSettings>(), "music", new Music()), "sounds", new Sounds());
-        return Make<GameDataManager>(g => Set(Set(g, "_audioSettings", audio), "characterSOs", new[] { Asset<PlayerCharacterSO>() }));
+        return Make<GameDataManager>(g => Set(Set(g, "_audioSettings", AudioSettingsOf()), "characterSOs", new[] { Asset<PlayerCharacterSO>() }));
     }
 
     /// <summary>A run in progress in the slot, saved as the game saves it.</summary>
@@ -42,9 +41,7 @@ public class BootTests : GameTest
     /// <summary>A UI component on its own object, put in the owner's serialized field (if an owner is given).</summary>
     static T Ui<T>(Component owner, string field, GameObject parent = null) where T : Component
     {
-        var go = new GameObject(field, typeof(RectTransform));
-        if (parent != null) go.transform.SetParent(parent.transform);
-        var c = go.AddComponent<T>();
+        var c = UI<T>(parent: parent?.transform, name: field);
         if (owner != null) Set(owner, field, c);
         return c;
     }

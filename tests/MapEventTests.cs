@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using AYellowpaper.SerializedCollections;
 using Map;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using TMPro;
 using UnityEngine.UI;
 using Xunit;
@@ -14,35 +11,8 @@ public class MapEventTests : GameTest
     /// <summary>The boot scene's GameDataManager (its Start is job 1, so it stays off) with a run made as the game makes it.</summary>
     static GameDataManager NewRun(StageSO stage = null, params RelicSO[] relics)
     {
-        Host.Frame(); // SaveService's start-up hook
-        SaveService.IsReadySteamCloud();
-        SetStatic(typeof(SingletonPass<GameDataManager>), "instance", null);
-        SetStatic(typeof(FadeSceneManager), "Instance", null);
-        Make<FadeSceneManager>(f => Set(f, "fadeImage", Make<Image>()));
-        stage ??= Asset<StageSO>();
-        var floor = Asset<FloorSO>(f => Set(f, "_floorB1DataList", new List<StageSO> { stage }));
         var relic = Relic(20001, eObjectRarity.Common);
-        var character = Asset<PlayerCharacterSO>(c =>
-        {
-            Set(c, "id", 0);
-            Set(c, "stats", new Stats { defaultMaxHp = 50 });
-            Set(c, "startRelicSO", relic);
-            Set(c, "startDecks", new SerializedDictionary<SpawnableSO, int>());
-        });
-        var gdm = Make<GameDataManager>(g =>
-        {
-            Set(g, "_floorSO", floor);
-            Set(g, "characterSOs", new[] { character });
-            Set(g, "relicSOList", relics.Append(relic).ToList());
-        });
-        gdm.enabled = false;
-        SetStatic(typeof(AudioController), "audioController", null); // as its Start does
-        new AudioController().Init(Asset<AudioSettings>(a => { Set(a, "music", new Music()); Set(a, "sounds", new Sounds()); }), gdm.gameObject);
-        Make<DescriptionManager>().transform.SetParent(gdm.transform);
-        Set(gdm, "_descManager", gdm.GetComponentInChildren<DescriptionManager>(true));
-        gdm.SelectGameSlot(0);
-        gdm.CreateStageProgressData(character);
-        return gdm;
+        return NewRunFor(CharacterOf(50, relic), stage, g => Set(g, "relicSOList", relics.Append(relic).ToList()));
     }
 
     /// <summary>The map scene: MapManager with its MapView of MapNodes, and the tracker.</summary>
@@ -60,46 +30,19 @@ public class MapEventTests : GameTest
         return view;
     }
 
-    static RelicSO Relic(int id, eObjectRarity rarity)
-        => Asset<RelicSO>(r => { Set(r, "id", id); Set(r, "rarity", rarity); Set(r, "effect", new GoldBonusEffect()); });
+    static RelicSO Relic(int id, eObjectRarity rarity) => Item<RelicSO>(id, rarity, r => Set(r, "effect", new GoldBonusEffect()));
 
     static UIBattleTurnPanel TurnPanel() => UI<UIBattleTurnPanel>(t =>
     {
         t.onTurnSequenceComplete = new UnityEngine.Events.UnityEvent(); // a serialized UnityEvent is never null in the engine
-        Fill(t);
+        Wire(t);
     });
-
-    /// <summary>The inspector's wiring: every empty field of an engine UI type gets its own child object.</summary>
-    static T Fill<T>(T c) where T : Component
-    {
-        for (var t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.FieldType.Assembly != typeof(GameDataManager).Assembly && f.GetValue(c) == null)
-                {
-                    var go = new GameObject(f.Name, typeof(RectTransform));
-                    go.transform.SetParent(c.transform);
-                    f.SetValue(c, go.GetComponent(f.FieldType) ?? go.AddComponent(f.FieldType));
-                }
-        return c;
-    }
-
-    /// <summary>A UI object (RectTransform), configured before it wakes.</summary>
-    static T UI<T>(System.Action<T> configure = null, Transform parent = null) where T : Component
-    {
-        var go = new GameObject(typeof(T).Name, typeof(RectTransform));
-        go.transform.SetParent(parent);
-        go.SetActive(false);
-        var c = go.AddComponent<T>();
-        configure?.Invoke(c);
-        go.SetActive(true);
-        return c;
-    }
 
     static string SceneAfterFade()
     {
-        string before = SceneManager.GetActiveScene().name;
-        Host.RunUntil(() => SceneManager.GetActiveScene().name != before, 300);
-        return SceneManager.GetActiveScene().name;
+        string before = ActiveScene;
+        Host.RunUntil(() => ActiveScene != before, 300);
+        return ActiveScene;
     }
 
     [Fact]
@@ -156,10 +99,7 @@ public class MapEventTests : GameTest
         Assert.Same(floor2Stage, gdm.currentStageSO);
         Assert.Empty(gdm.mapDataSave.path);
         Assert.Equal(NodeType.Enemy, gdm.mapDataSave.nodes.First().nodeType);
-        Map.Map saved = null;
-        SaveService.Load<Map.Map>(gdm.GetSaveKey(SaveKey.Map) + 0, (ok, m) => saved = m);
-        Host.Frame();
-        Assert.Empty(saved.path);
+        Assert.Empty(Load<Map.Map>(gdm.GetSaveKey(SaveKey.Map) + 0).path);
     }
 
     [Theory]
@@ -224,7 +164,7 @@ public class MapEventTests : GameTest
             (b.btnHoverImg, b.btnCG, b.btnTxt) = (UI<Image>(), UI<CanvasGroup>(), UI<TextMeshProUGUI>());
         }, answers.transform).GetComponent<Button>()).ToArray();
         var exit = UI<Button>();
-        var noticePanel = UI<UIMysteryEventPanel>(p => Fill(p));
+        var noticePanel = UI<UIMysteryEventPanel>(p => Wire(p));
         var deckPanel = UI<UIDeckListPanel>(p => { Set(p, "confirmBtn", UI<Button>()); Set(p, "cancelBtn", UI<Button>()); });
         Make<MysteryEventUIManager>(m =>
         {
@@ -247,9 +187,7 @@ public class MapEventTests : GameTest
         Assert.True(Host.RunUntil(() => exit.gameObject.activeSelf, 300));
         Assert.Equal(gold + goldGained, gdm.stageProgressData.gold);
         Assert.Equal(notice, Get<TextMeshProUGUI>(noticePanel, "noticeTxt").text ?? "");
-        StageProgressData saved = null;
-        SaveService.Load<StageProgressData>("Progress_0", (ok, data) => saved = data);
-        Host.Frames(2);
+        var saved = Load<StageProgressData>("Progress_0");
         Assert.Equal(gold + goldGained, saved.gold);
 
         exit.onClick.Invoke();
@@ -265,14 +203,13 @@ public class MapEventTests : GameTest
         var relicMgr = Make<RelicManager>();
         var cupPrefab = Host.Prefab("Cup", typeof(RectTransform), typeof(SellGameCupTemp));
         var dicePrefab = Host.Prefab("Dice", typeof(RectTransform), typeof(SellGameDiceTemp));
-        Fill(cupPrefab.GetComponent<SellGameCupTemp>());
-        Fill(dicePrefab.GetComponent<SellGameDiceTemp>());
+        Wire(cupPrefab.GetComponent<SellGameCupTemp>());
+        Wire(dicePrefab.GetComponent<SellGameDiceTemp>());
         RectTransform[] Points() => new[] { 0, 1, 2 }.Select(i => new GameObject("P", typeof(RectTransform)).GetComponent<RectTransform>()).ToArray();
-        var panel = new GameObject("SellGame", typeof(RectTransform));
-        panel.SetActive(false);
-        var game = panel.AddComponent<SellGameTemp>();
+        var game = UI<SellGameTemp>(name: "SellGame", active: false);
+        var panel = game.gameObject;
         var startBtn = UI<Button>(null, panel.transform);
-        var result = UI<TreasureRewardPanel>(p => Fill(p));
+        var result = UI<TreasureRewardPanel>(p => Wire(p));
         result.gameObject.SetActive(false);
         var okBtn = UI<Button>();
         Make<TreasureRoomManager>(m =>
@@ -284,7 +221,7 @@ public class MapEventTests : GameTest
             Set(game, "sgDiceSprites", new Sprite[6]); Set(game, "sgStartBtn", startBtn); // a die face per rarity
             Set(m, "_relicMgr", relicMgr); Set(m, "_treasureGamePanelList", new List<GameObject> { panel, panel, panel });
             Set(m, "_resultPanel", result); Set(m, "_okBtn", okBtn);
-            Set(m, "_relicItem", UI<TreasureRewardItem>(i => Set(Fill(i), "descHandler", UI<DescriptionHandler>())));
+            Set(m, "_relicItem", UI<TreasureRewardItem>(i => Set(Wire(i), "descHandler", UI<DescriptionHandler>())));
         });
 
         Assert.True(Host.RunUntil(() => panel.GetComponentsInChildren<SellGameCupTemp>().Length == 3 && startBtn.enabled, 300));
@@ -302,9 +239,7 @@ public class MapEventTests : GameTest
         Assert.True(Host.RunUntil(() => result.gameObject.activeSelf, 300));
         okBtn.onClick.Invoke();
         Assert.Equal("01_Map", SceneAfterFade());
-        StageProgressData saved = null;
-        SaveService.Load<StageProgressData>("Progress_0", (ok, data) => saved = data);
-        Host.Frames(2);
+        var saved = Load<StageProgressData>("Progress_0");
         Assert.Contains(picked.ID, saved.ownedRelicIDs);
         Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
     }

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using AYellowpaper.SerializedCollections;
 using UnityEngine;
 using UnityEngine.Rendering.Universal;
@@ -18,16 +17,12 @@ public class MiscTests : GameTest
         foreach (var f in new[] { "volume", "backgroundVolume", "effectVolume", "buttonVolume" })
             SetStatic(typeof(AudioController), f, 1f);
         var target = new GameObject("GameDataManager");
-        new AudioController().Init(Asset<AudioSettings>(s => Set(s, "music", music ?? new Music())), target);
+        new AudioController().Init(AudioSettingsOf(music), target);
         return target;
     }
 
     static AudioSource Playing(GameObject target, string clip)
         => target.GetComponents<AudioSource>().Single(s => s.isPlaying && s.clip.name == clip);
-
-    /// <summary>A contact delivered as the physics engine would (the private message method).</summary>
-    static void Contact(Component c, string message, object arg)
-        => c.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new[] { arg });
 
     static void Mouse(float x, float y, bool down)
     {
@@ -46,10 +41,9 @@ public class MiscTests : GameTest
         Set(data, "defaultDeckEffectSet", new SingleEffectSet());
         var weapon = Asset<WeaponSO>(w => Set(w, "weaponData", data));
         weapon.weaponBehavior = Host.Prefab(name + " Bow", typeof(BowWeaponBehavior)).GetComponent<BowWeaponBehavior>();
-        return Asset<PlayerCharacterSO>(c =>
+        return CharacterOf(maxHp, configure: c =>
         {
             Set(c, "graphicsPrefab", graphics.GetComponent<CharacterGraphics>());
-            Set(c, "stats", new Stats { defaultMaxHp = maxHp });
             Set(c, "weaponSO", weapon);
         });
     }
@@ -233,7 +227,7 @@ public class MiscTests : GameTest
 
         var target = Make<HealthBar>();
         target.Setup(30, 30);
-        Contact(arrow, "OnCollisionEnter", new Collision { gameObject = target.gameObject });
+        Send(arrow, "OnCollisionEnter", new Collision { gameObject = target.gameObject });
         Assert.Equal(20f, Get<float>(target, "currentHealth"));
         Assert.True(body.isKinematic);
         Assert.Same(target.transform, arrow.transform.parent);

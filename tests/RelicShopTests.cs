@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using AYellowpaper.SerializedCollections;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -31,14 +29,6 @@ public class RelicShopTests : GameTest
         return effect;
     }
 
-    static T Item<T>(int id, eObjectRarity rarity, Action<T> configure = null) where T : IdentifiedObject
-        => Asset<T>(so =>
-        {
-            Set(so, "id", id);
-            Set(so, "rarity", rarity);
-            configure?.Invoke(so);
-        });
-
     static RelicSO Relic(int id, BaseRelicEffect effect, eObjectRarity rarity = eObjectRarity.Common, params RelicEffectTrigger[] on)
         => Item<RelicSO>(id, rarity, r => { Set(r, "effect", effect); Set(r, "triggerEvents", on); });
 
@@ -50,43 +40,19 @@ public class RelicShopTests : GameTest
             Set(s, "levelEffects", new List<LevelEffect> { level });
         });
 
-    /// <summary>
-    /// The boot scene's managers and a new run made the way the game makes one (slot 0, the character's start
-    /// deck and relic). GameDataManager is left disabled so its boot coroutine does not run.
-    /// </summary>
+    /// <summary>The boot scene's managers and a new run made the way the game makes one (slot 0, the character's start deck and relic).</summary>
     static GameDataManager NewRun(RelicSO startRelic, ScrollSO startScroll, List<ScrollSO> scrolls = null,
         List<RelicSO> relics = null, List<TemporaryRelicSO> mystery = null)
     {
-        SetStatic(typeof(SingletonPass<GameDataManager>), "instance", null);
-        SetStatic(typeof(FadeSceneManager), "Instance", null);
-        Host.Frame();
-        SaveService.IsReadySteamCloud();
-        Make<FadeSceneManager>(f => Set(f, "fadeImage", Make<Image>()));
-
-        var floor = Asset<FloorSO>(f => Set(f, "_floorB1DataList", new List<StageSO> { Asset<StageSO>() }));
-        var hero = Asset<PlayerCharacterSO>(c =>
+        var hero = CharacterOf(50, startRelic, new SerializedDictionary<SpawnableSO, int> { { startScroll, 2 } });
+        return NewRunFor(hero, configure: g =>
         {
-            Set(c, "id", 0);
-            Set(c, "stats", new Stats { defaultMaxHp = 50 });
-            Set(c, "startRelicSO", startRelic);
-            Set(c, "startDecks", new SerializedDictionary<SpawnableSO, int> { { startScroll, 2 } });
-        });
-        var gdm = Make<GameDataManager>(g =>
-        {
-            g.enabled = false;
-            Set(g, "_floorSO", floor);
-            Set(g, "characterSOs", new[] { hero });
             Set(g, "baseScrollSOList", new List<ScrollSO> { startScroll });
             Set(g, "scrollSOList", scrolls ?? new List<ScrollSO>());
             Set(g, "baseRelicSOList", new List<RelicSO> { startRelic });
             Set(g, "relicSOList", relics ?? new List<RelicSO>());
             Set(g, "relicSOMysteryEventRewardList", mystery ?? new List<TemporaryRelicSO>());
-            Set(g, "_descManager", Make<DescriptionManager>());
         });
-        gdm.LoadPublicSaveData();
-        gdm.SelectGameSlot(0);
-        gdm.CreateStageProgressData(hero);
-        return gdm;
     }
 
     /// <summary>The battle scene's player with its relic manager; not in a battle until a BattleSystem is set.</summary>
@@ -112,76 +78,23 @@ public class RelicShopTests : GameTest
         return player;
     }
 
-    /// <summary>
-    /// Fills a UI script's unset inspector references to engine/UI parts (objects, texts, images, buttons, effects,
-    /// description handlers; arrays get three) with fresh UI objects, as its prefab would hold them.
-    /// </summary>
-    static T Wire<T>(T c) where T : Component
-    {
-        for (var t = c.GetType(); t.Assembly == typeof(Player).Assembly; t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                var type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
-                bool part = type == typeof(GameObject) || type == typeof(DescriptionHandler)
-                    || typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(Player).Assembly;
-                if (!part || f.GetValue(c) is object v && !(v is Array a && a.Length == 0)) continue;
-                Func<object> make = () =>
-                {
-                    var go = new GameObject(f.Name, typeof(RectTransform));
-                    go.transform.SetParent(c.transform, false);
-                    return type == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(type) ? go.transform
-                        : go.AddComponent(type == typeof(TMPro.TMP_Text) ? typeof(TMPro.TextMeshProUGUI) : type);
-                };
-                if (!f.FieldType.IsArray) { f.SetValue(c, make()); continue; }
-                var array = Array.CreateInstance(type, 3);
-                for (int i = 0; i < 3; i++) array.SetValue(make(), i);
-                f.SetValue(c, array);
-            }
-        return c;
-    }
-
-    /// <summary>A UI scene object (with a RectTransform), wired, configured, then woken.</summary>
-    static T MakeUi<T>(Action<T> configure = null) where T : Component
-    {
-        var go = new GameObject(typeof(T).Name, typeof(RectTransform));
-        go.SetActive(false);
-        var c = Wire(go.AddComponent<T>());
-        configure?.Invoke(c);
-        go.SetActive(true);
-        return c;
-    }
+    /// <summary>A UI scene object, wired as its prefab holds it (arrays get three parts, description handlers too), configured, then woken.</summary>
+    static T MakeUi<T>(Action<T> configure = null, Transform parent = null) where T : Component
+        => UI<T>(c =>
+        {
+            Wire(c, 3, typeof(DescriptionHandler));
+            configure?.Invoke(c);
+        }, parent);
 
     /// <summary>A prefab the game instantiates (a live object here, kept out of the lists it fills).</summary>
     static T Template<T>() where T : Component => MakeUi<T>();
 
     static T[] Slots<T>(Transform parent, int count) where T : Component
-        => Enumerable.Range(0, count).Select(_ => MakeUi<T>(s => s.transform.SetParent(parent, false))).ToArray();
-
-    static void StartAudio()
-    {
-        SetStatic(typeof(AudioController), "audioController", null);
-        var settings = Asset<AudioSettings>(a => { Set(a, "music", new Music()); Set(a, "sounds", new Sounds()); });
-        new GameObject("Audio").AddComponent<AudioController>().Init(settings, new GameObject("AudioSources"));
-    }
-
-    static UIScrollVisual Visuals() => Asset<UIScrollVisual>(v =>
-    {
-        var looks = Get<SerializedDictionary<eObjectRarity, ScrollVisualSO>>(v, "visualSOs");
-        foreach (eObjectRarity rarity in Enum.GetValues(typeof(eObjectRarity))) looks[rarity] = Asset<ScrollVisualSO>();
-    });
-
-    static T Load<T>(string key)
-    {
-        T loaded = default;
-        SaveService.Load<T>(key, (ok, data) => loaded = data);
-        Host.Frames(2);
-        return loaded;
-    }
+        => Enumerable.Range(0, count).Select(_ => MakeUi<T>(parent: parent)).ToArray();
 
     /// <summary>The shop scene's objects, woken; the shop shows its stock after the turn banner.</summary>
     static (UISchoolShopPanel, RelicManager, UIShopItemSlot[], UIShopItemSlot[], UIShopRemoveItemSlot, UIDeckListPanel) OpenShop()
     {
-        StartAudio();
         Make<UGSAnalyticsManager>();
         var visuals = Visuals();
         var relics = Make<RelicManager>();
@@ -209,8 +122,6 @@ public class RelicShopTests : GameTest
         Assert.True(Host.RunUntil(() => remove.SlotData != null, 200), string.Join("\n", Host.Log));
         return (shop, relics, scrollSlots, relicSlots, remove, deckList);
     }
-
-    static void AssertNoExceptions() => Assert.False(Host.Log.Any(l => l.StartsWith("Exception")), string.Join("\n", Host.Log.Where(l => l.StartsWith("Exception"))));
 
     // Job 9
     [Fact]
@@ -306,7 +217,6 @@ public class RelicShopTests : GameTest
         var gdm = NewRun(Relic(1, Effect<FirstAttackBonusEffect>()), Scroll(10000), new List<ScrollSO> { scroll }, new List<RelicSO> { relic });
         gdm.currentNode = Map.NodeType.EliteEnemy;
         gdm.mapDataSave = new Map.Map();
-        StartAudio();
         Make<UGSAnalyticsManager>();
         var player = MakePlayer();
         var battle = Make<BattleSystem>(b => { b.enabled = false; Set(b, "player", player); });
@@ -334,7 +244,7 @@ public class RelicShopTests : GameTest
         Assert.True(relicItems[0].IsSelected);
         Get<Button>(panel, "brpRelicGetBtn").onClick.Invoke();
 
-        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "01_Map", 300));
+        Assert.True(Host.RunUntil(() => ActiveScene == "01_Map", 300));
         var saved = Load<StageProgressData>($"{gdm.GetSaveKey(SaveKey.Progress)}0");
         Assert.Equal(new[] { 10000, 10000, 11 }, saved.playerDecks.Select(d => d.id));
         Assert.Equal(new[] { 1, 20 }, saved.ownedRelicIDs);
@@ -372,7 +282,7 @@ public class RelicShopTests : GameTest
         Assert.Equal(1000 - scrollSlot.Price - relicSlot.Price - 50, gdm.stageProgressData.gold);
 
         Get<Button>(shop, "leaveBtn").onClick.Invoke();
-        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "01_Map", 300));
+        Assert.True(Host.RunUntil(() => ActiveScene == "01_Map", 300));
         var saved = Load<StageProgressData>($"{gdm.GetSaveKey(SaveKey.Progress)}0");
         Assert.Equal(new[] { 10000, 10000 }, saved.playerDecks.Select(d => d.id));
         Assert.Equal(new[] { 1, 20 }, saved.ownedRelicIDs);
@@ -482,7 +392,7 @@ public class RelicShopTests : GameTest
         Host.Frame();
         Pick(relics, 0, 1);
 
-        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "01_Map", 300));
+        Assert.True(Host.RunUntil(() => ActiveScene == "01_Map", 300));
         var saved = Load<StageProgressData>($"{gdm.GetSaveKey(SaveKey.Progress)}0");
         Assert.Equal(new[] { 10000, 10000, 13 }, saved.playerDecks.Select(d => d.id));
         Assert.Equal(new[] { 1, 22 }, saved.ownedRelicIDs);

@@ -18,13 +18,10 @@ public class TitleTests : GameTest
     /// <summary>The boot scene's GameDataManager with its data, its slots loaded the way Init does (without the title load).</summary>
     GameDataManager Boot(params QuestSO[] quests)
     {
-        GameDataManager.instance = null;
-        FadeSceneManager.Instance = null;
-        SetStatic(typeof(AudioController), "audioController", null);
         var effect = new LevelEffect();
         effect.SetDefaults();
-        ScrollSO Scroll(int id, eObjectRarity rarity) => Asset<ScrollSO>(s => Set(Set(Set(Set(s, "id", id), "displayName", "S" + id), "rarity", rarity), "levelEffects", new List<LevelEffect> { effect }));
-        RelicSO Relic(int id, eObjectRarity rarity) => Asset<RelicSO>(r => Set(Set(Set(r, "id", id), "rarity", rarity), "effect", new AllScrollDamageUpEffect()));
+        ScrollSO Scroll(int id, eObjectRarity rarity) => Item<ScrollSO>(id, rarity, s => Set(Set(s, "displayName", "S" + id), "levelEffects", new List<LevelEffect> { effect }));
+        RelicSO Relic(int id, eObjectRarity rarity) => Item<RelicSO>(id, rarity, r => Set(r, "effect", new AllScrollDamageUpEffect()));
         basic = Scroll(10000, eObjectRarity.Basic);
         common = Scroll(100, eObjectRarity.Common);
         rare = Scroll(101, eObjectRarity.Rare);
@@ -34,24 +31,17 @@ public class TitleTests : GameTest
         var graphics = Host.Prefab("Graphics", typeof(CharacterGraphics), typeof(Animator), typeof(SpriteLibrary));
         graphics.GetComponent<SpriteLibrary>().spriteLibraryAsset = Asset<SpriteLibraryAsset>();
         Set(graphics.GetComponent<CharacterGraphics>(), "animator", graphics.GetComponent<Animator>());
-        var characters = Enumerable.Range(0, 2).Select(i => Asset<PlayerCharacterSO>(c =>
+        var characters = Enumerable.Range(0, 2).Select(i => CharacterOf(80, startRelic, new SerializedDictionary<SpawnableSO, int> { { common, 2 } }, i, c =>
         {
-            Set(c, "id", i);
             Set(c, "codeName", "C" + i);
-            Set(c, "stats", new Stats { defaultMaxHp = 80 });
-            Set(c, "startRelicSO", startRelic);
             Set(c, "graphicsPrefab", graphics.GetComponent<CharacterGraphics>());
-            Set(c, "startDecks", new SerializedDictionary<SpawnableSO, int> { { common, 2 } });
             Set(c, "level1Reward", new List<ScrollSO> { rare });
             Set(c, "level2Reward", new List<RelicSO> { lockedRelic });
             foreach (var f in new[] { "level3Reward", "level5Reward" }) Set(c, f, new List<ScrollSO>());
             Set(c, "level4Reward", new List<RelicSO>());
         })).ToArray();
-        var audio = Asset<AudioSettings>(a => Set(Set(a, "music", new Music()), "sounds", new Sounds()));
-        var stage = Asset<StageSO>(s => Set(s, "_weaklyCount", 2));
-        gdm = Make<GameDataManager>(g =>
+        gdm = BootedGameDataManager(Asset<StageSO>(s => Set(s, "_weaklyCount", 2)), g =>
         {
-            g.enabled = false; // its Start is the boot job: here its parts are called by hand
             Set(g, "characterSOs", characters);
             Set(g, "baseScrollSOList", new List<ScrollSO> { basic });
             Set(g, "scrollSOList", new List<ScrollSO> { common });
@@ -62,15 +52,7 @@ public class TitleTests : GameTest
             Set(g, "relicSOLockList", new List<RelicSO> { lockedRelic });
             Set(g, "levelNeedExp", new List<int> { 10, 20, 30, 40, 50 });
             Set(g, "questSOList", quests.ToList());
-            Set(g, "_floorSO", Asset<FloorSO>(f => Set(f, "_floorB1DataList", new List<StageSO> { stage })));
-            var desc = new GameObject("Desc").AddComponent<DescriptionManager>();
-            desc.transform.SetParent(g.transform);
-            Set(g, "_descManager", desc);
         });
-        new AudioController().Init(audio, gdm.gameObject);
-        Make<FadeSceneManager>(f => Wire(f));
-        Host.Frame(); // SaveService's start-up hook
-        SaveService.IsReadySteamCloud();
         gdm.LoadPublicSaveData();
         gdm.LoadSlotData();
         Host.Frames(2);
@@ -86,49 +68,18 @@ public class TitleTests : GameTest
         Host.Frames(2);
     }
 
-    /// <summary>Fills a component's unset engine-typed serialized fields with child objects (arrays with 20), as a scene or prefab holds them.</summary>
-    static T Wire<T>(T c, bool asset = false) where T : Component
-    {
-        bool Engine(Type t) => t.Assembly == typeof(GameObject).Assembly && (t == typeof(GameObject) || t == typeof(Sprite) || typeof(Component).IsAssignableFrom(t));
-        object Part(string name, Type t)
-        {
-            if (t == typeof(Sprite)) return new Sprite { name = name };
-            var go = asset ? Host.Prefab(name, typeof(RectTransform)) : new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(c.transform, false);
-            return t == typeof(GameObject) ? go : go.GetComponent(t) ?? go.AddComponent(t);
-        }
-        for (var t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                var ft = f.FieldType;
-                if (ft.IsArray && Engine(ft.GetElementType()) && (f.GetValue(c) as Array)?.Length is null or 0)
-                {
-                    var array = Array.CreateInstance(ft.GetElementType(), 20);
-                    for (int i = 0; i < 20; i++) array.SetValue(Part(f.Name + i, ft.GetElementType()), i);
-                    f.SetValue(c, array);
-                }
-                else if (Engine(ft) && f.GetValue(c) == null) f.SetValue(c, Part(f.Name, ft));
-            }
-        return c;
-    }
+    /// <summary>The inspector's wiring as the title's scene and prefabs hold it (arrays with 20).</summary>
+    static T Wire<T>(T c) where T : Component => Wire(c, 20);
 
     static T Prefab<T>(Action<T> configure = null) where T : Component
     {
-        var c = Host.Prefab(typeof(T).Name, typeof(RectTransform), typeof(T)).GetComponent<T>();
-        Wire(c, true);
+        var c = Wire(Host.Prefab(typeof(T).Name, typeof(RectTransform), typeof(T)).GetComponent<T>());
         configure?.Invoke(c);
         return c;
     }
 
     /// <summary>A panel as the scene holds it before it is opened: inactive, not yet awoken.</summary>
-    static T Closed<T>(Action<T> configure) where T : Component
-    {
-        var go = new GameObject(typeof(T).Name, typeof(RectTransform));
-        go.SetActive(false);
-        var c = go.AddComponent<T>();
-        configure(Wire(c));
-        return c;
-    }
+    static T Closed<T>(Action<T> configure) where T : Component => UI<T>(c => configure(Wire(c)), active: false);
 
     TitleManager title;
     SlotPanelManager slots;
@@ -166,9 +117,6 @@ public class TitleTests : GameTest
         return Get<List<SlotItemBtn>>(slots, "slotItems");
     }
 
-    static string Scene => SceneManager.GetActiveScene().name;
-    static void NoExceptions() => Assert.True(!Host.Log.Any(l => l.StartsWith("Exception")), string.Join("\n", Host.Log));
-
     // Job 2: the slot panel lists the three slots and a slot is deleted through the confirm popup.
     [Fact]
     public void SlotIsDeletedThroughConfirmPopup()
@@ -202,7 +150,7 @@ public class TitleTests : GameTest
         SaveService.Load<SlotSaveData>("Slot_0", (ok, _) => found = ok);
         Host.Frames(2);
         Assert.False(found);
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     // Job 2: a slot without a run still lists its collection (no character shown); a slot with nothing
@@ -225,7 +173,7 @@ public class TitleTests : GameTest
         Assert.Equal(run, Get<GameObject>(slot, "slotItemCharacterPanel").activeSelf);
         Assert.Equal(!run, Get<GameObject>(slot, "slotItemCharacterNoData").activeSelf);
         Assert.Equal(collected, gdm.SlotsaveDataList.ContainsKey(0));
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     // Job 2: a new slot opens the character panel on the title's panel stack (the back button pops it); a
@@ -241,9 +189,9 @@ public class TitleTests : GameTest
         Title();
         var items = OpenSlots();
         items[1].OnPointerClick(null);
-        Host.RunUntil(() => Scene != "", 100);
+        Host.RunUntil(() => ActiveScene != "", 100);
 
-        Assert.Equal(scene, Scene);
+        Assert.Equal(scene, ActiveScene);
         Assert.Equal(1, gdm.GameSlot);
         var characterPanel = title.characterPanelManager.gameObject;
         Assert.Equal(!saved, characterPanel.activeSelf);
@@ -255,7 +203,7 @@ public class TitleTests : GameTest
             Assert.True(slots.gameObject.activeSelf);
         }
         else Assert.Equal(2, gdm.PlayerDeck.DeckList.Count); // the run's deck is loaded
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     // Job 3: a new slot goes through character and difficulty to "01_Map" with the run's progress saved.
@@ -273,18 +221,16 @@ public class TitleTests : GameTest
         Assert.True(title.difficultyPanelManager.gameObject.activeSelf);
 
         Make<DifficultyStartBtn>(b => Wire(b)).OnPointerClick(null);
-        Assert.True(Host.RunUntil(() => Scene == "01_Map", 200));
+        Assert.True(Host.RunUntil(() => ActiveScene == "01_Map", 200));
 
         var progress = gdm.StageProgressDataList[2];
         Assert.Equal(0, progress.selectCharacter);
         Assert.Equal(0, progress.selectLevel);
-        StageProgressData saved = null;
-        SaveService.Load<StageProgressData>("Progress_2", (ok, data) => saved = data);
-        Host.Frames(2);
+        var saved = Load<StageProgressData>("Progress_2");
         Assert.Equal(80, saved.saveStats.MaxHp);
         Assert.Equal(new[] { 100, 100 }, saved.playerDecks.Select(d => d.id));
         Assert.Equal(new[] { 200 }, saved.ownedRelicIDs);
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     // Job 3: the depth arrows stay within one past the character's clear level and wrap; the chosen abyss
@@ -311,7 +257,7 @@ public class TitleTests : GameTest
         Assert.Equal(depth, gdm.stageProgressData.selectLevel);
         Assert.Equal(hp, gdm.stageProgressData.saveStats.MaxHp);
         Assert.Equal(decks, gdm.stageProgressData.playerDecks.Count);
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     // Job 3: holding the intro's skip button skips it; the first time it makes the first run in slot 0 and
@@ -328,25 +274,16 @@ public class TitleTests : GameTest
         Host.Frame();
         skip.OnPointerDown(null); // held for 2 s
 
-        Assert.Equal(!seenBefore, Host.RunUntil(() => Scene == "09_Tutorial", 150));
+        Assert.Equal(!seenBefore, Host.RunUntil(() => ActiveScene == "09_Tutorial", 150));
         Assert.Equal(!seenBefore, gdm.StageProgressDataList.ContainsKey(0));
         if (seenBefore) Assert.False(intro.gameObject.activeSelf);
-        PublicSaveData saved = null;
-        SaveService.Load<PublicSaveData>("Public", (ok, data) => saved = data);
-        Host.Frames(2);
+        var saved = Load<PublicSaveData>("Public");
         Assert.Equal(!seenBefore, saved.isViewIntro);
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     static QuestSO Quest(eExpQuest type, int baseExp, params int[] goals) =>
         Asset<QuestSO>(q => Set(Set(Set(q, "_questType", type), "_baseExp", baseExp), "_goalScore", goals.ToList()));
-
-    static UIScrollVisual Visuals()
-    {
-        var visuals = new SerializedDictionary<eObjectRarity, ScrollVisualSO>();
-        foreach (var r in Enum.GetValues<eObjectRarity>()) visuals[r] = Asset<ScrollVisualSO>();
-        return Asset<UIScrollVisual>(v => Set(v, "visualSOs", visuals));
-    }
 
     UIBattleResultPanel ResultPanel(eResultType type)
     {
@@ -375,9 +312,7 @@ public class TitleTests : GameTest
         gdm.stageProgressData.expQuestData.killEnemyCount[0] = 3;
         var panel = ResultPanel(eResultType.Fail);
 
-        SlotSaveData saved = null;
-        SaveService.Load<SlotSaveData>("Slot_0", (ok, data) => saved = data);
-        Host.Frames(2);
+        var saved = Load<SlotSaveData>("Slot_0");
         Assert.Equal(55, saved.characterExp[0]); // 35 gold + 2 enemy tiers of 10
         Assert.True(saved.characterUnlock[1]);
         Assert.False(gdm.StageProgressDataList.ContainsKey(0)); // the run is over
@@ -396,7 +331,7 @@ public class TitleTests : GameTest
             Assert.False(Get<GameObject>(panel, shown).activeSelf);
         }
         Assert.False(Get<Button>(panel, "brpResultConfirmBtn").gameObject.activeSelf);
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     // Job 12: experience is capped at the last level's total, and only a clear raises the clear level.
@@ -417,7 +352,7 @@ public class TitleTests : GameTest
 
         Assert.Equal(savedExp, gdm.slotsaveData.characterExp[0]);
         Assert.Equal(clearLevel, gdm.slotsaveData.clearLevel[0]);
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     // Job 12: a quest with goals scores its base per goal tier reached (at most the goal for MinDeck),
@@ -436,7 +371,7 @@ public class TitleTests : GameTest
         gdm.stageProgressData.expQuestData.killEnemyCount[0] = 3; // deck holds 2 scrolls
         ResultPanel(eResultType.Fail);
         Assert.Equal(exp, gdm.slotsaveData.characterExp[0]);
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     // Job 12: the final result lists each scroll of the deck once with its count; its button ends the run
@@ -454,9 +389,9 @@ public class TitleTests : GameTest
 
         Assert.Equal(new[] { "S100X2", "S102X1" }, rows.Where(r => r.gameObject.activeSelf).Select(r => Get<Text>(r, "_scrollName").text));
         Get<Button>(result, "_resultBtn").onClick.Invoke();
-        Assert.True(Host.RunUntil(() => Scene == "00_Title", 100));
+        Assert.True(Host.RunUntil(() => ActiveScene == "00_Title", 100));
         Assert.False(gdm.StageProgressDataList.ContainsKey(0));
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     // Job 12: the result's deck list shows one row per scroll and upgrade state, with its count.
@@ -473,7 +408,7 @@ public class TitleTests : GameTest
         var rows = Get<List<GameObject>>(list, "spawnedItems").Select(o => o.GetComponent<UIResultDeckItem>());
         Assert.Equal(new[] { "DeckName/Name_100 x2", "<color=#00FF00>DeckName/Name_100+</color> x1" },
             rows.Select(i => Get<Text>(i, "nameTxt").text + " " + Get<Text>(i, "countTxt").text));
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     // Jobs 12 and 2: choosing "select character" on the run result ends the run and the title reopens on
@@ -485,12 +420,23 @@ public class TitleTests : GameTest
         SavedRun(0);
         gdm.mapDataSave = new Map.Map();
         Get<Button>(ResultPanel(eResultType.Fail), "brpResultSelectCharacterBtn").onClick.Invoke();
-        Assert.True(Host.RunUntil(() => Scene == "00_Title", 100));
+        Assert.True(Host.RunUntil(() => ActiveScene == "00_Title", 100));
         Title();
         Host.Frame();
         Assert.True(title.characterPanelManager.gameObject.activeSelf);
         Assert.False(gdm.StageProgressDataList.ContainsKey(0));
-        NoExceptions();
+        AssertNoExceptions();
+    }
+
+    /// <summary>The codex of a slot with a run, opened.</summary>
+    UICodexPanel OpenCodex()
+    {
+        Boot();
+        SavedRun(0);
+        var codex = Codex();
+        Host.Frame();
+        codex.OpenPanel();
+        return codex;
     }
 
     UICodexPanel Codex()
@@ -517,11 +463,7 @@ public class TitleTests : GameTest
     [Fact]
     public void CodexOpensOnBothTabs()
     {
-        Boot();
-        SavedRun(0);
-        var codex = Codex();
-        Host.Frame();
-        codex.OpenPanel();
+        var codex = OpenCodex();
         Host.Frames(30);
 
         Assert.True(Get<GameObject>(codex, "codexPanel").activeSelf);
@@ -530,7 +472,7 @@ public class TitleTests : GameTest
         Get<Button>(codex, "relicTabBtn").onClick.Invoke();
         Assert.Empty(Shown<UICodexDeckItem>(codex, "spawnedDeckItems", "nameText"));
         Assert.Equal(new[] { "RelicName/Relic_Name_200", "???", "???", "???" }, Shown<UICodexRelicItem>(codex, "spawnedRelicItems", "relicListNameTxt"));
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     // Job 18: rarity filters show one rarity; the tab's own button filters curses on scrolls and events on relics.
@@ -543,11 +485,7 @@ public class TitleTests : GameTest
     [InlineData(true, "allBtn", 4)]
     public void CodexFilters(bool relics, string button, int count)
     {
-        Boot();
-        SavedRun(0);
-        var codex = Codex();
-        Host.Frame();
-        codex.OpenPanel();
+        var codex = OpenCodex();
         if (relics) Get<Button>(codex, "relicTabBtn").onClick.Invoke();
         Get<Button>(codex, button).onClick.Invoke();
 
@@ -555,6 +493,6 @@ public class TitleTests : GameTest
         Assert.Equal(count, shown.Length);
         var hovers = Get<List<CategoryButtonHover>>(codex, "categoryButtons");
         Assert.Equal(new[] { Get<Button>(codex, button).GetComponent<CategoryButtonHover>() }, hovers.Where(h => Get<bool>(h, "_isSelected")));
-        NoExceptions();
+        AssertNoExceptions();
     }
 }
