@@ -89,6 +89,7 @@ public class CapsuleDraw : MonoBehaviour
     {
         _selectRelic = _middleSelectRelicList[Random.Range(0, _middleSelectRelicList.Count)];
         _selectCapsule.SetItem(_selectRelic);
+        _treasureManager.GetRelic(_selectRelic);
         _selectCapsule.transform.DOScale(1, 0.5f).OnComplete(() =>
         {
             _treasureManager.OpenResult(_selectRelic);

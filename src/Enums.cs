@@ -76,7 +76,8 @@ public enum EnemyKind { Normal, Elite, Boss }
 
 public enum EnemyPattern { Attack, Shield, Ability }
 
-public enum EntityControlType { Player }
+// Enemy first: an entity is the player only where its prefab says so (IsPlayer picks the counter's and the fade's branch).
+public enum EntityControlType { Enemy, Player }
 
 // Ordered from lowest to highest relic grade (EventEffect_AcquireRelic compares with >=); the int
 // value indexes SellGameTemp's dice sprites.

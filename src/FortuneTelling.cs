@@ -95,6 +95,7 @@ public class FortuneTelling : MonoBehaviour
     {
         _selectRelic = _middleSelectRelicList[Random.Range(0, _middleSelectRelicList.Count)];
         _selectStick.SetItem(_selectRelic);
+        _treasureManager.GetRelic(_selectRelic);
         _selectStick.transform.DOLocalMoveY(-150f, 0.5f).OnComplete(() =>
         {
             _treasureManager.OpenResult(_selectRelic);

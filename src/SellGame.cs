@@ -140,6 +140,7 @@ public class SellGame : MonoBehaviour
     private IEnumerator Cor_EndGame(int index)
     {
         yield return new WaitForSeconds(1);
+        _treasureManager.GetRelic(_selectRelicSOList[index]);
         _treasureManager.OpenResult(_selectRelicSOList[index]);
     }
 }

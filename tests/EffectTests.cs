@@ -18,7 +18,7 @@ public class EffectTests : BattleTest
 
     /// <summary>What the scene adds for statuses: the icon manager, damage texts, and the status templates each
     /// EntityStatusManager lists (prefab + BuffSO data). Poison and bleeding count down only as they act.</summary>
-    void WithStatuses()
+    void WithStatuses(params StatusBase[] extra)
     {
         var icon = Host.Prefab("BuffIcon", typeof(UIEntityBuffItem));
         Set(icon.GetComponent<UIEntityBuffItem>(), "iconImg", Part<Image>(icon.transform));
@@ -49,6 +49,7 @@ public class EffectTests : BattleTest
             Buff<BuffAvoidance>(eBuffType.Avoidance, eBuffTickTiming.OnEffectActive),
             Buff<BuffGuaranteedCritical>(eBuffType.GuaranteedCritical, eBuffTickTiming.OnMyTurnEnd),
         };
+        templates.AddRange(extra);
         foreach (var e in new Entity[] { Player, Enemy })
             Get<List<StatusBase>>(e.StatusMgr, "statusDataList").AddRange(templates);
     }
@@ -382,5 +383,187 @@ public class EffectTests : BattleTest
         Host.Frames(5);
         Assert.Equal(25, Gdm.stageProgressData.gold);
         NoExceptions();
+    }
+
+    /// <summary>Every ability class with its first pattern (the prefab's list); a passive ability rides on an attack.</summary>
+    public static TheoryData<System.Type, EnemyPattern> Abilities() => new()
+    {
+        { typeof(BeastOgreAbility), EnemyPattern.Ability },
+        { typeof(BigFacedOgreAbility), EnemyPattern.Ability },
+        { typeof(BloodthirstyFoxDemon), EnemyPattern.Attack },
+        { typeof(CentipedeWithAWomansFaceAbility), EnemyPattern.Ability },
+        { typeof(ColossalSilkwormAbility), EnemyPattern.Attack },
+        { typeof(CopyTigerAbility), EnemyPattern.Ability },
+        { typeof(CorpseSoldierAbility), EnemyPattern.Ability },
+        { typeof(CorruptedTreeSpiritAbility), EnemyPattern.Ability },
+        { typeof(DeceptiveWhisperAbility), EnemyPattern.Ability },
+        { typeof(DisjointedCourtesanGhostAbility), EnemyPattern.Shield },
+        { typeof(EclipsingTerrorAbility), EnemyPattern.Ability },
+        { typeof(ElderlyFoxDemonAbility), EnemyPattern.Ability },
+        { typeof(FacelessGhostAbility), EnemyPattern.Ability },
+        { typeof(FoxborneShifterAbility), EnemyPattern.Attack },
+        { typeof(GateOfTheHellAbility), EnemyPattern.Ability },
+        { typeof(GiantCarnivorousBirdAbility), EnemyPattern.Ability },
+        { typeof(GoldenBoarAbility), EnemyPattern.Ability },
+        { typeof(GreedyWraithAbility), EnemyPattern.Attack },
+        // LampLIghtAbility: the terror's lamp, it takes MainEnemies[0] for its boss; it runs in EclipsingTerror's room.
+        { typeof(ManifestationOfShadowsAbility), EnemyPattern.Ability },
+        { typeof(MothersGriefAbility), EnemyPattern.Attack },
+        { typeof(NineHeadedGiantTyrantAbility), EnemyPattern.Ability },
+        { typeof(OgreChiefAbility), EnemyPattern.Ability },
+        // SawToothedWitchAbility left out: her shot is a player's shot the enemy aims; its flight, pickups and end need
+        // the physics engine's contacts (the enemy turn waits on them).
+        { typeof(NineTailedFoxAbility), EnemyPattern.Ability },
+        { typeof(OneLeggedPlaguePhantomAbility), EnemyPattern.Ability },
+        { typeof(RazorScaledBloodfishAbility), EnemyPattern.Attack },
+        { typeof(RebornWanderingDemonAbility), EnemyPattern.Ability },
+        { typeof(SerpentScholarInDisguiseAbility), EnemyPattern.Ability },
+        { typeof(SinfulBirdAbility), EnemyPattern.Ability },
+        { typeof(SorcerousRatSageAbility), EnemyPattern.Ability },
+        { typeof(SpiritOfBetrayedInnocenceAbility), EnemyPattern.Ability },
+        { typeof(StarvingDemonAbility), EnemyPattern.Ability },
+        { typeof(SubmergedRiverGiantAbility), EnemyPattern.Ability },
+        { typeof(TigersCursedServantSpiritAbility), EnemyPattern.Ability },
+        { typeof(UnkillableIronEatingBeastAbility), EnemyPattern.Ability },
+    };
+
+    /// <summary>
+    /// The enemy prefab with the ability and its serialized parts, as the asset holds them: icons, sounds, effects,
+    /// obstruction scrolls, the enemies it summons, its own prefabs; a pattern list long enough for its branches.
+    /// </summary>
+    static EnemySO AbilityEnemy(System.Type type, EnemyPattern first)
+    {
+        var patterns = new[] { new Pattern { patternName = first, value = 3 } }.Concat(Enumerable.Range(1, 5)
+            .Select(i => new Pattern { patternName = i % 2 == 1 ? EnemyPattern.Shield : first == EnemyPattern.Ability ? first : EnemyPattern.Attack, value = 3 })).ToArray();
+        var so = EnemyOf(60, patterns);
+        var prefab = so.EnemyObj;
+        var ability = (EnemyAbilityBase)prefab.AddComponent(type);
+        Wire(ability, 3, typeof(ParticleSystem));
+        foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
+        {
+            if (f.GetValue(ability) is not null and not System.Collections.ICollection { Count: 0 }) continue;
+            var t = f.FieldType;
+            object value = t == typeof(BuffIcon) ? new BuffIcon { colorIcon = new Sprite() }
+                : t == typeof(AudioClip) ? new AudioClip()
+                : t == typeof(AudioClip[]) ? new[] { new AudioClip(), new AudioClip(), new AudioClip() }
+                : t == typeof(SpawnableSO) ? (type == typeof(OgreChiefAbility) ? Rock() : Obstruction())
+                : t == typeof(EnemySO) ? (f.Name == "lampLightSO" ? AbilityEnemy(typeof(LampLIghtAbility), EnemyPattern.Ability) : EnemyOf(10, Attack(1)))
+                : t == typeof(List<EnemySO>) ? Enumerable.Range(0, 3).Select(_ => EnemyOf(10, Attack(1))).ToList()
+                : t == typeof(List<GiantTyrantHead>) ? Enumerable.Range(0, 9).Select(_ => Head(prefab.transform)).ToList()
+                : t == typeof(LineObstruction) || t == typeof(FeatherObject) ? Wire((Component)Host.Prefab(t.Name, t).GetComponent(t), 0, typeof(DescriptionHandler))
+                : null;
+            if (value != null) f.SetValue(ability, value);
+        }
+        Set(so, "_skillSoundList", Enumerable.Range(0, 3).Select(_ => new AudioClip()).ToList());
+        Set(so, "_skillEffectObjList", Enumerable.Range(0, 3).Select(i => Host.Prefab("Skill" + i)).ToList());
+        Set(so, "_idleSpriteList", Enumerable.Range(0, 10).Select(_ => new Sprite()).ToList());
+        Set(so, "_skillSpriteList", Enumerable.Range(0, 10).Select(_ => new Sprite()).ToList());
+        return so;
+    }
+
+    /// <summary>An obstruction piece: a scroll-like item with a body the ability can hold still.</summary>
+    static ScrollSO Obstruction()
+    {
+        var so = Board(ScrollOf(Fx<AttackEffect>(1)));
+        so.GetObject.gameObject.AddComponent<Rigidbody2D>();
+        return so;
+    }
+
+    /// <summary>A scroll whose debuff children include the vine line's collider holder.</summary>
+    static ScrollSO Board(ScrollSO so)
+    {
+        var line = Sealable(so).GetObject.GetComponentInChildren<DeckDebuffManager>(true).transform.GetChild((int)ScrollDebuff.Line);
+        Wire(line.gameObject.AddComponent<LineDebuffObject>());
+        return so;
+    }
+
+    /// <summary>The ogre chief's rock: an obstruction item that keeps its hits in its sprites.</summary>
+    static ScrollSO Rock()
+    {
+        var so = Obstruction();
+        var prefab = Host.Prefab("Rock", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(RockObstruction));
+        var rock = Wire(prefab.GetComponent<RockObstruction>(), 0, typeof(ParticleSystem), typeof(DeckDebuffManager), typeof(DescriptionHandler));
+        Set(rock, "spawnSpriteRenderer", prefab.GetComponent<SpriteRenderer>());
+        Set(rock, "collider2d", prefab.GetComponent<BoxCollider2D>());
+        foreach (var list in new[] { "_rockHp3SpriteList", "_rockHp2SpriteList", "_rockHp1SpriteList" })
+            Set(rock, list, new List<Sprite> { new Sprite(), new Sprite(), new Sprite() });
+        Set(so, "spawnableObject", rock);
+        return so;
+    }
+
+    static GiantTyrantHead Head(Transform parent)
+    {
+        var head = Wire(Part<GiantTyrantHead>(parent), 0, typeof(ParticleSystem));
+        Get<SpriteRenderer>(head, "headSpriteRenderer").material = new Material((Shader)null);
+        Set(head, "headSpriteList", Enumerable.Range(0, 9).Select(_ => new Sprite()).ToList());
+        Set(head, "headGlowSpriteList", Enumerable.Range(0, 9).Select(_ => new Sprite()).ToList());
+        return head;
+    }
+
+    string BattleState() => string.Join(" | ", new Entity[] { Player }.Concat(Battle.Enemies).Select(e =>
+            $"{e.CurrentHp}/{e.ShieldPoint}/{e.PowerPoint} @{Battle.EnemyParent.IndexOf(e.transform.parent)} {e.BuffAbilityList.Count(b => b.gameObject.activeSelf)} {string.Join(",", e.StatusMgr.ActiveStatus.Select(s => s.GetType().Name + s.GetDisplayValue()))}"))
+        + $" gold {Gdm.stageProgressData.gold} board {Battle.ScrollSpawner.GetComponentsInChildren<SpawnableItem>().Length}"
+        + $" debuffs {Battle.ScrollSpawner.GetComponentsInChildren<Scroll>().Sum(s => s.debuffTurn.Count)}";
+
+    /// <summary>The terror's room: its lamp beside it, the deck lists its engulfing covers, its fog's renderer.</summary>
+    void TerrorRoom(EclipsingTerrorAbility terror)
+    {
+        var group = Get<List<StageEnemySO>>(Gdm.currentStageSO, "_normalEnemyDataList")[0];
+        Get<List<EnemySO>>(group, "_enemyList").Add(Get<EnemySO>(terror, "lampLightSO"));
+        Set(Battle, "uiDeckListPanelNew", Parts(Panel<UIDeckListPanelNew>(Battle.transform), "deckListScrollRect"));
+        Set(Battle, "uiWaitingSpawnDeckManager", Parts(Panel<UIWaitingSpawnDeckManager>(Battle.transform), "hoverRoot"));
+        Get<GameObject>(terror, "fearFogParticleObj").AddComponent<ParticleSystemRenderer>();
+    }
+
+    /// <summary>The reward panel a won fight opens (an enemy that destroys itself wins it for the player).</summary>
+    void WonFightPanel()
+    {
+        Wire(RewardPanel, 3, typeof(UIBRPDeckListItem), typeof(UIBRPRelicListItem), typeof(RewardCalculator));
+        foreach (var item in Get<UIBRPDeckListItem[]>(RewardPanel, "brpDeckListItems")) Wire(item);
+        foreach (var item in Get<UIBRPRelicListItem[]>(RewardPanel, "brpRelicListItems")) Wire(item);
+        Set(RewardPanel, "scrollVisual", Visuals());
+        Set(RewardPanel, "battleSystem", Battle);
+        Get<Button>(RewardPanel, "brpDeckGetBtn").gameObject.AddComponent<CanvasGroup>();
+        Get<Button>(RewardPanel, "brpRelicGetBtn").gameObject.AddComponent<CanvasGroup>();
+    }
+
+    /// <summary>
+    /// Set-up and up to three rounds of the loop (the player picks up nothing, then one scroll, then two): no exception,
+    /// the enemy's turns change the fight (hp, shield, power, statuses, ability icons, slots, gold, the board), and an
+    /// Attack or Shield first pattern lands on the first turn.
+    /// </summary>
+    [Theory]
+    [MemberData(nameof(Abilities))]
+    public void EnemyAbilityPlaysThroughTheRoundLoop(System.Type type, EnemyPattern first)
+    {
+        SetStatic(typeof(UnityEngine.Random), "rng", new System.Random(7)); // the patterns' rolls, the same each run
+        var enemy = AbilityEnemy(type, first);
+        Build(enemy, new[] { Board(ScrollOf(Fx<AttackEffect>(1))), Board(ScrollOf(Fx<ShieldEffect>(1))) }, 100);
+        WonFightPanel();
+        if (enemy.EnemyObj.GetComponent<EclipsingTerrorAbility>() is { } terror) TerrorRoom(terror);
+        if (enemy.EnemyObj.GetComponent<GateOfTheHellAbility>() is { } gate) Set(gate, "orbPrefab", Get<UIPlayerDeckItem>(Player.ScrollCollector, "orbPrefab")); // the deck's own orb
+        Set(Battle, "enemyParent", Enumerable.Range(0, 4).Select(_ => Part<Transform>(Battle.transform)).ToList()); // a boss room's four slots
+        Parts(Battle.ScrollSpawner, "waterZone", "waterEff", "waterSparkleEff");
+        Get<Transform>(Battle.ScrollSpawner, "waterZone").gameObject.SetActive(false);
+        WithStatuses(Debuff<DebuffFainting>(eDebuffType.Fainting, eBuffTickTiming.OnMyTurnEnd), Debuff<Debuffdisarray>(eDebuffType.Disarray, eBuffTickTiming.OnMyTurnEnd),
+            Debuff<DebuffConstraints>(eDebuffType.Constraints, eBuffTickTiming.OnMyTurnEnd), Buff<BuffCounter>(eBuffType.Counter, eBuffTickTiming.OnMyTurnStart));
+        Gdm.stageProgressData.gold = 50;
+        foreach (var e in Battle.Enemies) e.EntityAnimator.Play("Enemy_Idle"); // the state the Animator rests in between skills
+        Assert.True(Host.RunUntil(() => Player.CanAim, 600), string.Join("\n", Host.Log));
+        var turns = new List<(string before, string after)>();
+        for (int round = 0; round < 3 && Battle.TurnState != eTurnState.Won; round++)
+        {
+            Assert.True(Host.RunUntil(() => Battle.Enemies.All(e => !e.enemyActionTime), 600)); // the player waits out the enemy's show
+            DragAndRelease();
+            ShotTouchesScrolls(round);
+            Assert.True(RunDeliveringDeckHits(() => Battle.TurnState == eTurnState.EnemyTurn, 1200), string.Join("\n", Host.Log));
+            var before = BattleState();
+            Assert.True(Host.RunUntil(() => Player.CanAim || Battle.TurnState == eTurnState.Won, 1200), string.Join("\n", Host.Log));
+            turns.Add((before, BattleState()));
+        }
+        NoExceptions();
+        Assert.Contains(turns, t => t.before != t.after);
+        if (first == EnemyPattern.Attack) Assert.True(Player.CurrentHp < 100);
+        if (first == EnemyPattern.Shield) Assert.Contains("60/3/", turns[0].after);
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Map;
@@ -30,7 +31,7 @@ public class MapEventTests : GameTest
         return view;
     }
 
-    static RelicSO Relic(int id, eObjectRarity rarity) => Item<RelicSO>(id, rarity, r => Set(r, "effect", new GoldBonusEffect()));
+    static RelicSO Relic(int id, eObjectRarity rarity) => Item<RelicSO>(id, rarity, r => { Set(r, "effect", new GoldBonusEffect()); Set(r, "spawnSprite", new Sprite { name = "Relic" + id }); });
 
     static UIBattleTurnPanel TurnPanel() => UI<UIBattleTurnPanel>(t =>
     {
@@ -124,33 +125,12 @@ public class MapEventTests : GameTest
         Assert.Equal(scene == "05_SchoolShop" ? 1 : store + 1, progress.randomEventStorePoint);
     }
 
-    [Theory]
-    [InlineData(0, 50, "")]
-    [InlineData(1, 0, "제거할 부적이 없습니다.")] // nothing to remove: a notice, and the event still ends
-    public void MysteryEventChoiceAppliesItsEffectAndSavesTheRun(int choice, int goldGained, string notice)
+    /// <summary>The mystery event scene: its managers and one scene of two answers for the event the stage offers.</summary>
+    static (MysteryEventManager, Button exit, Button[] answers, UIMysteryEventPanel notice, Button catcher) MysteryScene(RelicManager relics = null)
     {
-        var gain = Set(new EventEffect_ChangeGold(), "baseGoldAmount", 50);
-        var locked = Asset<MysteryEventSO>(e => Set(e, "conditions", new List<IEventCondition> { new GoldAboveCondition { requiredGold = 9999 } }));
-        var open = Asset<MysteryEventSO>(e =>
-        {
-            Set(e, "uiID", 7);
-            Set(e, "backgroundImages", new Sprite[0]);
-            Set(e, "objectImages", new Sprite[0]);
-            Set(e, "eventchoices", new List<MysteryEventChoice>
-            {
-                new MysteryEventChoice { resultTexts = { "" }, effects = { gain } },
-                new MysteryEventChoice { resultTexts = { "" }, effects = { new EventEffect_RemoveScroll() } }
-            });
-        });
-        var none = new List<MysteryEventSO>();
-        var gdm = NewRun(Asset<StageSO>(s => { Set(s, "weight0Events", new List<MysteryEventSO> { locked, open }); Set(s, "weight1Events", none); Set(s, "weight2Events", none); }));
-        gdm.mapDataSave = new Map.Map();
-        int gold = gdm.stageProgressData.gold;
         SetStatic(typeof(SingletonPass<UGSAnalyticsManager>), "instance", null);
         Make<UGSAnalyticsManager>();
-
-        var manager = Make<MysteryEventManager>();
-        var turn = TurnPanel();
+        var manager = Make<MysteryEventManager>(m => Set(m, "relicMgr", relics));
         var scene = UI<MysterySceneData>(d =>
         {
             Set(d, "uiID", 7);
@@ -163,27 +143,65 @@ public class MapEventTests : GameTest
             b.gameObject.AddComponent<Button>();
             (b.btnHoverImg, b.btnCG, b.btnTxt) = (UI<Image>(), UI<CanvasGroup>(), UI<TextMeshProUGUI>());
         }, answers.transform).GetComponent<Button>()).ToArray();
-        var exit = UI<Button>();
-        var noticePanel = UI<UIMysteryEventPanel>(p => Wire(p));
+        var (exit, catcher) = (UI<Button>(), UI<Button>());
+        var notice = UI<UIMysteryEventPanel>(p => Wire(p));
         var deckPanel = UI<UIDeckListPanel>(p => { Set(p, "confirmBtn", UI<Button>()); Set(p, "cancelBtn", UI<Button>()); });
+        var resultPanel = UI<UIResultDeckListPanel>(r => Set(Wire(r), "relicAcquisitionSlot", UI<UIBRPRelicListItem>(i => Wire(i, 1, typeof(DescriptionHandler)))));
         Make<MysteryEventUIManager>(m =>
         {
-            Set(m, "uiTurnPanel", turn);
+            Set(m, "uiTurnPanel", TurnPanel());
             Set(m, "mysteryEventMgr", manager);
-            Set(m, "uiMysteryEventPanel", noticePanel);
+            Set(m, "uiMysteryEventPanel", notice);
             Set(m, "sceneDataList", new List<MysterySceneData> { scene });
             Set(m, "answer2Panel", answers);
             Set(m, "answer3Panel", new GameObject("Answers3"));
             Set(m, "resultCG", UI<CanvasGroup>());
             Set(m, "resultTxt", UI<TextMeshProUGUI>());
             Set(m, "exitBtn", exit);
+            Set(m, "resultClickCatcher", catcher);
             Set(m, "info_uiDeckListPanel", deckPanel);
+            Set(m, "uiResultDeckPanel", resultPanel);
         });
+        return (manager, exit, buttons, notice, catcher);
+    }
+
+    static MysteryEventSO Event(params MysteryEventChoice[] choices) => Asset<MysteryEventSO>(e =>
+    {
+        Set(e, "uiID", 7);
+        Set(e, "backgroundImages", new Sprite[0]);
+        Set(e, "objectImages", new Sprite[0]);
+        Set(e, "eventchoices", choices.ToList());
+    });
+
+    static StageSO StageWith(params MysteryEventSO[] events)
+    {
+        var none = new List<MysteryEventSO>();
+        return Asset<StageSO>(s => { Set(s, "weight0Events", events.ToList()); Set(s, "weight1Events", none); Set(s, "weight2Events", none); });
+    }
+
+    static void Choose(Button exit, Button[] answers, int choice)
+    {
+        Assert.True(Host.RunUntil(() => !exit.gameObject.activeSelf, 300)); // the turn panel is done, the scene plays
+        Assert.True(Host.RunUntil(() => answers[0].interactable, 300));
+        answers[choice].onClick.Invoke();
+    }
+
+    [Theory]
+    [InlineData(0, 50, "")]
+    [InlineData(1, 0, "제거할 부적이 없습니다.")] // nothing to remove: a notice, and the event still ends
+    public void MysteryEventChoiceAppliesItsEffectAndSavesTheRun(int choice, int goldGained, string notice)
+    {
+        var gain = Set(new EventEffect_ChangeGold(), "baseGoldAmount", 50);
+        var locked = Asset<MysteryEventSO>(e => Set(e, "conditions", new List<IEventCondition> { new GoldAboveCondition { requiredGold = 9999 } }));
+        var open = Event(new MysteryEventChoice { resultTexts = { "" }, effects = { gain } },
+            new MysteryEventChoice { resultTexts = { "" }, effects = { new EventEffect_RemoveScroll() } });
+        var gdm = NewRun(StageWith(locked, open));
+        gdm.mapDataSave = new Map.Map();
+        int gold = gdm.stageProgressData.gold;
+        var (manager, exit, answers, noticePanel, _) = MysteryScene();
         Assert.Same(open, manager.SelectedMysteryEventSO); // the event whose condition fails is never picked
 
-        Assert.True(Host.RunUntil(() => !exit.gameObject.activeSelf, 300)); // the turn panel is done, the scene plays
-        Assert.True(Host.RunUntil(() => buttons[0].interactable, 300));
-        buttons[choice].onClick.Invoke();
+        Choose(exit, answers, choice);
         Assert.True(Host.RunUntil(() => exit.gameObject.activeSelf, 300));
         Assert.Equal(gold + goldGained, gdm.stageProgressData.gold);
         Assert.Equal(notice, Get<TextMeshProUGUI>(noticePanel, "noticeTxt").text ?? "");
@@ -196,36 +214,122 @@ public class MapEventTests : GameTest
     }
 
     [Fact]
+    public void ChallengeChoiceLendsItsRelicAndTheResultClickStartsTheEliteBattle()
+    {
+        var lent = Item<TemporaryRelicSO>(30001, eObjectRarity.Common, r => { Set(r, "effect", new GoldBonusEffect()); Set(r, "combatDuration", 2); });
+        var challenge = new MysteryEventChoice { resultTexts = { "" }, effects = { new EventEffect_EliteChallenge(), Set(new EventEffect_EnemyChallenge(), "challengeRelicSO", lent) } };
+        var gdm = NewRun(StageWith(Event(challenge, new MysteryEventChoice { resultTexts = { "" } })));
+        gdm.mapDataSave = new Map.Map();
+        var relics = Make<RelicManager>();
+        var (_, exit, answers, _, catcher) = MysteryScene(relics);
+
+        Choose(exit, answers, 0);
+        Assert.True(Host.RunUntil(() => catcher.gameObject.activeSelf, 400));
+        Assert.True(gdm.isEliteChallenge);
+        Assert.Contains(relics.GetAllRuntimeRelics(), r => r.RelicSO == lent);
+        Assert.DoesNotContain(lent, gdm.OwnedRelics); // lent for its battles, not owned
+        Assert.Equal(new[] { new TemporaryRelicSaveData(30001, 2) }, Load<StageProgressData>("Progress_0").mysteryRelicList);
+        Host.Frames(60);
+        Assert.False(exit.gameObject.activeSelf); // no way back to the map: the fight is next
+
+        catcher.onClick.Invoke();
+        Assert.Equal("02_Battle", SceneAfterFade());
+        AssertNoExceptions();
+    }
+
+    [Theory]
+    [InlineData("curses", 2, 160, 50, 0, false, true)]  // two curses at 80 gold each
+    [InlineData("curses", 2, 159, 50, 0, false, false)]
+    [InlineData("curses", 0, 999, 50, 0, false, false)] // no curse to pay for: the event is closed
+    [InlineData("curses", 2, 199, 50, 18, false, false)] // the abyss prices a curse at 100
+    [InlineData("curses", 1, 239, 50, 0, true, false)]  // a gold cost relic triples the price
+    [InlineData("curses", 1, 240, 50, 0, true, true)]
+    [InlineData("hp", 0, 0, 11, 0, false, true)]        // 22% of 50 is above 20%
+    [InlineData("hp", 0, 0, 10, 0, false, false)]       // exactly at the bar is not above it
+    [InlineData("hp", 0, 0, 15, 18, false, false)]      // the abyss raises the bar to 30%
+    [InlineData("hp", 0, 0, 16, 18, false, true)]
+    public void EventConditionOpensTheEventOnlyWhenItHolds(string kind, int curses, int gold, int hp, int abyss, bool costRelic, bool met)
+    {
+        var curse = Item<ScrollSO>(90001, eObjectRarity.Common);
+        IEventCondition condition = kind == "hp" ? new HpAboveCondition() : new CurseCountGoldCondition();
+        var ev = Asset<MysteryEventSO>(e => Set(e, "conditions", new List<IEventCondition> { condition }));
+        var gdm = NewRun(StageWith(ev));
+        Set(gdm, "cursesScrollSOList", new List<ScrollSO> { curse });
+        for (int i = 0; i < curses; i++) gdm.AddDeck(curse);
+        gdm.mapDataSave = new Map.Map();
+        gdm.stageProgressData.gold = gold;
+        gdm.stageProgressData.saveStats.SetCurrentHp(hp);
+        gdm.AbyssLevelManager.SetAbyssLevel(abyss);
+        var relics = Make<RelicManager>();
+        if (costRelic) relics.AcquireRelic(Item<RelicSO>(40001, eObjectRarity.Rare, r => Set(r, "effect", new GoldCostMultiplierEffect())));
+
+        Assert.Equal(met ? ev : null, Make<MysteryEventManager>(m => Set(m, "relicMgr", relics)).SelectedMysteryEventSO);
+    }
+
+    /// <summary>The treasure room scene with its one game (a closed panel the room opens) wired by wireGame; returns the result panel and its ok button.</summary>
+    static (TreasureRewardPanel, Button) TreasureRoom<TGame>(Action<TGame, TreasureRoomManager> wireGame) where TGame : Component
+    {
+        var game = UI<TGame>(active: false);
+        var result = UI<TreasureRewardPanel>(p => Wire(p), active: false);
+        var ok = UI<Button>();
+        Make<TreasureRoomManager>(m =>
+        {
+            wireGame(game, m);
+            Set(m, "_relicMgr", Make<RelicManager>());
+            Set(m, "_treasureGamePanelList", new List<GameObject> { game.gameObject, game.gameObject, game.gameObject });
+            Set(m, "_resultPanel", result);
+            Set(m, "_okBtn", ok);
+            Set(m, "_relicItem", UI<TreasureRewardItem>(i => Set(Wire(i), "descHandler", UI<DescriptionHandler>())));
+        });
+        return (result, ok);
+    }
+
+    static List<MiddleSelectItem> Items(int count) => Enumerable.Range(0, count).Select(_ => UI<MiddleSelectItem>(i => Wire(i))).ToList();
+
+    static Sprite Shown(MiddleSelectItem item) => Get<Image>(item, "_relicImg").sprite;
+
+    /// <summary>The room's result shows the relic the game drew, the run owns it, and ok saves and goes back to the map.</summary>
+    static void AssertRelicGivenAndBackToMap(GameDataManager gdm, TreasureRewardPanel result, Button ok, Sprite drawn)
+    {
+        Assert.True(Host.RunUntil(() => result.gameObject.activeSelf, 300));
+        var picked = gdm.RelicSOAllList.Single(r => r.SpawnSprite == drawn);
+        Assert.Contains(picked, gdm.OwnedRelics);
+        ok.onClick.Invoke();
+        Assert.Equal("01_Map", SceneAfterFade());
+        Assert.Contains(picked.ID, Load<StageProgressData>("Progress_0").ownedRelicIDs);
+        AssertNoExceptions();
+    }
+
+    static GameDataManager TreasureRun(int relics)
+    {
+        var gdm = NewRun(null, Enumerable.Range(1, relics).Select(i => Relic(i, (eObjectRarity)(1 + i % 3))).ToArray());
+        gdm.mapDataSave = new Map.Map();
+        return gdm;
+    }
+
+    [Fact]
     public void TreasureRoomCupGameGivesTheRelicUnderThePickedCup()
     {
-        var gdm = NewRun(null, Relic(1, eObjectRarity.Common), Relic(2, eObjectRarity.Uncommon), Relic(3, eObjectRarity.Rare), Relic(4, eObjectRarity.Common));
-        gdm.mapDataSave = new Map.Map();
-        var relicMgr = Make<RelicManager>();
+        var gdm = TreasureRun(4);
         var cupPrefab = Host.Prefab("Cup", typeof(RectTransform), typeof(SellGameCupTemp));
         var dicePrefab = Host.Prefab("Dice", typeof(RectTransform), typeof(SellGameDiceTemp));
         Wire(cupPrefab.GetComponent<SellGameCupTemp>());
         Wire(dicePrefab.GetComponent<SellGameDiceTemp>());
         RectTransform[] Points() => new[] { 0, 1, 2 }.Select(i => new GameObject("P", typeof(RectTransform)).GetComponent<RectTransform>()).ToArray();
-        var game = UI<SellGameTemp>(name: "SellGame", active: false);
-        var panel = game.gameObject;
-        var startBtn = UI<Button>(null, panel.transform);
-        var result = UI<TreasureRewardPanel>(p => Wire(p));
-        result.gameObject.SetActive(false);
-        var okBtn = UI<Button>();
-        Make<TreasureRoomManager>(m =>
+        Button startBtn = null;
+        SellGameTemp game = null;
+        var (result, ok) = TreasureRoom<SellGameTemp>((g, m) =>
         {
-            Set(game, "treasureManager", m);
-            Set(game, "uiTurnPanel", TurnPanel());
-            Set(game, "sgCupPrefab", cupPrefab.GetComponent<SellGameCupTemp>()); Set(game, "sgDicePrefab", dicePrefab.GetComponent<SellGameDiceTemp>());
-            Set(game, "sgCupInitPos", Points()); Set(game, "sgCupReadyPos", Points()); Set(game, "sgCupMixPos", Points()); Set(game, "sgDicePos", Points());
-            Set(game, "sgDiceSprites", new Sprite[6]); Set(game, "sgStartBtn", startBtn); // a die face per rarity
-            Set(m, "_relicMgr", relicMgr); Set(m, "_treasureGamePanelList", new List<GameObject> { panel, panel, panel });
-            Set(m, "_resultPanel", result); Set(m, "_okBtn", okBtn);
-            Set(m, "_relicItem", UI<TreasureRewardItem>(i => Set(Wire(i), "descHandler", UI<DescriptionHandler>())));
+            (game, startBtn) = (g, UI<Button>(null, g.transform));
+            Set(g, "treasureManager", m);
+            Set(g, "uiTurnPanel", TurnPanel());
+            Set(g, "sgCupPrefab", cupPrefab.GetComponent<SellGameCupTemp>()); Set(g, "sgDicePrefab", dicePrefab.GetComponent<SellGameDiceTemp>());
+            Set(g, "sgCupInitPos", Points()); Set(g, "sgCupReadyPos", Points()); Set(g, "sgCupMixPos", Points()); Set(g, "sgDicePos", Points());
+            Set(g, "sgDiceSprites", new Sprite[6]); Set(g, "sgStartBtn", startBtn); // a die face per rarity
         });
 
-        Assert.True(Host.RunUntil(() => panel.GetComponentsInChildren<SellGameCupTemp>().Length == 3 && startBtn.enabled, 300));
-        var cups = panel.GetComponentsInChildren<SellGameCupTemp>();
+        Assert.True(Host.RunUntil(() => game.GetComponentsInChildren<SellGameCupTemp>().Length == 3 && startBtn.enabled, 300));
+        var cups = game.GetComponentsInChildren<SellGameCupTemp>();
         var offered = cups.Select(c => c.SGCupDiceDataTemp.SelectRelicSO.ID).ToList();
         Assert.Equal(3, offered.Distinct().Count());
         Assert.DoesNotContain(20001, offered); // the starting relic is owned, so never offered
@@ -233,15 +337,132 @@ public class MapEventTests : GameTest
         Assert.True(Host.RunUntil(() => cups.All(c => c.isFinish), 600));
 
         cups[1].SGCupBtn.onClick.Invoke();
-        var picked = cups[1].SGCupDiceDataTemp.SelectRelicSO;
-        Assert.Contains(picked, gdm.OwnedRelics);
-        Assert.Equal(new[] { 20001, picked.ID }, gdm.stageProgressData.ownedRelicIDs);
-        Assert.True(Host.RunUntil(() => result.gameObject.activeSelf, 300));
-        okBtn.onClick.Invoke();
-        Assert.Equal("01_Map", SceneAfterFade());
-        var saved = Load<StageProgressData>("Progress_0");
-        Assert.Contains(picked.ID, saved.ownedRelicIDs);
-        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
+        Assert.Equal(new[] { 20001, cups[1].SGCupDiceDataTemp.SelectRelicSO.ID }, gdm.stageProgressData.ownedRelicIDs);
+        AssertRelicGivenAndBackToMap(gdm, result, ok, cups[1].SGCupDiceDataTemp.SelectRelicSO.SpawnSprite);
+    }
+
+    [Fact]
+    public void TreasureRoomCapsuleMachineGivesTheCapsuleTheHandleDrops()
+    {
+        var gdm = TreasureRun(9);
+        var capsules = Items(8);
+        var drop = UI<MiddleSelectItem>(i => Wire(i));
+        var handle = new GameObject("Handle").transform;
+        handle.localEulerAngles = new Vector3(0, 0, 30);
+        var (result, ok) = TreasureRoom<CapsuleDraw>((g, m) =>
+        {
+            Set(g, "_treasureManager", m);
+            Set(g, "_relicCapsuleItem", capsules);
+            Set(g, "_spinTrans", handle);
+            Set(g, "_selectCapsule", drop);
+        });
+        var inCapsules = capsules.Select(Shown).ToList();
+        Assert.Equal(8, inCapsules.Distinct().Count());
+        Assert.DoesNotContain(null, inCapsules);
+
+        Input.SetMouseButton(0, true); // held: the handle turns until a capsule drops
+        Assert.True(Host.RunUntil(() => Shown(drop) != null, 100));
+        Assert.Contains(Shown(drop), inCapsules);
+        AssertRelicGivenAndBackToMap(gdm, result, ok, Shown(drop));
+    }
+
+    [Fact]
+    public void TreasureRoomFortuneSticksGiveTheStickDrawnAfterFiveShakes()
+    {
+        var gdm = TreasureRun(7);
+        var sticks = Items(6);
+        var drawn = UI<MiddleSelectItem>(i => Wire(i));
+        var (result, ok) = TreasureRoom<FortuneTelling>((g, m) =>
+        {
+            Set(g, "_treasureManager", m);
+            Set(g, "_relicStickItemList", sticks);
+            Set(g, "_stickListParent", new GameObject("Sticks").transform);
+            Set(g, "_divinationContainerTrans", new GameObject("Container").transform);
+            Set(g, "_selectStick", drawn);
+        });
+        Assert.Equal(6, sticks.Select(Shown).Distinct().Count());
+        Host.Frames(70); // the sticks slide into place
+        for (int shake = 1; shake <= 5; shake++)
+        {
+            Assert.Null(Shown(drawn));
+            Input.SetMouseButton(0, true);
+            Host.Frame();
+            Input.SetMouseButton(0, false);
+            Host.Frames(12);
+        }
+        Assert.Contains(Shown(drawn), sticks.Select(Shown));
+        AssertRelicGivenAndBackToMap(gdm, result, ok, Shown(drawn));
+    }
+
+    [Fact]
+    public void TreasureRoomThreeCupsGiveTheRelicUnderThePickedCup()
+    {
+        var gdm = TreasureRun(4);
+        var cups = Enumerable.Range(0, 3).Select(_ => UI<Button>()).ToList();
+        var items = Items(3);
+        var (result, ok) = TreasureRoom<SellGame>((g, m) =>
+        {
+            Set(g, "_treasureManager", m);
+            Set(g, "_cupBtnList", cups);
+            Set(g, "_relicItemList", items);
+            Set(g, "_fogParticle", UI<ParticleSystem>(active: false));
+        });
+        Assert.Equal(3, items.Select(Shown).Distinct().Count());
+        Assert.True(Host.RunUntil(() => cups.All(c => c.enabled), 900)); // the cups are shuffled first
+
+        cups[2].onClick.Invoke();
+        AssertRelicGivenAndBackToMap(gdm, result, ok, Shown(items[2]));
+    }
+
+    /// <summary>A bare treasure room over three closed game panels.</summary>
+    static (List<GameObject>, TreasureRoomManager) BareTreasureRoom()
+    {
+        var panels = Enumerable.Range(0, 3).Select(i => UI<Transform>(active: false).gameObject).ToList();
+        return (panels, Make<TreasureRoomManager>(m => { Set(m, "_treasureGamePanelList", panels); Set(m, "_okBtn", UI<Button>()); }));
+    }
+
+    [Theory]
+    [InlineData(-1, false, "")]
+    [InlineData(2, false, "")]             // a room entered before reopens the same game
+    [InlineData(-1, true, "06_UpgradeRoom")] // every relic owned: nothing to win, the room is skipped
+    public void TreasureRoomOpensOneGameAndKeepsItsIndex(int stored, bool allOwned, string skippedTo)
+    {
+        var gdm = TreasureRun(3);
+        gdm.mapDataSave.preEnemyIndex = stored;
+        if (allOwned) gdm.RelicSOList.ForEach(gdm.AddRelic);
+        var (panels, _) = BareTreasureRoom();
+
+        var open = panels.FindAll(p => p.activeSelf);
+        if (allOwned)
+        {
+            Assert.Empty(open);
+            Assert.Equal(skippedTo, SceneAfterFade());
+            return;
+        }
+        Assert.Single(open);
+        Assert.Equal(gdm.mapDataSave.preEnemyIndex, panels.IndexOf(open[0]));
+        if (stored >= 0) Assert.Equal(stored, gdm.mapDataSave.preEnemyIndex);
+    }
+
+    [Theory]
+    [InlineData(0, 65, 30, 5)]
+    [InlineData(1, 50, 40, 10)]
+    [InlineData(2, 30, 50, 20)]
+    public void TreasureRoomSizeOddsGrowWithTheFloor(int floor, int small, int medium, int large)
+    {
+        var gdm = TreasureRun(3);
+        gdm.stageProgressData.currentFloor = floor;
+        var odds = new[] { new[] { 74, 25, 1 }, new[] { 35, 45, 20 }, new[] { 0, 60, 40 } }; // common/uncommon/rare by size
+        var seen = new int[3];
+        const int rooms = 1000;
+        for (int i = 0; i < rooms; i++)
+        {
+            var rolled = BareTreasureRoom().Item2.SelectRelicProbability;
+            seen[Array.FindIndex(odds, o => o.SequenceEqual(rolled))]++;
+        }
+        var expected = new[] { small, medium, large };
+        for (int size = 0; size < 3; size++) Assert.InRange(seen[size] * 100 / rooms, expected[size] - 8, expected[size] + 8);
+        AssertNoExceptions();
     }
 
     [Theory]
