@@ -5,7 +5,8 @@
 public abstract class RelicEffect
 {
     /// <summary>
-    /// A fresh runtime copy, so state kept while the relic is owned never touches the asset.
+    /// A runtime copy of the effect's fields, so values set while the relic is owned stay off the
+    /// asset (a list field is the one exception: the copy shares it).
     /// </summary>
     public abstract BaseRelicEffect Clone();
 }

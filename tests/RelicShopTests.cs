@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using AYellowpaper.SerializedCollections;
 using UnityEngine;
 using UnityEngine.UI;
@@ -432,5 +433,152 @@ public class RelicShopTests : GameTest
         Assert.Equal(new[] { 10000, 10000 }, gdm.PlayerDeck.DeckList.Select(d => d.SO.ID));
         Assert.False(Get<GameObject>(panel, "removeScrollPanel").activeSelf);
         AssertNoExceptions();
+    }
+}
+
+/// <summary>Job 9 across the relic family: each effect, owned by the player, goes through a battle on the fixture's scene.</summary>
+public class RelicEffectBattleTests : BattleTest
+{
+    // Left out: BaseRelicEffect, BaseStartBattleEffect, BaseDynamicEffectOnLowHealth, BaseSpawnScrollThresholdEffect (abstract bases).
+    public static IEnumerable<object[]> Effects => new[]
+    {
+        typeof(AddDisarrayStrengEffect), typeof(AllScrollDamageUpEffect), typeof(ApplyBleedOnHpDamageEffect), typeof(ApplyDebuffOnPerfectBlockEffect),
+        typeof(ApplyPoisonToAllOnFirstTurnEffect), typeof(ApplyVulnerableOnDamagedEffect), typeof(ApplyVulnerableOnHighDamageEffect), typeof(BasicDamageUpEffect),
+        typeof(BonusDamage), typeof(CollectScroll), typeof(CompoundRelicEffect), typeof(CriticalOnLowHealthEffect), typeof(DamageAllOnKillEffect),
+        typeof(DebuffAllEnemiesOnFirstTurnEffect), typeof(DoubleEdgedBladeEffect), typeof(DynamicStrengthOnLowHealthEffect), typeof(EnhanceDebuffEffect),
+        typeof(EnhanceSplitProjectileEffect), typeof(ExtendWispDurationEffect), typeof(ExtraShotRelicEffect), typeof(FirstAttackBonusEffect),
+        typeof(FirstDamageReductionEffect), typeof(FirstTurnStrengthEffect), typeof(FixedAngleShotEffect), typeof(FullHPWeakenEffect),
+        typeof(GainAndUpgradeScrollsEffect), typeof(GoldBonusEffect), typeof(GoldCostMultiplierEffect), typeof(GrantBuffOnBattleStartEffect),
+        typeof(GrantBuffOnNthShotEffect), typeof(GrantCounterOnNthScrollEffect), typeof(HealOnShopVisitEffect), typeof(IncreaseCritChanceEffect),
+        typeof(IncreaseSpawnCountEffect), typeof(IncreaseStrengthOnHitCountEffect), typeof(MaxHpUpEffect), typeof(NoAttackStrengthEffect),
+        typeof(ReduceProtectionEffect), typeof(ReflectDamageOnMyTurnEffect), typeof(RewardCountControlEffect), typeof(ScrollHitShieldEffect),
+        typeof(ScrollHitTriggerDamageEffect), typeof(ScrollOnSeventhEffect), typeof(SelfDamageReduceEffect), typeof(ShopDiscountEffect),
+        typeof(SpawnScrollCounterAttackEffect), typeof(SpawnScrollCounterHealEffect), typeof(SpawnScrollCounterShieldEffect), typeof(SpawnScrollOnKill),
+        typeof(SpawnScrollOnNthTurnEffect), typeof(SpawnScrollsOnBattleStart), typeof(SpawnScrollsOnFirstHitEffect), typeof(SpecificDebuffImmunityEffect),
+        typeof(StartHealEffect), typeof(StartReflectBuffEffect), typeof(StartShieldEffect), typeof(StrengthOnBattleEffect),
+        typeof(SummonWispOnBattleStartEffect), typeof(SurviveLethalDamageEffect), typeof(TemporaryGoldOnWinEffect), typeof(TurnTimedShieldEffect),
+        typeof(WeakenEliteBossEffect), typeof(WeakenVulnerableEffect),
+    }.SelectMany(t => typeof(IMysteryRelicCounter).IsAssignableFrom(t) ? new[] { new object[] { t, false }, new object[] { t, true } } : new[] { new object[] { t, false } });
+
+    /// <summary>What an effect needs to do anything: a serialized count or amount left at 0 becomes 1, a rate 0.5, a missing
+    /// prefab a blank one; set values keep their defaults.</summary>
+    static BaseRelicEffect Filled(BaseRelicEffect effect)
+    {
+        for (var t = effect.GetType(); t != typeof(RelicEffect); t = t.BaseType)
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => f.IsDefined(typeof(SerializeField))))
+            {
+                var v = f.GetValue(effect);
+                if (v is 0) f.SetValue(effect, 1);
+                else if (v is 0f) f.SetValue(effect, 0.5f);
+                else if (f.FieldType == typeof(GameObject) && v == null) f.SetValue(effect, Host.Prefab("RelicFX"));
+            }
+        if (effect is BaseDynamicEffectOnLowHealth) Set(effect, "healthThreshold", 1f); // low at any hp
+        if (effect is CompoundRelicEffect compound) compound.subEffects = new List<BaseRelicEffect> { new ExtraShotRelicEffect(), Filled(new ApplyBleedOnHpDamageEffect()) };
+        return effect;
+    }
+
+    [Theory]
+    [MemberData(nameof(Effects))]
+    public void RelicEffectGoesThroughABattleRoundAndTheWinWithoutExceptions(Type type, bool mystery)
+    {
+        var effect = Filled((BaseRelicEffect)Activator.CreateInstance(type));
+        void Data(RelicSO r)
+        {
+            Set(r, "effect", effect);
+            Set(r, "spawnSprite", new Sprite());
+            Set(r, "triggerEvents", (RelicEffectTrigger[])Enum.GetValues(typeof(RelicEffectTrigger)));
+        }
+        RelicSO relic = mystery ? Item<TemporaryRelicSO>(50, eObjectRarity.Common, Data) : Item<RelicSO>(50, eObjectRarity.Common, Data);
+        var enemy = EnemyOf(50, Attack(3));
+        if (type == typeof(WeakenEliteBossEffect)) Set(enemy, "_enemyKind", EnemyKind.Elite); // it acts on elites and bosses only
+        int playerHp = type == typeof(SurviveLethalDamageEffect) ? 3 : 30; // the enemy's hit would be lethal
+        var templates = StatusTemplates();
+        Get<List<StatusBase>>(Get<EntityStatusManager>(enemy.EnemyObj.GetComponent<Enemy>(), "statusMgr"), "statusDataList").AddRange(templates);
+        bool acquired = effect.UsageScope == RelicEffectUsageScope.AcquireOnly; // picked up, not owned from the save
+        Build(enemy, new[] { ScrollOf(Effect<AttackEffect>(4)), ScrollOf(Effect<AttackEffect>(2)) }, playerHp, acquired || mystery ? new RelicSO[0] : new[] { relic });
+        if (mystery) // a mystery event's relic with battles left: the scene's relic manager wakes with it in the save
+        {
+            Gdm.RelicSOMysteryEventRewardList.Add((TemporaryRelicSO)relic);
+            Gdm.stageProgressData.mysteryRelicList.Add(new TemporaryRelicSaveData(50, 2));
+            UnityEngine.Object.Destroy(Player.RelicMgr.gameObject);
+            Set(Player, "relicMgr", Set(Part<RelicManager>(Player.transform), "player", Player));
+        }
+        RelicSceneParts(templates);
+        SetStatic(typeof(SingletonPass<EffectPoolManager>), "instance", null);
+        Make<EffectPoolManager>(m => Set(m, "relicEffectList", new List<RelicEffectEntry> { new RelicEffectEntry { relicSO = relic, effectPrefab = Host.Prefab("RelicFx") } }));
+        if (acquired) Player.RelicMgr.AcquireRelic(relic);
+
+        Assert.True(Host.RunUntil(() => Player.CanAim, 300), Log());
+        Assert.True(Host.RunUntil(() =>
+        {
+            if (Player.CanAim && Battle.TurnState == eTurnState.PlayerTurn)
+            {
+                DragAndRelease();
+                ShotTouchesScrolls(2);
+            }
+            return RunDeliveringDeckHits(() => Battle.TurnState == eTurnState.EnemyTurn || Player.CanAim, 1500) && Battle.TurnState == eTurnState.EnemyTurn;
+        }, 5), Log());
+        Assert.True(Host.RunUntil(() => Battle.TurnState == eTurnState.PlayerTurn && Player.CanAim, 900), Log());
+        Player.Attack(Enemy, 999);
+        Player.EffectExecuted();
+        Assert.True(Host.RunUntil(() => RewardPanel.gameObject.activeSelf, 600), Log());
+        var click = Get<Button>(RewardPanel, "brpClickPanel");
+        Assert.True(Host.RunUntil(() => click.gameObject.activeSelf, 300), Log());
+        click.onClick.Invoke();
+        Host.Frames(60);
+        Get<Button>(RewardPanel, "brpDeckSkipBtn").onClick.Invoke();
+        Assert.True(Host.RunUntil(() => ActiveScene == "01_Map", 300), Log());
+        AssertNoExceptions();
+    }
+
+    static string Log() => string.Join("\n", Host.Log);
+
+    /// <summary>What the battle scene holds for relics and statuses: the relic bar (icons linked to their effects), the icon
+    /// flash, a wisp spawn point and prefab, the buff icons, and the status templates each EntityStatusManager lists.</summary>
+    void RelicSceneParts(List<StatusBase> templates)
+    {
+        Get<List<StatusBase>>(Player.StatusMgr, "statusDataList").AddRange(templates);
+        var buffIcon = Host.Prefab("BuffIcon", typeof(UIEntityBuffItem)).GetComponent<UIEntityBuffItem>();
+        Make<PlayerBuffIconManager>(m => Set(m, "buffItem", Parts(buffIcon, "iconImg", "valueTxt")));
+
+        var item = Parts(Host.Prefab("RelicItem", typeof(RectTransform), typeof(RelicItem)).GetComponent<RelicItem>(), "iconImage", "countTxt", "relicEffectAnchor", "descHandler");
+        UI<RelicInventory>(i => { Set(i, "relicMgr", Player.RelicMgr); Set(i, "relicIconPrefab", item.gameObject); Set(i, "contentParent", i.transform); });
+        var flash = Host.Prefab("RelicFlash", typeof(RectTransform), typeof(CanvasGroup), typeof(Image), typeof(RelicEffectIcon));
+        var pool = Make<RelicEffectPool>(p => Set(p, "iconPrefab", flash));
+        Set(Player.RelicMgr, "visualUtil", Make<UIRelicEffectVisualUtil>(u => Set(u, "pool", pool)));
+
+        var wisp = Host.Prefab("Wisp", typeof(Wisp)).GetComponent<Wisp>();
+        Parts(wisp, "animator", "damage_Txt", "descHandler", "turnHealthBar");
+        Set(wisp, "statPanel", Parts(Part<UIEntityStatPanel>(wisp.transform), "statHealthBar", "powerObj", "shieldObj", "powerTxt", "shieldTxt"));
+        Set(Player.DeckEffectManager, "wispPrefab", wisp.gameObject);
+        Set(Player.DeckEffectManager, "spawnPoints", new[] { Part<Transform>(Player.transform) });
+
+        Wire(RewardPanel, 3, typeof(DescriptionHandler));
+        Set(RewardPanel, "rewardCalculator", Make<RewardCalculator>());
+        Set(RewardPanel, "scrollVisual", Visuals());
+        Set(RewardPanel, "battleSystem", Battle);
+        Set(RewardPanel, "brpDeckListItems", Enumerable.Range(0, 4).Select(_ => UI<UIBRPDeckListItem>(d => Wire(d, 3, typeof(DescriptionHandler)))).ToArray());
+        Set(RewardPanel, "brpRelicListItems", new UIBRPRelicListItem[0]);
+        Get<Button>(RewardPanel, "brpDeckGetBtn").gameObject.AddComponent<CanvasGroup>();
+        Get<Button>(RewardPanel, "brpRelicGetBtn").gameObject.AddComponent<CanvasGroup>();
+    }
+
+    static List<StatusBase> StatusTemplates() => new List<StatusBase>
+    {
+        Status<BuffStrength>(eStatusType.Buff, "buffType", eBuffType.Strength, eBuffTickTiming.OnEffectActive),
+        Status<BuffGuaranteedCritical>(eStatusType.Buff, "buffType", eBuffType.GuaranteedCritical, eBuffTickTiming.OnMyTurnEnd),
+        Status<BuffCounter>(eStatusType.Buff, "buffType", eBuffType.Counter, eBuffTickTiming.OnEffectActive),
+        Status<DebuffPoison>(eStatusType.DeBuff, "debuffType", eDebuffType.Poison, eBuffTickTiming.OnEffectActive),
+        Status<DebuffBleeding>(eStatusType.DeBuff, "debuffType", eDebuffType.Bleeding, eBuffTickTiming.OnEffectActive),
+        Status<DebuffChills>(eStatusType.DeBuff, "debuffType", eDebuffType.Chills, eBuffTickTiming.OnTurnEnd),
+        Status<DebuffVulnerable>(eStatusType.DeBuff, "debuffType", eDebuffType.Vulnerable, eBuffTickTiming.OnTurnEnd),
+        Status<DebuffStrengthDown>(eStatusType.DeBuff, "debuffType", eDebuffType.StrengthDown, eBuffTickTiming.OnMyTurnEnd),
+        Status<Debuffdisarray>(eStatusType.DeBuff, "debuffType", eDebuffType.Disarray, eBuffTickTiming.OnEffectActive),
+    };
+
+    static StatusBase Status<T>(eStatusType kind, string typeField, object type, eBuffTickTiming tick) where T : StatusBase
+    {
+        var so = Asset<BuffSO>(s => { Set(s, "statusType", kind); Set(s, typeField, type); Set(s, "tickTiming", tick); Set(s, "isDisplayTurn", true); });
+        return Set(Host.Prefab(typeof(T).Name, typeof(T)).GetComponent<T>(), "statusSO", so);
     }
 }
