@@ -42,7 +42,11 @@ public abstract class BattleTest : GameTest
         return so;
     }
 
-    protected static T Effect<T>(int value) where T : BaseDeckEffect, new() => Set(new T(), "value", value);
+    /// <summary>A deck effect as its asset holds it, with this value (the serializer never leaves its EffectSet null).</summary>
+    protected static T Effect<T>(int value) where T : BaseDeckEffect => (T)Effect(typeof(T), value);
+
+    protected static BaseDeckEffect Effect(Type type, int value)
+        => Set(Set((BaseDeckEffect)Activator.CreateInstance(type), "value", value), "effectSet", new EffectSet());
 
     /// <summary>An enemy SO with hp and a pattern list (e.g. Attack 3); its prefab holds the parts Enemy reads.</summary>
     protected static EnemySO EnemyOf(int hp, params Pattern[] patterns)
@@ -79,12 +83,13 @@ public abstract class BattleTest : GameTest
         Set(entity, "_buffParent", Part<Transform>(root));
         Set(entity, "_descHandler", Part<DescriptionHandler>(root));
         Set(entity, "uiCanvasGroup", Part<CanvasGroup>(root));
-        var panel = Part<UIEntityStatPanel>(root);
-        Set(panel, "statHealthBar", Part<HealthBar>(panel.transform));
-        Parts(panel, "powerObj", "shieldObj", "powerTxt", "shieldTxt");
-        Set(entity, "uiEntityStatPanel", panel);
+        Set(entity, "uiEntityStatPanel", StatPanel(root));
         Set(entity, "entityMessage", Parts(Part<EntityMessagePanel>(root), "_massagePanel", "_massageBox", "_massageTMP", "_downArrowTMP"));
     }
+
+    /// <summary>An entity's hp bar with its power and shield counters.</summary>
+    static UIEntityStatPanel StatPanel(Transform parent)
+        => Parts(Part<UIEntityStatPanel>(parent), "statHealthBar", "powerObj", "shieldObj", "powerTxt", "shieldTxt");
 
     /// <summary>A component on a new (UI-ready) child of parent; under a prefab the child is part of the prefab asset.</summary>
     protected static T Part<T>(Transform parent) where T : Component => UI<T>(parent: parent);
@@ -164,7 +169,7 @@ public abstract class BattleTest : GameTest
                 Set(t, name, parent);
             }
         });
-        Make<EnemyActionManager>(m => Set(m, "_buffItemPrefab", Parts(Host.Prefab("Intent", typeof(UIEntityBuffItem)).GetComponent<UIEntityBuffItem>(), "iconImg", "valueTxt")));
+        Make<EnemyActionManager>(m => Set(m, "_buffItemPrefab", BuffItemPrefab("Intent")));
         Camera.main.gameObject.AddComponent<CameraShake>();
         Make<UnityEngine.EventSystems.EventSystem>();
 
@@ -254,6 +259,77 @@ public abstract class BattleTest : GameTest
 
     /// <summary>A panel the scene holds inactive until the battle's end opens it.</summary>
     protected static T Panel<T>(Transform parent) where T : Component => UI<T>(parent: parent, active: false);
+
+    // ---- Parts of the scene a test adds when its job uses them ----
+
+    /// <summary>A debuff template as an EntityStatusManager lists it: the status prefab with its BuffSO data.</summary>
+    protected static StatusBase Debuff<T>(eDebuffType type, eBuffTickTiming tick = eBuffTickTiming.OnTurnEnd, bool displayTurns = true) where T : StatusBase
+        => StatusTemplate<T>(eStatusType.DeBuff, tick, displayTurns, so => Set(so, "debuffType", type));
+
+    /// <summary>A buff template as an EntityStatusManager lists it: the status prefab with its BuffSO data.</summary>
+    protected static StatusBase Buff<T>(eBuffType type, eBuffTickTiming tick = eBuffTickTiming.OnTurnEnd, bool displayTurns = true) where T : StatusBase
+        => StatusTemplate<T>(eStatusType.Buff, tick, displayTurns, so => Set(so, "buffType", type));
+
+    static StatusBase StatusTemplate<T>(eStatusType kind, eBuffTickTiming tick, bool displayTurns, Action<BuffSO> setType) where T : StatusBase
+    {
+        var so = Asset<BuffSO>(s => { Set(s, "statusType", kind); Set(s, "tickTiming", tick); Set(s, "isDisplayTurn", displayTurns); setType(s); });
+        return Set(Host.Prefab(typeof(T).Name, typeof(T)).GetComponent<T>(), "statusSO", so);
+    }
+
+    protected static void AddStatusTemplates(EntityStatusManager manager, IEnumerable<StatusBase> templates)
+        => Get<List<StatusBase>>(manager, "statusDataList").AddRange(templates);
+
+    /// <summary>The scene's PlayerBuffIconManager with the icon prefab it shows the player's statuses with.</summary>
+    protected static void BuffIconManager() => Make<PlayerBuffIconManager>(m => Set(m, "buffItem", BuffItemPrefab("BuffIcon")));
+
+    static UIEntityBuffItem BuffItemPrefab(string name)
+        => Parts(Host.Prefab(name, typeof(UIEntityBuffItem)).GetComponent<UIEntityBuffItem>(), "iconImg", "valueTxt");
+
+    /// <summary>A rock obstacle prefab: an item that keeps its hits in its sprites.</summary>
+    protected static RockObstruction RockPrefab()
+    {
+        var prefab = Host.Prefab("Rock", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(RockObstruction));
+        var rock = prefab.GetComponent<RockObstruction>();
+        Set(rock, "spawnSpriteRenderer", prefab.GetComponent<SpriteRenderer>());
+        Set(rock, "_spriteRenderer", prefab.GetComponent<SpriteRenderer>());
+        Set(rock, "collider2d", prefab.GetComponent<BoxCollider2D>());
+        Set(rock, "dissolveMat", new Material((Shader)null));
+        Wire(rock, 0, typeof(ParticleSystem), typeof(DeckDebuffManager), typeof(DescriptionHandler));
+        foreach (var list in new[] { "_rockHp3SpriteList", "_rockHp2SpriteList", "_rockHp1SpriteList" })
+            Set(rock, list, Enumerable.Range(0, 3).Select(_ => new Sprite()).ToList());
+        return rock;
+    }
+
+    /// <summary>The DeckEffectManager's wisp prefab and the points it spawns wisps at.</summary>
+    protected void WispParts(int spawnPoints)
+    {
+        var wisp = Host.Prefab("Wisp", typeof(Wisp)).GetComponent<Wisp>();
+        Parts(wisp, "animator", "damage_Txt", "descHandler", "turnHealthBar");
+        Set(wisp, "statPanel", StatPanel(wisp.transform));
+        Set(Player.DeckEffectManager, "wispPrefab", wisp.gameObject);
+        Set(Player.DeckEffectManager, "spawnPoints", SpawnPoints(spawnPoints));
+    }
+
+    protected Transform[] SpawnPoints(int count)
+        => Enumerable.Range(0, count).Select(_ => Part<Transform>(Player.DeckEffectManager.transform)).ToArray();
+
+    /// <summary>The reward panel a won fight opens, wired as the scene holds it, with its scroll and relic cards.</summary>
+    protected void RewardPanelParts(int deckItems = 3, int relicItems = 3)
+    {
+        Wire(RewardPanel, 3, typeof(RewardCalculator));
+        Set(RewardPanel, "brpDeckListItems", RewardItems<UIBRPDeckListItem>(deckItems));
+        Set(RewardPanel, "brpRelicListItems", RewardItems<UIBRPRelicListItem>(relicItems));
+        Set(RewardPanel, "scrollVisual", Visuals());
+        Set(RewardPanel, "battleSystem", Battle);
+        Get<Button>(RewardPanel, "brpDeckGetBtn").gameObject.AddComponent<CanvasGroup>();
+        Get<Button>(RewardPanel, "brpRelicGetBtn").gameObject.AddComponent<CanvasGroup>();
+    }
+
+    T[] RewardItems<T>(int count) where T : Component
+        => Enumerable.Range(0, count).Select(_ => Wire(Part<T>(RewardPanel.transform), 3, typeof(DescriptionHandler))).ToArray();
+
+    /// <summary>Everything the game logged, as a failing assertion's message.</summary>
+    protected static string Log() => string.Join("\n", Host.Log);
 
     // ---- The host's part: input and contacts as the player and the physics engine would deliver them ----
 

@@ -26,7 +26,7 @@ public class BattleTests : BattleTest
         DragAndRelease();
         Assert.False(Player.CanAim);
         Assert.Equal(2, ShotTouchesScrolls(2));
-        Assert.True(RunDeliveringDeckHits(() => Battle.TurnState == eTurnState.EnemyTurn), string.Join("\n", Host.Log));
+        Assert.True(RunDeliveringDeckHits(() => Battle.TurnState == eTurnState.EnemyTurn), Log());
         Assert.Equal(2, Player.ScrollCollector.TotalCollectCount);
         Assert.Equal(50 - 4 - 2, Enemy.CurrentHp);
         Assert.Equal(30, Player.CurrentHp);
@@ -34,7 +34,7 @@ public class BattleTests : BattleTest
         Assert.True(Host.RunUntil(() => Player.CurrentHp < 30, 600));
         Assert.Equal(27, Player.CurrentHp);
         Assert.True(Host.RunUntil(() => Battle.TurnState == eTurnState.PlayerTurn && Player.CanAim, 600));
-        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
+        AssertNoExceptions();
     }
 
     [Theory]
@@ -108,7 +108,7 @@ public class BattleTests : BattleTest
         });
 
         int messages = 0, guides = 0, hpAfterPhase2 = 0;
-        for (int i = 0; i < 6000 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "01_Map"; i++)
+        for (int i = 0; i < 6000 && ActiveScene != "01_Map"; i++)
         {
             Host.Frame();
             if (confirm.gameObject.activeSelf) { messages++; confirm.onClick.Invoke(); }
@@ -129,13 +129,13 @@ public class BattleTests : BattleTest
             Host.Frame();
             Send(shot, "OnTriggerEnter2D", Object.FindObjectOfType<Enemy>().GetComponentInChildren<BoxCollider2D>());
         }
-        Assert.Equal("01_Map", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal("01_Map", ActiveScene);
         Assert.Equal(69, hpAfterPhase2);
         Assert.True(Get<Enemy>(tutorial, "enemy").IsDead);
         Assert.Equal(6 + 4 + 2, messages);
         Assert.Equal(2, guides);
         Assert.True(Gdm.slotsaveData.isClearTutorial);
-        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
+        AssertNoExceptions();
     }
 
     [Fact]
@@ -174,7 +174,7 @@ public class BattleTests : BattleTest
         DragAndRelease();
         Assert.Equal(4, ShotTouchesScrolls(4));
         var panelRoot = Get<GameObject>(pick, "panelRoot");
-        Assert.True(Host.RunUntil(() => panelRoot.activeSelf, 900), string.Join("\n", Host.Log));
+        Assert.True(Host.RunUntil(() => panelRoot.activeSelf, 900), Log());
         Assert.Equal(" x 1", Get<Text>(Get<UpgradeCountPanel>(room, "upgradeCountPanel"), "upgradeCountText").text);
         var slots = Get<Transform>(pick, "container").GetComponentsInChildren<UIDeckItemSlot>();
         var deck = Gdm.PlayerDeck.DeckList[0];
@@ -192,7 +192,7 @@ public class BattleTests : BattleTest
         var leave = Get<Button>(result, "leaveBtn");
         Assert.True(Host.RunUntil(() => Get<CanvasGroup>(result, "resultCanvasGroup").interactable, 300));
         leave.onClick.Invoke();
-        Assert.True(Host.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "01_Map", 300));
-        Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
+        Assert.True(Host.RunUntil(() => ActiveScene == "01_Map", 300));
+        AssertNoExceptions();
     }
 }

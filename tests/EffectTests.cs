@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Jobs 7, 8, 10: enemy abilities, deck (scroll) effects, statuses, on the battle scene of BattleFixture.</summary>
@@ -16,34 +15,22 @@ public class EffectTests : BattleTest
         if (!roundLoop) Battle.StopAllCoroutines();
     }
 
-    /// <summary>What the scene adds for statuses: the icon manager, damage texts, and the status templates each
-    /// EntityStatusManager lists (prefab + BuffSO data). Poison and bleeding count down only as they act.</summary>
+    /// <summary>What the scene adds for statuses: the icon manager and the status templates each EntityStatusManager
+    /// lists. Poison and bleeding count down only as they act.</summary>
     void WithStatuses(params StatusBase[] extra)
     {
-        var icon = Host.Prefab("BuffIcon", typeof(UIEntityBuffItem));
-        Set(icon.GetComponent<UIEntityBuffItem>(), "iconImg", Part<Image>(icon.transform));
-        Set(icon.GetComponent<UIEntityBuffItem>(), "valueTxt", Part<TextMeshProUGUI>(icon.transform));
-        Make<PlayerBuffIconManager>(m => Set(m, "buffItem", icon.GetComponent<UIEntityBuffItem>()));
-        var texts = Singleton<TextEventManager>.instance;
-        var canvas = new GameObject("TextCanvas", typeof(RectTransform), typeof(Canvas)).transform;
-        foreach (var parent in new[] { "_damageParent", "_shieldParent", "_healingParent" })
-            if (Get<Transform>(texts, parent) == null)
-            {
-                var t = Part<Transform>(canvas);
-                Part<TextMeshProUGUI>(t).gameObject.SetActive(false);
-                Set(texts, parent, t);
-            }
+        BuffIconManager();
         Host.Frame(); // BattleSystem.Start: stage, player, enemies
         var templates = new List<StatusBase>
         {
             Debuff<DebuffPoison>(eDebuffType.Poison, eBuffTickTiming.OnEffectActive),
             Debuff<DebuffBleeding>(eDebuffType.Bleeding, eBuffTickTiming.OnEffectActive),
-            Debuff<DebuffVulnerable>(eDebuffType.Vulnerable, eBuffTickTiming.OnTurnEnd),
-            Debuff<DebuffChills>(eDebuffType.Chills, eBuffTickTiming.OnTurnEnd),
-            Debuff<DebuffSuppression>(eDebuffType.Suppression, eBuffTickTiming.OnTurnEnd),
-            Debuff<DebuffStrengthDown>(eDebuffType.StrengthDown, eBuffTickTiming.OnMyTurnEnd, turns: false),
-            Debuff<DebuffShieldBlock>(eDebuffType.ShieldBlock, eBuffTickTiming.OnTurnEnd),
-            Buff<BuffStrength>(eBuffType.Strength, eBuffTickTiming.OnEffectActive, turns: false),
+            Debuff<DebuffVulnerable>(eDebuffType.Vulnerable),
+            Debuff<DebuffChills>(eDebuffType.Chills),
+            Debuff<DebuffSuppression>(eDebuffType.Suppression),
+            Debuff<DebuffStrengthDown>(eDebuffType.StrengthDown, eBuffTickTiming.OnMyTurnEnd, displayTurns: false),
+            Debuff<DebuffShieldBlock>(eDebuffType.ShieldBlock),
+            Buff<BuffStrength>(eBuffType.Strength, eBuffTickTiming.OnEffectActive, displayTurns: false),
             Buff<BuffImmunity>(eBuffType.DebuffImmunity, eBuffTickTiming.OnEffectActive),
             Buff<BuffDelayAttack>(eBuffType.Storm, eBuffTickTiming.OnMyTurnEnd),
             Buff<BuffAvoidance>(eBuffType.Avoidance, eBuffTickTiming.OnEffectActive),
@@ -51,28 +38,11 @@ public class EffectTests : BattleTest
         };
         templates.AddRange(extra);
         foreach (var e in new Entity[] { Player, Enemy })
-            Get<List<StatusBase>>(e.StatusMgr, "statusDataList").AddRange(templates);
+            AddStatusTemplates(e.StatusMgr, templates);
     }
-
-    static StatusBase Debuff<T>(eDebuffType type, eBuffTickTiming tick, bool turns = true) where T : StatusBase
-        => Template<T>(eStatusType.DeBuff, tick, turns, so => Set(so, "debuffType", type));
-
-    static StatusBase Buff<T>(eBuffType type, eBuffTickTiming tick, bool turns = true) where T : StatusBase
-        => Template<T>(eStatusType.Buff, tick, turns, so => Set(so, "buffType", type));
-
-    static StatusBase Template<T>(eStatusType kind, eBuffTickTiming tick, bool turns, System.Action<BuffSO> type) where T : StatusBase
-    {
-        var so = Asset<BuffSO>(s => { Set(s, "statusType", kind); Set(s, "tickTiming", tick); Set(s, "isDisplayTurn", turns); type(s); });
-        return Set(Host.Prefab(typeof(T).Name, typeof(T)).GetComponent<T>(), "statusSO", so);
-    }
-
-    /// <summary>A deck effect as its asset holds it: Unity's serializer never leaves the EffectSet field null.</summary>
-    static T Fx<T>(int value) where T : BaseDeckEffect, new() => Set(Effect<T>(value), "effectSet", new EffectSet());
 
     static StatusBase Add(Entity e, eDebuffType type, int value) => e.StatusMgr.AddBuff(e.StatusMgr.GetDebuffBaseForType(type), value);
     static StatusBase Add(Entity e, eBuffType type, int value) => e.StatusMgr.AddBuff(e.StatusMgr.GetBuffBaseForType(type), value);
-
-    static void NoExceptions() => Assert.False(Host.Log.Any(l => l.StartsWith("Exception")), string.Join("\n", Host.Log.Where(l => l.StartsWith("Exception"))));
 
     // ---- Job 10: statuses ----
 
@@ -94,7 +64,7 @@ public class EffectTests : BattleTest
         Host.Frames(10);
         Assert.Equal(24, Player.CurrentHp);
         Assert.False(icon.gameObject.activeInHierarchy);
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     static void Apply(Entity attacker, Entity target, string statuses)
@@ -127,7 +97,7 @@ public class EffectTests : BattleTest
         Apply(Enemy, Player, statuses);
         Enemy.Attack(Player, damage);
         Assert.Equal(hpLost, 30 - Player.CurrentHp);
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     [Fact]
@@ -161,7 +131,7 @@ public class EffectTests : BattleTest
         Assert.Null(Add(Player, eDebuffType.Poison, 4));
         Assert.False(Player.StatusMgr.HasBuffType(eBuffType.DebuffImmunity));
         Assert.NotNull(Add(Player, eDebuffType.Poison, 4));
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     // ---- Job 8: deck (scroll) effects ----
@@ -180,16 +150,16 @@ public class EffectTests : BattleTest
     void UseDeck()
     {
         Player.UseDeck(true);
-        Assert.True(RunDeliveringDeckHits(() => !Player.ScrollCollector.HasUsableScrolls, 900), string.Join("\n", Host.Log));
-        NoExceptions();
+        Assert.True(RunDeliveringDeckHits(() => !Player.ScrollCollector.HasUsableScrolls, 900), Log());
+        AssertNoExceptions();
     }
 
     [Fact]
     public void UsedScrollsHurtPoisonAndShield()
     {
         Scene();
-        Collected(ScrollOf(Fx<AttackEffect>(5)));
-        Collected(ScrollOf(Fx<ShieldEffect>(4), Fx<PoisonEffect>(3)));
+        Collected(ScrollOf(Effect<AttackEffect>(5)));
+        Collected(ScrollOf(Effect<ShieldEffect>(4), Effect<PoisonEffect>(3)));
         UseDeck();
         Assert.Equal((35, 4), (Enemy.CurrentHp, Player.ShieldPoint));
         Enemy.StartTurn();
@@ -207,7 +177,7 @@ public class EffectTests : BattleTest
     {
         Scene();
         Apply(Player, Enemy, statuses);
-        Collected(ScrollOf(Fx<AttackEffect>(5)), extraDamage);
+        Collected(ScrollOf(Effect<AttackEffect>(5)), extraDamage);
         UseDeck();
         Assert.Equal(hpLost, 40 - Enemy.CurrentHp);
     }
@@ -216,8 +186,8 @@ public class EffectTests : BattleTest
     public void ShieldScrollAddsItsLandedExtraAndStrengthThisTurnIsTakenBackAtTurnEnd()
     {
         Scene();
-        Collected(ScrollOf(Fx<ShieldEffect>(4)), extraShield: 2);
-        Collected(ScrollOf(Fx<StrengthDownOnTurnEndEffect>(3)));
+        Collected(ScrollOf(Effect<ShieldEffect>(4)), extraShield: 2);
+        Collected(ScrollOf(Effect<StrengthDownOnTurnEndEffect>(3)));
         UseDeck();
         Assert.Equal((6, 3), (Player.ShieldPoint, Player.PowerPoint));
         Player.StatusMgr.OnMyTurnEnd();
@@ -229,7 +199,7 @@ public class EffectTests : BattleTest
     public void DelayedAttackScrollStrikesEveryEnemyWhenItsStormRunsOut()
     {
         Scene();
-        Collected(ScrollOf(Fx<DelayedAttackEffect>(2)));
+        Collected(ScrollOf(Effect<DelayedAttackEffect>(2)));
         UseDeck();
         Add(Enemy, eDebuffType.Vulnerable, 3);
         Player.StatusMgr.OnMyTurnEnd();
@@ -238,7 +208,7 @@ public class EffectTests : BattleTest
         Player.StatusMgr.OnMyTurnEnd();
         Host.Frames(30);
         Assert.Equal(40 - 30, Enemy.CurrentHp);
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     // ---- Job 7: enemy abilities ----
@@ -255,16 +225,16 @@ public class EffectTests : BattleTest
     public void BloodfishAttackPatternBleedsThePlayerWhoBleedsAtHisTurnStart()
     {
         Scene(EnemyWith<RazorScaledBloodfishAbility>(40, Attack(3)), roundLoop: true);
-        Assert.True(Host.RunUntil(() => Player.CanAim, 600), string.Join("\n", Host.Log));
+        Assert.True(Host.RunUntil(() => Player.CanAim, 600), Log());
         DragAndRelease();
         ShotTouchesScrolls(0);
-        Assert.True(Host.RunUntil(() => Player.CurrentHp < 30, 1200), string.Join("\n", Host.Log));
+        Assert.True(Host.RunUntil(() => Player.CurrentHp < 30, 1200), Log());
         Assert.Equal(27, Player.CurrentHp);
         Assert.True(Player.StatusMgr.HasDebuffType(eDebuffType.Bleeding));
         Assert.True(Host.RunUntil(() => Player.CanAim, 1200));
         Assert.Equal(25, Player.CurrentHp);
         Assert.False(Player.StatusMgr.HasDebuffType(eDebuffType.Bleeding));
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     [Fact]
@@ -282,7 +252,7 @@ public class EffectTests : BattleTest
         Enemy.StartCoroutine(Enemy.EnemyPatternPlay(Player));
         Assert.True(Host.RunUntil(() => Enemy.isPatternEnd, 300));
         Assert.Equal(26, Player.CurrentHp);
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     /// <summary>A boss replaying a scroll (CopyTiger, GateOfTheHell) runs its enemy side, scaled by the fold.</summary>
@@ -293,13 +263,13 @@ public class EffectTests : BattleTest
     public void ScrollReplayedByAnEnemyScalesByItsFold(string kind, int value, float fold, int playerHpLost, int enemyShield, int playerPoison)
     {
         Scene();
-        BaseDeckEffect effect = kind == "Attack" ? Fx<AttackEffect>(value) : kind == "Shield" ? Fx<ShieldEffect>(value) : Fx<PoisonEffect>(value);
+        BaseDeckEffect effect = kind == "Attack" ? Effect<AttackEffect>(value) : kind == "Shield" ? Effect<ShieldEffect>(value) : Effect<PoisonEffect>(value);
         var so = (ScrollSO)new DeckData(ScrollOf(effect)).SO;
         bool done = false;
         Enemy.StartCoroutine(Run(so.GetEffectsByLevel(0)[0].Execute(Enemy, so, fold), () => done = true));
         Assert.True(Host.RunUntil(() => done, 300));
         Assert.Equal((playerHpLost, enemyShield, playerPoison), (30 - Player.CurrentHp, Enemy.ShieldPoint, Player.StatusMgr.GetDebuffValue(eDebuffType.Poison)));
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     static System.Collections.IEnumerator Run(System.Collections.IEnumerator inner, System.Action after)
@@ -320,7 +290,7 @@ public class EffectTests : BattleTest
         Player.AddShield(playerShield);
         Enemy.Attack(Player, 6);
         Assert.Equal(30 + healed, Enemy.CurrentHp);
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     /// <summary>A scroll whose debuff holder has one child per ScrollDebuff (the prefab's order), each a DeckDebuff.</summary>
@@ -338,7 +308,7 @@ public class EffectTests : BattleTest
         DragAndRelease();
         ShotTouchesScrolls(0);
         Assert.True(Host.RunUntil(() => Battle.TurnState == eTurnState.EnemyTurn, 1200));
-        Assert.True(Host.RunUntil(() => Player.CanAim, 1200), string.Join("\n", Host.Log));
+        Assert.True(Host.RunUntil(() => Player.CanAim, 1200), Log());
     }
 
     [Fact]
@@ -346,7 +316,7 @@ public class EffectTests : BattleTest
     {
         var sage = EnemyWith<SorcerousRatSageAbility>(40, new Pattern { patternName = EnemyPattern.Ability });
         Set(sage, "_skillSoundList", new List<AudioClip> { new AudioClip(), new AudioClip() });
-        Scene(sage, new[] { Sealable(ScrollOf(Fx<AttackEffect>(1))), Sealable(ScrollOf(Fx<ShieldEffect>(1))) }, roundLoop: true);
+        Scene(sage, new[] { Sealable(ScrollOf(Effect<AttackEffect>(1))), Sealable(ScrollOf(Effect<ShieldEffect>(1))) }, roundLoop: true);
         Assert.True(Host.RunUntil(() => Player.CanAim, 600));
         var scrolls = Battle.ScrollSpawner.SpawnedList.Select(i => i.CurrentItem).ToList();
         Assert.Equal(2, scrolls.Count);
@@ -359,7 +329,7 @@ public class EffectTests : BattleTest
         }
         Assert.Equal(new[] { 2, 2, 0 }, seals);
         Assert.All(scrolls, s => Assert.False(s.GetComponentInChildren<DeckDebuffManager>(true).transform.GetChild((int)ScrollDebuff.Seal).gameObject.activeSelf));
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     [Fact]
@@ -382,7 +352,7 @@ public class EffectTests : BattleTest
         Player.Attack(Enemy, 40);
         Host.Frames(5);
         Assert.Equal(25, Gdm.stageProgressData.gold);
-        NoExceptions();
+        AssertNoExceptions();
     }
 
     /// <summary>Every ability class with its first pattern (the prefab's list); a passive ability rides on an attack.</summary>
@@ -464,7 +434,7 @@ public class EffectTests : BattleTest
     /// <summary>An obstruction piece: a scroll-like item with a body the ability can hold still.</summary>
     static ScrollSO Obstruction()
     {
-        var so = Board(ScrollOf(Fx<AttackEffect>(1)));
+        var so = Board(ScrollOf(Effect<AttackEffect>(1)));
         so.GetObject.gameObject.AddComponent<Rigidbody2D>();
         return so;
     }
@@ -481,12 +451,8 @@ public class EffectTests : BattleTest
     static ScrollSO Rock()
     {
         var so = Obstruction();
-        var prefab = Host.Prefab("Rock", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(RockObstruction));
-        var rock = Wire(prefab.GetComponent<RockObstruction>(), 0, typeof(ParticleSystem), typeof(DeckDebuffManager), typeof(DescriptionHandler));
-        Set(rock, "spawnSpriteRenderer", prefab.GetComponent<SpriteRenderer>());
-        Set(rock, "collider2d", prefab.GetComponent<BoxCollider2D>());
-        foreach (var list in new[] { "_rockHp3SpriteList", "_rockHp2SpriteList", "_rockHp1SpriteList" })
-            Set(rock, list, new List<Sprite> { new Sprite(), new Sprite(), new Sprite() });
+        var rock = RockPrefab();
+        rock.gameObject.AddComponent<Rigidbody2D>();
         Set(so, "spawnableObject", rock);
         return so;
     }
@@ -515,18 +481,6 @@ public class EffectTests : BattleTest
         Get<GameObject>(terror, "fearFogParticleObj").AddComponent<ParticleSystemRenderer>();
     }
 
-    /// <summary>The reward panel a won fight opens (an enemy that destroys itself wins it for the player).</summary>
-    void WonFightPanel()
-    {
-        Wire(RewardPanel, 3, typeof(UIBRPDeckListItem), typeof(UIBRPRelicListItem), typeof(RewardCalculator));
-        foreach (var item in Get<UIBRPDeckListItem[]>(RewardPanel, "brpDeckListItems")) Wire(item);
-        foreach (var item in Get<UIBRPRelicListItem[]>(RewardPanel, "brpRelicListItems")) Wire(item);
-        Set(RewardPanel, "scrollVisual", Visuals());
-        Set(RewardPanel, "battleSystem", Battle);
-        Get<Button>(RewardPanel, "brpDeckGetBtn").gameObject.AddComponent<CanvasGroup>();
-        Get<Button>(RewardPanel, "brpRelicGetBtn").gameObject.AddComponent<CanvasGroup>();
-    }
-
     /// <summary>
     /// Set-up and up to three rounds of the loop (the player picks up nothing, then one scroll, then two): no exception,
     /// the enemy's turns change the fight (hp, shield, power, statuses, ability icons, slots, gold, the board), and an
@@ -538,8 +492,8 @@ public class EffectTests : BattleTest
     {
         SetStatic(typeof(UnityEngine.Random), "rng", new System.Random(7)); // the patterns' rolls, the same each run
         var enemy = AbilityEnemy(type, first);
-        Build(enemy, new[] { Board(ScrollOf(Fx<AttackEffect>(1))), Board(ScrollOf(Fx<ShieldEffect>(1))) }, 100);
-        WonFightPanel();
+        Build(enemy, new[] { Board(ScrollOf(Effect<AttackEffect>(1))), Board(ScrollOf(Effect<ShieldEffect>(1))) }, 100);
+        RewardPanelParts();
         if (enemy.EnemyObj.GetComponent<EclipsingTerrorAbility>() is { } terror) TerrorRoom(terror);
         if (enemy.EnemyObj.GetComponent<GateOfTheHellAbility>() is { } gate) Set(gate, "orbPrefab", Get<UIPlayerDeckItem>(Player.ScrollCollector, "orbPrefab")); // the deck's own orb
         Set(Battle, "enemyParent", Enumerable.Range(0, 4).Select(_ => Part<Transform>(Battle.transform)).ToList()); // a boss room's four slots
@@ -549,19 +503,19 @@ public class EffectTests : BattleTest
             Debuff<DebuffConstraints>(eDebuffType.Constraints, eBuffTickTiming.OnMyTurnEnd), Buff<BuffCounter>(eBuffType.Counter, eBuffTickTiming.OnMyTurnStart));
         Gdm.stageProgressData.gold = 50;
         foreach (var e in Battle.Enemies) e.EntityAnimator.Play("Enemy_Idle"); // the state the Animator rests in between skills
-        Assert.True(Host.RunUntil(() => Player.CanAim, 600), string.Join("\n", Host.Log));
+        Assert.True(Host.RunUntil(() => Player.CanAim, 600), Log());
         var turns = new List<(string before, string after)>();
         for (int round = 0; round < 3 && Battle.TurnState != eTurnState.Won; round++)
         {
             Assert.True(Host.RunUntil(() => Battle.Enemies.All(e => !e.enemyActionTime), 600)); // the player waits out the enemy's show
             DragAndRelease();
             ShotTouchesScrolls(round);
-            Assert.True(RunDeliveringDeckHits(() => Battle.TurnState == eTurnState.EnemyTurn, 1200), string.Join("\n", Host.Log));
+            Assert.True(RunDeliveringDeckHits(() => Battle.TurnState == eTurnState.EnemyTurn, 1200), Log());
             var before = BattleState();
-            Assert.True(Host.RunUntil(() => Player.CanAim || Battle.TurnState == eTurnState.Won, 1200), string.Join("\n", Host.Log));
+            Assert.True(Host.RunUntil(() => Player.CanAim || Battle.TurnState == eTurnState.Won, 1200), Log());
             turns.Add((before, BattleState()));
         }
-        NoExceptions();
+        AssertNoExceptions();
         Assert.Contains(turns, t => t.before != t.after);
         if (first == EnemyPattern.Attack) Assert.True(Player.CurrentHp < 100);
         if (first == EnemyPattern.Shield) Assert.Contains("60/3/", turns[0].after);

@@ -493,7 +493,7 @@ public class RelicEffectBattleTests : BattleTest
         if (type == typeof(WeakenEliteBossEffect)) Set(enemy, "_enemyKind", EnemyKind.Elite); // it acts on elites and bosses only
         int playerHp = type == typeof(SurviveLethalDamageEffect) ? 3 : 30; // the enemy's hit would be lethal
         var templates = StatusTemplates();
-        Get<List<StatusBase>>(Get<EntityStatusManager>(enemy.EnemyObj.GetComponent<Enemy>(), "statusMgr"), "statusDataList").AddRange(templates);
+        AddStatusTemplates(enemy.EnemyObj.GetComponentInChildren<EntityStatusManager>(true), templates);
         bool acquired = effect.UsageScope == RelicEffectUsageScope.AcquireOnly; // picked up, not owned from the save
         Build(enemy, new[] { ScrollOf(Effect<AttackEffect>(4)), ScrollOf(Effect<AttackEffect>(2)) }, playerHp, acquired || mystery ? new RelicSO[0] : new[] { relic });
         if (mystery) // a mystery event's relic with battles left: the scene's relic manager wakes with it in the save
@@ -531,15 +531,12 @@ public class RelicEffectBattleTests : BattleTest
         AssertNoExceptions();
     }
 
-    static string Log() => string.Join("\n", Host.Log);
-
     /// <summary>What the battle scene holds for relics and statuses: the relic bar (icons linked to their effects), the icon
     /// flash, a wisp spawn point and prefab, the buff icons, and the status templates each EntityStatusManager lists.</summary>
     void RelicSceneParts(List<StatusBase> templates)
     {
-        Get<List<StatusBase>>(Player.StatusMgr, "statusDataList").AddRange(templates);
-        var buffIcon = Host.Prefab("BuffIcon", typeof(UIEntityBuffItem)).GetComponent<UIEntityBuffItem>();
-        Make<PlayerBuffIconManager>(m => Set(m, "buffItem", Parts(buffIcon, "iconImg", "valueTxt")));
+        AddStatusTemplates(Player.StatusMgr, templates);
+        BuffIconManager();
 
         var item = Parts(Host.Prefab("RelicItem", typeof(RectTransform), typeof(RelicItem)).GetComponent<RelicItem>(), "iconImage", "countTxt", "relicEffectAnchor", "descHandler");
         UI<RelicInventory>(i => { Set(i, "relicMgr", Player.RelicMgr); Set(i, "relicIconPrefab", item.gameObject); Set(i, "contentParent", i.transform); });
@@ -547,38 +544,20 @@ public class RelicEffectBattleTests : BattleTest
         var pool = Make<RelicEffectPool>(p => Set(p, "iconPrefab", flash));
         Set(Player.RelicMgr, "visualUtil", Make<UIRelicEffectVisualUtil>(u => Set(u, "pool", pool)));
 
-        var wisp = Host.Prefab("Wisp", typeof(Wisp)).GetComponent<Wisp>();
-        Parts(wisp, "animator", "damage_Txt", "descHandler", "turnHealthBar");
-        Set(wisp, "statPanel", Parts(Part<UIEntityStatPanel>(wisp.transform), "statHealthBar", "powerObj", "shieldObj", "powerTxt", "shieldTxt"));
-        Set(Player.DeckEffectManager, "wispPrefab", wisp.gameObject);
-        Set(Player.DeckEffectManager, "spawnPoints", new[] { Part<Transform>(Player.transform) });
-
-        Wire(RewardPanel, 3, typeof(DescriptionHandler));
-        Set(RewardPanel, "rewardCalculator", Make<RewardCalculator>());
-        Set(RewardPanel, "scrollVisual", Visuals());
-        Set(RewardPanel, "battleSystem", Battle);
-        Set(RewardPanel, "brpDeckListItems", Enumerable.Range(0, 4).Select(_ => UI<UIBRPDeckListItem>(d => Wire(d, 3, typeof(DescriptionHandler)))).ToArray());
-        Set(RewardPanel, "brpRelicListItems", new UIBRPRelicListItem[0]);
-        Get<Button>(RewardPanel, "brpDeckGetBtn").gameObject.AddComponent<CanvasGroup>();
-        Get<Button>(RewardPanel, "brpRelicGetBtn").gameObject.AddComponent<CanvasGroup>();
+        WispParts(spawnPoints: 1);
+        RewardPanelParts(deckItems: 4, relicItems: 0);
     }
 
     static List<StatusBase> StatusTemplates() => new List<StatusBase>
     {
-        Status<BuffStrength>(eStatusType.Buff, "buffType", eBuffType.Strength, eBuffTickTiming.OnEffectActive),
-        Status<BuffGuaranteedCritical>(eStatusType.Buff, "buffType", eBuffType.GuaranteedCritical, eBuffTickTiming.OnMyTurnEnd),
-        Status<BuffCounter>(eStatusType.Buff, "buffType", eBuffType.Counter, eBuffTickTiming.OnEffectActive),
-        Status<DebuffPoison>(eStatusType.DeBuff, "debuffType", eDebuffType.Poison, eBuffTickTiming.OnEffectActive),
-        Status<DebuffBleeding>(eStatusType.DeBuff, "debuffType", eDebuffType.Bleeding, eBuffTickTiming.OnEffectActive),
-        Status<DebuffChills>(eStatusType.DeBuff, "debuffType", eDebuffType.Chills, eBuffTickTiming.OnTurnEnd),
-        Status<DebuffVulnerable>(eStatusType.DeBuff, "debuffType", eDebuffType.Vulnerable, eBuffTickTiming.OnTurnEnd),
-        Status<DebuffStrengthDown>(eStatusType.DeBuff, "debuffType", eDebuffType.StrengthDown, eBuffTickTiming.OnMyTurnEnd),
-        Status<Debuffdisarray>(eStatusType.DeBuff, "debuffType", eDebuffType.Disarray, eBuffTickTiming.OnEffectActive),
+        Buff<BuffStrength>(eBuffType.Strength, eBuffTickTiming.OnEffectActive),
+        Buff<BuffGuaranteedCritical>(eBuffType.GuaranteedCritical, eBuffTickTiming.OnMyTurnEnd),
+        Buff<BuffCounter>(eBuffType.Counter, eBuffTickTiming.OnEffectActive),
+        Debuff<DebuffPoison>(eDebuffType.Poison, eBuffTickTiming.OnEffectActive),
+        Debuff<DebuffBleeding>(eDebuffType.Bleeding, eBuffTickTiming.OnEffectActive),
+        Debuff<DebuffChills>(eDebuffType.Chills),
+        Debuff<DebuffVulnerable>(eDebuffType.Vulnerable),
+        Debuff<DebuffStrengthDown>(eDebuffType.StrengthDown, eBuffTickTiming.OnMyTurnEnd),
+        Debuff<Debuffdisarray>(eDebuffType.Disarray, eBuffTickTiming.OnEffectActive),
     };
-
-    static StatusBase Status<T>(eStatusType kind, string typeField, object type, eBuffTickTiming tick) where T : StatusBase
-    {
-        var so = Asset<BuffSO>(s => { Set(s, "statusType", kind); Set(s, typeField, type); Set(s, "tickTiming", tick); Set(s, "isDisplayTurn", true); });
-        return Set(Host.Prefab(typeof(T).Name, typeof(T)).GetComponent<T>(), "statusSO", so);
-    }
 }
