@@ -300,9 +300,11 @@ public class MapEventTests : GameTest
         AssertNoExceptions();
     }
 
-    static GameDataManager TreasureRun(int relics)
+    /// <summary>A run whose relic pool has the given number of relics of each rarity: a room's size can rule out a rarity,
+    /// and the capsule and stick games draw until they have eight and six distinct relics.</summary>
+    static GameDataManager TreasureRun(int relicsPerRarity)
     {
-        var gdm = NewRun(null, Enumerable.Range(1, relics).Select(i => Relic(i, (eObjectRarity)(1 + i % 3))).ToArray());
+        var gdm = NewRun(null, Enumerable.Range(1, relicsPerRarity * 3).Select(i => Relic(i, (eObjectRarity)(1 + i % 3))).ToArray());
         gdm.mapDataSave = new Map.Map();
         return gdm;
     }
@@ -344,7 +346,7 @@ public class MapEventTests : GameTest
     [Fact]
     public void TreasureRoomCapsuleMachineGivesTheCapsuleTheHandleDrops()
     {
-        var gdm = TreasureRun(9);
+        var gdm = TreasureRun(8);
         var capsules = Items(8);
         var drop = UI<MiddleSelectItem>(i => Wire(i));
         var handle = new GameObject("Handle").transform;
@@ -369,7 +371,7 @@ public class MapEventTests : GameTest
     [Fact]
     public void TreasureRoomFortuneSticksGiveTheStickDrawnAfterFiveShakes()
     {
-        var gdm = TreasureRun(7);
+        var gdm = TreasureRun(6);
         var sticks = Items(6);
         var drawn = UI<MiddleSelectItem>(i => Wire(i));
         var (result, ok) = TreasureRoom<FortuneTelling>((g, m) =>
