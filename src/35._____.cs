@@ -187,7 +187,7 @@ public class SawToothedWitchAbility : EnemyAbilityBase
         shot();
         yield return new WaitUntil(() => !isShot);
         _battleSystem.ClearCombo();
-        yield return new WaitUntil(() => !_selfEnemy.ScrollCollector.IsFinishedDeckMove);
+        yield return new WaitUntil(() => _selfEnemy.ScrollCollector.IsFinishedDeckMove);
         _selfEnemy.ScrollCollector.SortCollectedScrolls();
         yield return new WaitForSeconds(1f);
         _battleSystem.ScrollSpawner.NotifyDeckStateChanged();

@@ -49,7 +49,7 @@ public enum eDebuffType
 
 public enum eDeckType { Attack, Shield, AttackDefense, AttackDebuff, Move }
 
-public enum eEffectAnchorType { None }
+public enum eEffectAnchorType { None, Head }
 
 public enum eEffectPhase { Cast, Launch, Projectile, Hit, Excute }
 

@@ -792,6 +792,8 @@ public class GameDataManager : SingletonPass<GameDataManager>
             SaveService.Load($"{GetSaveKey(SaveKey.Slot)}{i}", (bool ok, SlotSaveData data) =>
             {
                 if (!ok) return;
+                data = _saveDataCheck.CheckSlotSaveData(i, data);
+                if (data == null) return;
                 _slotsaveDataList.Add(i, data);
                 LoadStageProgressData(i);
             });

@@ -90,6 +90,8 @@ public class Scroll : SpawnableItem
         {
             if (effect is IOnProjectileHitScroll onHit)
                 onHit.OnProjectileHitScroll(this, snapshot);
+            if (effect is ExplosionEffect explosion && this is Scroll_Explosion explosionScroll)
+                explosion.TriggerAmplifyEffect(explosionScroll, snapshot.DragProjectile);
         }
 
         // A copy, since a status may expire and leave the list while it runs.

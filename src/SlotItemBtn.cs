@@ -233,12 +233,10 @@ public class SlotItemBtn : MonoBehaviour, IFocusable, IPointerEnterHandler, IPoi
 
     public void ClearSlot()
     {
-        // The slot index comes from the number text, so that text must hold digits. A slot cleared
-        // before SetSlotItemBtn runs still shows the "X" placeholder and the parse throws.
-        int slotNum = int.Parse(slotItemNumTxt.text) - 1;
+        // The slot index is the item's ItemType, set by GenerateSlotItems; the display and the
+        // save data removed both name that slot.
+        int slotNum = (int)ItemType;
         SetSlotItemBtn(slotNum, 0, 0, 0, -1, "X-X", "XX:XX:XX", 1, true);
-        // The save data is removed by ItemType, while the display uses the index parsed from the
-        // text; both must name the same slot.
         SingletonPass<GameDataManager>.instance.RemoveSlotData((int)ItemType);
 
     }

@@ -75,8 +75,7 @@ public class SlotPanelManager : MonoBehaviour
                     }
                     else
                     {
-                        // ClearSlot parses the number text, which is set only by SetSlotItemBtn,
-                        // and it also deletes the slot's save data.
+                        // ClearSlot also deletes the slot's save data.
                         slotItems[i].ClearSlot();
                         // 비어있는 슬롯 처리
                     }

@@ -20,11 +20,13 @@ public abstract class BattleTest : GameTest
     protected Enemy Enemy => Battle.Enemies[0];
 
     /// <summary>A scroll SO whose level 0 runs these effects; its prefab is a Scroll with the parts it reads.</summary>
-    protected static ScrollSO ScrollOf(params BaseDeckEffect[] effects)
+    protected static ScrollSO ScrollOf(params BaseDeckEffect[] effects) => ScrollOf<Scroll>(effects);
+
+    protected static ScrollSO ScrollOf<T>(params BaseDeckEffect[] effects) where T : Scroll
     {
-        var prefab = Host.Prefab("Scroll", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(Scroll));
+        var prefab = Host.Prefab("Scroll", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(T));
         prefab.tag = "CollectableItem";
-        var scroll = prefab.GetComponent<Scroll>();
+        var scroll = prefab.GetComponent<T>();
         Set(scroll, "spawnSpriteRenderer", prefab.GetComponent<SpriteRenderer>());
         Parts(scroll, "bgSpriteRenderer", "lineSpriteRenderer");
         Set(scroll, "collider2d", prefab.GetComponent<BoxCollider2D>());

@@ -89,8 +89,14 @@ public class BootTests : GameTest
         Assert.Equal("English", LocalizationManager.CurrentLanguage);
         Assert.True(UGSAnalyticsManager.IsReady);
 
-        // The next start loads what this one saved: the public record, a slot with its run, the settings.
+        // The next start loads what this one saved: the public record, a slot with its run (saved by an older
+        // version: migrated), the settings; a slot from 0.1.2 is dropped.
         StartRun(gdm, 2, new StageProgressData { gold = 77 });
+        gdm.SlotsaveDataList[2].gameVersion = "0.2.0";
+        gdm.SaveSlotData();
+        gdm.SelectGameSlot(1);
+        gdm.SlotsaveDataList[1].gameVersion = "0.1.2";
+        gdm.SaveSlotData();
         GameSettingManager.instance.SettingData.languageDropdownValue = 5;
         GameSettingManager.instance.SaveSetting();
         Host.Reset();
@@ -98,6 +104,7 @@ public class BootTests : GameTest
         Assert.True(Host.RunUntil(AtTitle));
         Assert.DoesNotContain("Warning: PublicSaveData :: NotFound", Host.Log);
         Assert.Equal(new[] { 2 }, gdm.SlotsaveDataList.Keys);
+        Assert.Equal(Application.version, gdm.SlotsaveDataList[2].gameVersion);
         Assert.Equal(77, gdm.StageProgressDataList[2].gold);
         Assert.Equal("German", LocalizationManager.CurrentLanguage);
     }

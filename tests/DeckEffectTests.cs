@@ -55,6 +55,32 @@ public class DeckEffectTests : BattleTest
         AssertNoExceptions();
     }
 
+    [Fact]
+    public void ExplosionScrollHitByTheShotCollectsTheScrollsInItsRadius()
+    {
+        var explosion = ScrollOf<Scroll_Explosion>(Effect<ExplosionEffect>(2));
+        var range = Wire(Part<NearbyScrollDetector>(explosion.GetObject.transform)); // the prefab's range detector, off
+        range.gameObject.AddComponent<CollectTrigger>();
+        range.gameObject.SetActive(false);
+        ((Scroll_Explosion)explosion.GetObject).rangeDetector = range.gameObject;
+        Build(EnemyOf(40, Attack(3)), new[] { explosion, Typed(eDeckType.Shield, typeof(ShieldEffect)) });
+        Assert.True(Host.RunUntil(() => Player.CanAim, 600), Log());
+        DragAndRelease();
+        var shot = UnityEngine.Object.FindObjectsOfType<DragProjectile>().Single();
+        var items = Battle.ScrollSpawner.SpawnedList.Select(i => i.CurrentItem).ToList();
+        var hit = items.Single(i => i is Scroll_Explosion);
+        var near = items.Single(i => i != hit);
+        near.transform.position = hit.transform.position + Vector3.right; // inside the radius of 2
+        Send(shot.GetComponentInChildren<CollectTrigger>(), "OnTriggerEnter2D", hit.GetComponent<Collider2D>());
+        var detector = hit.GetComponentInChildren<NearbyScrollDetector>(true);
+        if (detector.gameObject.activeInHierarchy) // the physics engine reports the scroll inside the switched-on circle
+            Send(detector.GetComponent<CollectTrigger>(), "OnTriggerEnter2D", near.GetComponent<Collider2D>());
+        shot.DestroyAfterFrame();
+        Assert.Equal(2, Player.ScrollCollector.TotalCollectCount);
+        Assert.True(RunDeliveringDeckHits(() => Battle.TurnState is eTurnState.EnemyTurn), Log());
+        AssertNoExceptions();
+    }
+
     /// <summary>What the battle scene holds for the effects: status templates, buff icons, the scroll pool, an obstacle, wisps and split shots.</summary>
     void EffectParts()
     {

@@ -355,6 +355,34 @@ public class EffectTests : BattleTest
         AssertNoExceptions();
     }
 
+    /// <summary>Her arrow (the character's weapon and shot, aimed by her) picks up an attack scroll and flies on past its
+    /// arrival at her collector; the scroll is then played as her deck against the player.</summary>
+    [Fact]
+    public void SawToothedWitchShotPlaysTheScrollItCollectsAsHerDeck()
+    {
+        var enemy = AbilityEnemy(typeof(SawToothedWitchAbility), EnemyPattern.Ability);
+        Set(enemy.EnemyObj.AddComponent<ScrollCollector>(), "layoutParent", Part<Transform>(enemy.EnemyObj.transform));
+        Scene(enemy);
+        var witch = Enemy.GetComponent<SawToothedWitchAbility>();
+        var weapon = Gdm.CurrentCharacterSO.WeaponSO.WeaponData;
+        Set(witch, "enemyWeapon", weapon);
+        Set(witch, "arrowObj", weapon.GetDefaultDragEffectSet(0).phaseEffects[0].prefab.GetComponent<DragProjectile>());
+        Set(Enemy.ScrollCollector, "orbPrefab", Get<UIPlayerDeckItem>(Player.ScrollCollector, "orbPrefab"));
+        Battle.ScrollSpawner.Spawn(new SpawnObjectInfo(new DeckData(ScrollOf(Effect<AttackEffect>(9))), 0));
+        SetStatic(typeof(UnityEngine.Random), "rng", new System.Random(1)); // her roll: the sorrowful shot
+        Enemy.EnemyPatternSetup(Player);
+        Assert.Equal(0, Get<int>(witch, "patternIndex"));
+        Enemy.StartCoroutine(Enemy.EnemyPatternPlay(Player));
+        Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<DragProjectile>().Any(), 120), Log());
+        var arrow = UnityEngine.Object.FindObjectsOfType<DragProjectile>().Single();
+        Send(arrow.GetComponentInChildren<CollectTrigger>(), "OnTriggerEnter2D", Battle.ScrollSpawner.GetComponentInChildren<Scroll>().GetComponent<Collider2D>());
+        Host.Frames(20); // 0.67 s; the scroll reaches her collector in 0.5 s
+        arrow.DestroyAfterFrame();
+        Assert.True(Host.RunUntil(() => Enemy.isPatternEnd, 900), Log());
+        Assert.Equal(21, Player.CurrentHp);
+        AssertNoExceptions();
+    }
+
     /// <summary>Every ability class with its first pattern (the prefab's list); a passive ability rides on an attack.</summary>
     public static TheoryData<System.Type, EnemyPattern> Abilities() => new()
     {
@@ -381,8 +409,7 @@ public class EffectTests : BattleTest
         { typeof(MothersGriefAbility), EnemyPattern.Attack },
         { typeof(NineHeadedGiantTyrantAbility), EnemyPattern.Ability },
         { typeof(OgreChiefAbility), EnemyPattern.Ability },
-        // SawToothedWitchAbility left out: her shot is a player's shot the enemy aims; its flight, pickups and end need
-        // the physics engine's contacts (the enemy turn waits on them).
+        // SawToothedWitchAbility: her shot's pickups need the physics engine's contacts; SawToothedWitchShotPlaysTheScrollItCollectsAsHerDeck delivers them.
         { typeof(NineTailedFoxAbility), EnemyPattern.Ability },
         { typeof(OneLeggedPlaguePhantomAbility), EnemyPattern.Ability },
         { typeof(RazorScaledBloodfishAbility), EnemyPattern.Attack },

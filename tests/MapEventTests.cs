@@ -93,10 +93,13 @@ public class MapEventTests : GameTest
         var boss = new Node { point = new Vector2Int(2, 15), nodeType = NodeType.Boss, blueprintName = "Boss_1" };
         gdm.mapDataSave = new Map.Map { path = { boss.point }, preClearCheck = true };
         gdm.mapDataSave.nodes.Add(boss);
+        gdm.AbyssLevelManager.SetAbyssLevel(17);
+        gdm.stageProgressData.saveStats.SetCurrentHp(10);
         MapScene();
         Host.Frame();
 
         Assert.Equal(1, gdm.stageProgressData.currentFloor);
+        Assert.Equal(45, Load<StageProgressData>(gdm.GetSaveKey(SaveKey.Progress) + 0).saveStats.CurrentHp); // 10 + 70% of 50
         Assert.Same(floor2Stage, gdm.currentStageSO);
         Assert.Empty(gdm.mapDataSave.path);
         Assert.Equal(NodeType.Enemy, gdm.mapDataSave.nodes.First().nodeType);

@@ -473,6 +473,7 @@ public class RelicEffectBattleTests : BattleTest
                 else if (f.FieldType == typeof(GameObject) && v == null) f.SetValue(effect, Host.Prefab("RelicFX"));
             }
         if (effect is BaseDynamicEffectOnLowHealth) Set(effect, "healthThreshold", 1f); // low at any hp
+        if (effect is BaseStartBattleEffect) Set(effect, "effectAnchorType", eEffectAnchorType.Head); // its icon shows at the start
         if (effect is CompoundRelicEffect compound) compound.subEffects = new List<BaseRelicEffect> { new ExtraShotRelicEffect(), Filled(new ApplyBleedOnHpDamageEffect()) };
         return effect;
     }
@@ -503,12 +504,13 @@ public class RelicEffectBattleTests : BattleTest
             UnityEngine.Object.Destroy(Player.RelicMgr.gameObject);
             Set(Player, "relicMgr", Set(Part<RelicManager>(Player.transform), "player", Player));
         }
-        RelicSceneParts(templates);
+        var icons = RelicSceneParts(templates);
         SetStatic(typeof(SingletonPass<EffectPoolManager>), "instance", null);
         Make<EffectPoolManager>(m => Set(m, "relicEffectList", new List<RelicEffectEntry> { new RelicEffectEntry { relicSO = relic, effectPrefab = Host.Prefab("RelicFx") } }));
         if (acquired) Player.RelicMgr.AcquireRelic(relic);
 
         Assert.True(Host.RunUntil(() => Player.CanAim, 300), Log());
+        Assert.Equal(effect is BaseStartBattleEffect, icons.GetComponentInChildren<RelicIconView>(true) != null);
         Assert.True(Host.RunUntil(() =>
         {
             if (Player.CanAim && Battle.TurnState == eTurnState.PlayerTurn)
@@ -532,8 +534,9 @@ public class RelicEffectBattleTests : BattleTest
     }
 
     /// <summary>What the battle scene holds for relics and statuses: the relic bar (icons linked to their effects), the icon
-    /// flash, a wisp spawn point and prefab, the buff icons, and the status templates each EntityStatusManager lists.</summary>
-    void RelicSceneParts(List<StatusBase> templates)
+    /// flash, the start-of-battle icons (their pool returned), a wisp spawn point and prefab, the buff icons, and the status
+    /// templates each EntityStatusManager lists.</summary>
+    RelicIconPool RelicSceneParts(List<StatusBase> templates)
     {
         AddStatusTemplates(Player.StatusMgr, templates);
         BuffIconManager();
@@ -543,9 +546,12 @@ public class RelicEffectBattleTests : BattleTest
         var flash = Host.Prefab("RelicFlash", typeof(RectTransform), typeof(CanvasGroup), typeof(Image), typeof(RelicEffectIcon));
         var pool = Make<RelicEffectPool>(p => Set(p, "iconPrefab", flash));
         Set(Player.RelicMgr, "visualUtil", Make<UIRelicEffectVisualUtil>(u => Set(u, "pool", pool)));
+        var icon = Parts(Host.Prefab("RelicIcon", typeof(RelicIconView)).GetComponent<RelicIconView>(), "spriteRenderer");
+        Set(Player.RelicMgr, "relicIconDisplayer", Make<RelicEffectIconDisplayer>());
 
         WispParts(spawnPoints: 1);
         RewardPanelParts(deckItems: 4, relicItems: 0);
+        return Make<RelicIconPool>(p => Set(p, "iconPrefab", icon));
     }
 
     static List<StatusBase> StatusTemplates() => new List<StatusBase>

@@ -131,6 +131,7 @@ public class TitleTests : GameTest
         Assert.Equal("29%", Get<Text>(items[0], "slotItemProgressTxt").text); // (deck 33 + relic 25) / 2
         Assert.True(Get<GameObject>(items[0], "slotItemDataPanel").activeSelf);
         Assert.True(Get<GameObject>(items[2], "slotItemEmptyPanel").activeSelf);
+        Assert.Equal("3", Get<Text>(items[2], "slotItemNumTxt").text);
 
         Get<Button>(items[0], "slotItemDeleteBtn").onClick.Invoke();
         Get<Button>(confirm, "cancelBtn").onClick.Invoke();

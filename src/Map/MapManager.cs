@@ -56,7 +56,8 @@ namespace Map
         }
 
         /// <summary>
-        /// Once the floor's boss is cleared the run goes up a floor, with a new stage and map.
+        /// Once the floor's boss is cleared the run goes up a floor, with a new stage and map, and
+        /// heals by the abyss level's floor heal.
         /// </summary>
         private void ShowMap(GameDataManager gameDataManager)
         {
@@ -68,6 +69,7 @@ namespace Map
                 gameDataManager.stageProgressData.InitFloor(gameDataManager.currentStageSO.WeaklyCount);
                 gameDataManager.mapDataSave = GenerateMap();
                 gameDataManager.SaveMap();
+                gameDataManager.stageProgressData.saveStats.AddCurrentHp(gameDataManager.AbyssLevelManager.FloorHeal());
                 gameDataManager.SaveStageProgressData();
             }
 
