@@ -278,6 +278,24 @@ public abstract class BattleTest : GameTest
         return Set(Host.Prefab(typeof(T).Name, typeof(T)).GetComponent<T>(), "statusSO", so);
     }
 
+    /// <summary>The status templates each EntityStatusManager of the battle scene lists. Poison and bleeding count down
+    /// only as they act.</summary>
+    protected static List<StatusBase> SceneStatusTemplates() => new List<StatusBase>
+    {
+        Debuff<DebuffPoison>(eDebuffType.Poison, eBuffTickTiming.OnEffectActive),
+        Debuff<DebuffBleeding>(eDebuffType.Bleeding, eBuffTickTiming.OnEffectActive),
+        Debuff<DebuffVulnerable>(eDebuffType.Vulnerable),
+        Debuff<DebuffChills>(eDebuffType.Chills),
+        Debuff<DebuffSuppression>(eDebuffType.Suppression),
+        Debuff<DebuffStrengthDown>(eDebuffType.StrengthDown, eBuffTickTiming.OnMyTurnEnd, displayTurns: false),
+        Debuff<DebuffShieldBlock>(eDebuffType.ShieldBlock),
+        Buff<BuffStrength>(eBuffType.Strength, eBuffTickTiming.OnEffectActive, displayTurns: false),
+        Buff<BuffImmunity>(eBuffType.DebuffImmunity, eBuffTickTiming.OnEffectActive),
+        Buff<BuffDelayAttack>(eBuffType.Storm, eBuffTickTiming.OnMyTurnEnd),
+        Buff<BuffAvoidance>(eBuffType.Avoidance, eBuffTickTiming.OnEffectActive),
+        Buff<BuffGuaranteedCritical>(eBuffType.GuaranteedCritical, eBuffTickTiming.OnMyTurnEnd),
+    };
+
     protected static void AddStatusTemplates(EntityStatusManager manager, IEnumerable<StatusBase> templates)
         => Get<List<StatusBase>>(manager, "statusDataList").AddRange(templates);
 

@@ -113,7 +113,7 @@ public class BattleTests : BattleTest
             Host.Frame();
             if (confirm.gameObject.activeSelf) { messages++; confirm.onClick.Invoke(); }
             foreach (var p in Object.FindObjectsOfType<DeckProjectile>())
-                Send(p, "OnTriggerEnter2D", Object.FindObjectOfType<Enemy>().GetComponentInChildren<BoxCollider2D>());
+                Send(p, "OnTriggerEnter2D", Get<Enemy>(tutorial, "enemy").GetComponentInChildren<BoxCollider2D>());
             var guideOk = Get<Button>(guide, "confrimBtn");
             if (guideOk.gameObject.activeInHierarchy && Get<CanvasGroup>(guide, "canvasGroup").alpha >= 1f) { guides++; guideOk.onClick.Invoke(); }
             if (!Player.CanAim) continue;
@@ -127,7 +127,7 @@ public class BattleTests : BattleTest
             var shot = Object.FindObjectsOfType<DragProjectile>().Single();
             Send(fog, "OnTriggerExit2D", shot.GetComponent<Collider2D>());
             Host.Frame();
-            Send(shot, "OnTriggerEnter2D", Object.FindObjectOfType<Enemy>().GetComponentInChildren<BoxCollider2D>());
+            Send(shot, "OnTriggerEnter2D", Get<Enemy>(tutorial, "enemy").GetComponentInChildren<BoxCollider2D>());
         }
         Assert.Equal("01_Map", ActiveScene);
         Assert.Equal(69, hpAfterPhase2);

@@ -12,30 +12,16 @@ public class EffectTests : BattleTest
     {
         Build(enemy ?? EnemyOf(40, Attack(3)), deck ?? new ScrollSO[0]);
         WithStatuses();
-        if (!roundLoop) Battle.StopAllCoroutines();
+        if (!roundLoop) Battle.StopCoroutine(Get<Coroutine>(Battle, "playerCoroutine"));
     }
 
     /// <summary>What the scene adds for statuses: the icon manager and the status templates each EntityStatusManager
-    /// lists. Poison and bleeding count down only as they act.</summary>
+    /// lists.</summary>
     void WithStatuses(params StatusBase[] extra)
     {
         BuffIconManager();
         Host.Frame(); // BattleSystem.Start: stage, player, enemies
-        var templates = new List<StatusBase>
-        {
-            Debuff<DebuffPoison>(eDebuffType.Poison, eBuffTickTiming.OnEffectActive),
-            Debuff<DebuffBleeding>(eDebuffType.Bleeding, eBuffTickTiming.OnEffectActive),
-            Debuff<DebuffVulnerable>(eDebuffType.Vulnerable),
-            Debuff<DebuffChills>(eDebuffType.Chills),
-            Debuff<DebuffSuppression>(eDebuffType.Suppression),
-            Debuff<DebuffStrengthDown>(eDebuffType.StrengthDown, eBuffTickTiming.OnMyTurnEnd, displayTurns: false),
-            Debuff<DebuffShieldBlock>(eDebuffType.ShieldBlock),
-            Buff<BuffStrength>(eBuffType.Strength, eBuffTickTiming.OnEffectActive, displayTurns: false),
-            Buff<BuffImmunity>(eBuffType.DebuffImmunity, eBuffTickTiming.OnEffectActive),
-            Buff<BuffDelayAttack>(eBuffType.Storm, eBuffTickTiming.OnMyTurnEnd),
-            Buff<BuffAvoidance>(eBuffType.Avoidance, eBuffTickTiming.OnEffectActive),
-            Buff<BuffGuaranteedCritical>(eBuffType.GuaranteedCritical, eBuffTickTiming.OnMyTurnEnd),
-        };
+        var templates = SceneStatusTemplates();
         templates.AddRange(extra);
         foreach (var e in new Entity[] { Player, Enemy })
             AddStatusTemplates(e.StatusMgr, templates);

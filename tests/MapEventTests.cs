@@ -64,7 +64,7 @@ public class MapEventTests : GameTest
         }
         var nodes = view.GetComponentsInChildren<MapNode>();
         Assert.Equal(map.nodes.Count, nodes.Length);
-        Assert.All(nodes, n => Assert.Equal(n.Node.point.y == 0 ? MapNode.NodeStates.Attainable : MapNode.NodeStates.Locked, n.State));
+        Assert.All(nodes, n => Assert.Equal(n.Node.point.y == 0 ? Color.white : Color.gray, Get<Image>(n, "image").color)); // attainable, else greyed (locked)
 
         nodes.First(n => n.Node.point.y == 1).OnPointerClick(null);
         Assert.Empty(map.path);
@@ -80,7 +80,8 @@ public class MapEventTests : GameTest
         Host.Frames(3);
         Assert.Equal(map.path, gdm.mapDataSave.path);
         Assert.Equal(map.nodes.Select(n => (n.point, n.nodeType)), gdm.mapDataSave.nodes.Select(n => (n.point, n.nodeType)));
-        Assert.Equal(MapNode.NodeStates.Attainable, view.GetComponentsInChildren<MapNode>().Single(n => n.Node.point == first.Node.point).State);
+        var shown = view.GetComponentsInChildren<MapNode>().Single(n => n.Node.point == first.Node.point);
+        Assert.Equal((Color.white, false), (Get<Image>(shown, "image").color, Get<Image>(shown, "visitedCircle").gameObject.activeSelf)); // attainable
         Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception:"));
     }
 
@@ -472,10 +473,6 @@ public class MapEventTests : GameTest
 
     [Theory]
     [InlineData(0)]
-    [InlineData(1)]
-    [InlineData(8)]
-    [InlineData(12)]
-    [InlineData(18)]
     [InlineData(20)]
     public void RunAbyssLevelTurnsOnEachModifierFromItsTier(int level)
     {

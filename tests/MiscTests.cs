@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using AYellowpaper.SerializedCollections;
 using UnityEngine;
@@ -219,7 +220,7 @@ public class MiscTests : GameTest
         Assert.Equal(0.5f / 30f, bow.CurrentPowerRatio, 4);
         Mouse(960f - 1080f, 540f, false);  // release shoots to the right
 
-        var arrow = Object.FindObjectOfType<Arrow>();
+        var arrow = Object.FindObjectsOfType<Arrow>().Single();
         var body = arrow.GetComponent<Rigidbody>();
         Assert.Equal(0.5f, body.linearVelocity.x, 3);
         Assert.Equal(0f, bow.CurrentPowerRatio);
@@ -252,18 +253,19 @@ public class MiscTests : GameTest
         Set(go.GetComponent<PlayerController>(), "bowVisual", visual);
         go.SetActive(true);
         Host.Frame();
+        int BowState() => (int)Get<Dictionary<string, object>>(animator, "parameters")["BowState"]; // the value the game set
 
         Mouse(960f, 540f, true);
         Mouse(960f - 108f, 540f, true);    // 1 unit: power 0.05, below the 0.3 threshold
-        Assert.Equal(1, animator.GetInteger("BowState"));
+        Assert.Equal(1, BowState());
         Assert.True(visual.transform.localScale.x < 0f); // mouse left of the pivot
         Mouse(960f - 1080f, 540f, true);   // 10 units: power 0.5
-        Assert.Equal(2, animator.GetInteger("BowState"));
+        Assert.Equal(2, BowState());
         Mouse(960f - 1080f, 540f, false);
-        Assert.Equal(3, animator.GetInteger("BowState"));
+        Assert.Equal(3, BowState());
         Host.Frames(16);
-        Assert.Equal(0, animator.GetInteger("BowState"));
-        Assert.NotNull(Object.FindObjectOfType<Arrow>());
+        Assert.Equal(0, BowState());
+        Assert.Single(Object.FindObjectsOfType<Arrow>());
     }
 
     // Job 24: WeaponChangeTest's toggles swap the player's character and weapon, keeping the current HP.

@@ -493,7 +493,8 @@ public class RelicEffectBattleTests : BattleTest
         var enemy = EnemyOf(50, Attack(3));
         if (type == typeof(WeakenEliteBossEffect)) Set(enemy, "_enemyKind", EnemyKind.Elite); // it acts on elites and bosses only
         int playerHp = type == typeof(SurviveLethalDamageEffect) ? 3 : 30; // the enemy's hit would be lethal
-        var templates = StatusTemplates();
+        var templates = SceneStatusTemplates();
+        templates.AddRange(new[] { Buff<BuffCounter>(eBuffType.Counter, eBuffTickTiming.OnEffectActive), Debuff<Debuffdisarray>(eDebuffType.Disarray, eBuffTickTiming.OnEffectActive) });
         AddStatusTemplates(enemy.EnemyObj.GetComponentInChildren<EntityStatusManager>(true), templates);
         bool acquired = effect.UsageScope == RelicEffectUsageScope.AcquireOnly; // picked up, not owned from the save
         Build(enemy, new[] { ScrollOf(Effect<AttackEffect>(4)), ScrollOf(Effect<AttackEffect>(2)) }, playerHp, acquired || mystery ? new RelicSO[0] : new[] { relic });
@@ -553,17 +554,4 @@ public class RelicEffectBattleTests : BattleTest
         RewardPanelParts(deckItems: 4, relicItems: 0);
         return Make<RelicIconPool>(p => Set(p, "iconPrefab", icon));
     }
-
-    static List<StatusBase> StatusTemplates() => new List<StatusBase>
-    {
-        Buff<BuffStrength>(eBuffType.Strength, eBuffTickTiming.OnEffectActive),
-        Buff<BuffGuaranteedCritical>(eBuffType.GuaranteedCritical, eBuffTickTiming.OnMyTurnEnd),
-        Buff<BuffCounter>(eBuffType.Counter, eBuffTickTiming.OnEffectActive),
-        Debuff<DebuffPoison>(eDebuffType.Poison, eBuffTickTiming.OnEffectActive),
-        Debuff<DebuffBleeding>(eDebuffType.Bleeding, eBuffTickTiming.OnEffectActive),
-        Debuff<DebuffChills>(eDebuffType.Chills),
-        Debuff<DebuffVulnerable>(eDebuffType.Vulnerable),
-        Debuff<DebuffStrengthDown>(eDebuffType.StrengthDown, eBuffTickTiming.OnMyTurnEnd),
-        Debuff<Debuffdisarray>(eDebuffType.Disarray, eBuffTickTiming.OnEffectActive),
-    };
 }

@@ -315,6 +315,7 @@ public class TitleTests : GameTest
 
         var saved = Load<SlotSaveData>("Slot_0");
         Assert.Equal(55, saved.characterExp[0]); // 35 gold + 2 enemy tiers of 10
+        Assert.Equal(-1, saved.clearLevel[0]); // a fail records no clear
         Assert.True(saved.characterUnlock[1]);
         Assert.False(gdm.StageProgressDataList.ContainsKey(0)); // the run is over
         Assert.Equal("55", Get<Text>(panel, "brpResultAllScoreValTxt").text);
@@ -335,9 +336,9 @@ public class TitleTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 12: experience is capped at the last level's total, and only a clear raises the clear level.
+    // Job 12: experience is capped at the last level's total, and a clear records the clear level (a fail
+    // records none: RunResultSavesExperience).
     [Theory]
-    [InlineData(eResultType.Fail, 0, 55, -1)]
     [InlineData(eResultType.Clear, 140, 150, 3)]
     [InlineData(eResultType.Clear, 150, 150, 3)]
     public void RunResultCapsExperienceAndRecordsClear(eResultType type, int exp, int savedExp, int clearLevel)
@@ -356,11 +357,9 @@ public class TitleTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 12: a quest with goals scores its base per goal tier reached (at most the goal for MinDeck),
-    // one without goals scores its base per count.
+    // Job 12: a MinDeck quest scores its base per goal tier reached, at most the goal (the other quests are
+    // scored in RunResultSavesExperience).
     [Theory]
-    [InlineData(eExpQuest.GetGold, 2, new int[0], 14)]
-    [InlineData(eExpQuest.NormalEnemy, 10, new[] { 1, 3, 5 }, 20)]
     [InlineData(eExpQuest.MinDeck, 10, new[] { 5, 2, 1 }, 20)]
     [InlineData(eExpQuest.MinDeck, 10, new[] { 1 }, 0)]
     public void ResultQuestScores(eExpQuest type, int baseExp, int[] goals, int exp)

@@ -23,7 +23,6 @@ namespace Map
         [SerializeField] private float swirlDuration = 0.5f;
 
         public Node Node { get; private set; }
-        public NodeStates State { get; private set; }
 
         public void SetUp(Node node)
         {
@@ -35,7 +34,6 @@ namespace Map
         /// </summary>
         public void SetState(NodeStates state)
         {
-            State = state;
             image.color = state == NodeStates.Locked ? lockedColor : Color.white;
             visitedCircle.gameObject.SetActive(state == NodeStates.Visited);
         }

@@ -59,7 +59,11 @@ namespace DG.Tweening
             Make<int, NoOptions>(null, getter, setter, endValue, duration, (a, b, t) => (int)System.MathF.Round(Lerp(a, b, t)));
 
         public static TweenerCore<Color, Color, ColorOptions> ToAlpha(DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration) =>
-            Make<Color, ColorOptions>(null, getter, setter, default, duration, (a, _, t) => new Color(a.r, a.g, a.b, Lerp(a.a, endValue, t)));
+            Fade(null, getter, setter, endValue, duration);
+
+        /// Moves the alpha alone to `endValue`, from the colour the tween starts with.
+        internal static TweenerCore<Color, Color, ColorOptions> Fade(object target, DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration) =>
+            Make<Color, ColorOptions>(target, getter, setter, default, duration, (a, _, t) => new Color(a.r, a.g, a.b, Lerp(a.a, endValue, t)));
 
         /// Kills the root tweens whose id or target is `targetOrId`; returns how many.
         public static int Kill(object targetOrId)

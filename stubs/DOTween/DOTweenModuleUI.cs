@@ -13,8 +13,7 @@ namespace DG.Tweening
             DOTween.Make<float, FloatOptions>(target, getter, setter, endValue, duration, DOTween.Lerp);
 
         public static TweenerCore<Color, Color, ColorOptions> DOFade(this Graphic target, float endValue, float duration) =>
-            DOTween.Make<Color, ColorOptions>(target, () => target.color, x => target.color = x, default, duration,
-                (a, _, t) => new Color(a.r, a.g, a.b, DOTween.Lerp(a.a, endValue, t)));
+            DOTween.Fade(target, () => target.color, x => target.color = x, endValue, duration);
 
         public static TweenerCore<Color, Color, ColorOptions> DOColor(this Graphic target, Color endValue, float duration) =>
             DOTween.Make<Color, ColorOptions>(target, () => target.color, x => target.color = x, endValue, duration, DOTween.Lerp);

@@ -22,8 +22,7 @@ namespace DG.Tweening
             Float(target, () => target.volume, x => target.volume = x, endValue, duration);
 
         public static TweenerCore<Color, Color, ColorOptions> DOFade(this SpriteRenderer target, float endValue, float duration) =>
-            DOTween.Make<Color, ColorOptions>(target, () => target.color, x => target.color = x, default, duration,
-                (a, _, t) => new Color(a.r, a.g, a.b, DOTween.Lerp(a.a, endValue, t)));
+            DOTween.Fade(target, () => target.color, x => target.color = x, endValue, duration);
 
         public static TweenerCore<Color, Color, ColorOptions> DOColor(this SpriteRenderer target, Color endValue, float duration) =>
             DOTween.Make<Color, ColorOptions>(target, () => target.color, x => target.color = x, endValue, duration, DOTween.Lerp);

@@ -67,11 +67,6 @@ namespace UnityEngine
             foreach (var c in Host.coroutines.ToArray())
                 if (c.owner == this && c.routine == routine) c.Stop();
         }
-        public void StopAllCoroutines()
-        {
-            foreach (var c in Host.coroutines.ToArray())
-                if (c.owner == this) c.Stop();
-        }
 
         /// <summary>Calls the named method after a delay in scaled time (by a hidden coroutine, dying with this object).</summary>
         public void Invoke(string methodName, float time) => StartCoroutine(InvokeLater(methodName, time));

@@ -45,8 +45,6 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-
         public void SetFloat(string name, float value) => floats[name] = value;
         public void SetColor(string name, Color value) => colors[name] = value;
         public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : Color.white;
