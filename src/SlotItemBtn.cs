@@ -233,11 +233,10 @@ public class SlotItemBtn : MonoBehaviour, IFocusable, IPointerEnterHandler, IPoi
 
     public void ClearSlot()
     {
-        // The slot index is the item's ItemType, set by GenerateSlotItems; the display and the
-        // save data removed both name that slot.
+        // The slot index is the item's ItemType, set by GenerateSlotItems.
         int slotNum = (int)ItemType;
         SetSlotItemBtn(slotNum, 0, 0, 0, -1, "X-X", "XX:XX:XX", 1, true);
-        SingletonPass<GameDataManager>.instance.RemoveSlotData((int)ItemType);
+        SingletonPass<GameDataManager>.instance.RemoveSlotData(slotNum);
 
     }
 
