@@ -109,6 +109,7 @@ public class AudioController : MonoBehaviour
         // Iterates from the end so RemoveAt does not shift entries still to be visited.
         for (int i = audioController.activeSounds.Count - 1; i >= 0; i--)
         {
+            audioController.activeSounds[i].DOKill();
             audioController.activeSounds[i].Stop();
             audioController.activeSounds[i].clip = null;
             audioController.activeSounds.RemoveAt(i);
