@@ -43,10 +43,11 @@ public class BigFacedOgreAbility : EnemyAbilityBase
         AudioController.PlaySound(abuseSnd);
         _selfEnemy.EntityAnimator.SetBool(_selfEnemy.SkillAnimBool, true);
         _selfEnemy.SkillDelayCoroutine(0.5f);
+        RemoveAbuseDebuff();
         abuseDebuffItem = EnemyActionManager.instance.ShowAbilityItem(_battleSystem.Player.BuffParent, 2, abuseDebuffDescInfo, abuseIcon);
         _battleSystem.Player.BuffAbilityList.Add(abuseDebuffItem);
         // These handlers stay subscribed until the debuff runs out. Casting Abuse again while it
-        // is active adds them a second time, and RemoveAbuseDebuff takes off only one pair.
+        // is active first removes the previous debuff and its handlers, so only one pair exists.
         _battleSystem.OnEnemyStartHandler += AbuseTurnDown;
         _battleSystem.OnMyTurnEnded += AbuseAbility;
     }
