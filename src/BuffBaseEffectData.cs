@@ -6,6 +6,7 @@ using UnityEngine;
 
 public abstract class BuffBaseEffectData : ItemEffectData
 {
+    [SerializeField]
     private int baseValue;
     [SerializeField]
     private Sprite buffIcon;
