@@ -67,15 +67,13 @@ public class BuffCounter : StatusBase
 
     private IEnumerator DelayedCounterDamage(Entity attacker)
     {
-        counterTarget = attacker;
-        
         // With Retribution there is an extra 0.2s wait. If the target died meanwhile, the flags
         // are cleared and the counter is dropped.
         if (owner.StatusMgr.HasBuffType(eBuffType.Retribution))
         {
             yield return new WaitForSeconds(0.2f);
             
-            if (counterTarget.IsDead)
+            if (attacker.IsDead)
             {
                 owner.enemyActionTime = false;
                 owner.isCounterAttack = false;
@@ -99,7 +97,7 @@ public class BuffCounter : StatusBase
             
             if (buffOwner.HitEffectPrefab != null)
             {
-                if (counterTarget is Player player)
+                if (attacker is Player player)
                 {
                     Lean.Pool.LeanPool.Despawn(
                         Lean.Pool.LeanPool.Spawn(
@@ -114,14 +112,14 @@ public class BuffCounter : StatusBase
         }
         
         yield return null;
+        counterTarget = attacker;
         PlayEffect();
         // Counter damage is baseValue applied straight to HP, without going through shields or
         // attack modifiers.
         attacker.ConsumeHP(baseValue, owner);
         yield return new WaitForSeconds(0.1f);
        
-        // The flags are cleared only after the hit, so overlapping hits within the delay do not
-        // queue a second counter.
+        // The flags are cleared only after the hit.
         owner.enemyActionTime = false; 
         owner.isCounterAttack = false; 
         owner.EffectExecuted();
