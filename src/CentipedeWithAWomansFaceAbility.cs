@@ -81,6 +81,7 @@ public class CentipedeWithAWomansFaceAbility : EnemyAbilityBase
                         if (_battleSystem.EnemyParent[i - n].childCount == 0)
                         {
                             _battleSystem.EnemyParent[i].GetChild(0).SetParent(_battleSystem.EnemyParent[i - n]);
+                            break;
                         }
                     }
                 }
