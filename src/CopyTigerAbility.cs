@@ -285,7 +285,10 @@ public class CopyTigerAbility : EnemyAbilityBase
                 // HasStopAction is a nullable bool, and null means the outcome is not decided yet.
                 yield return new WaitUntil(() => _selfEnemy.HasStopAction != null);
                 if (_selfEnemy.HasStopAction == true)
+                {
+                    _selfEnemy.enemyActionTime = false;
                     yield break;
+                }
 
 
 				yield return new WaitForSeconds(0.2f);
