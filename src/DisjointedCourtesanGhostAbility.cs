@@ -33,6 +33,7 @@ public class DisjointedCourtesanGhostAbility : EnemyAbilityBase
 
     private int splitBaseValue = 30;
     private int splitValue = 30;
+    private bool isSplitting = false;
 
     private UIEntityBuffItem buffIconItem;
 
@@ -84,8 +85,9 @@ public class DisjointedCourtesanGhostAbility : EnemyAbilityBase
         splitValue -= hp;
         UpdateSplit();
 
-        if (splitValue <= 0)
+        if (splitValue <= 0 && !isSplitting)
         {
+            isSplitting = true;
             splitCount++;
             _selfEnemy.SpriteController.SetIdleIndex(splitCount);
             
@@ -105,6 +107,7 @@ public class DisjointedCourtesanGhostAbility : EnemyAbilityBase
             yield return new WaitForSeconds(1.2f);
 
             splitValue += splitBaseValue;
+            isSplitting = false;
             if (splitValue <= 0 && splitCount < 3)
             {
                 Split(0);
