@@ -41,9 +41,16 @@ public class ElderlyFoxDemonAbility : EnemyAbilityBase
         pattern.patternName = EnemyPattern.Ability;
         _selfEnemy.AbilityPatternSetup(pattern);
         
-        // Always shows the illusion icon, even when hidePattern is set and after the first turn,
-        // since the ability branch is chosen later in AbilityBranch.
-        _selfEnemy.ActionIconList.Add(EnemyActionManager.instance.ShowAbilityItem(_selfEnemy.PatternParent, 0, elderlyFoxIllusionDescInfo, elderlyFoxIllusionIcon, false));
+        // Shows the illusion icon, since this runs only until the illusion is cast, or the unknown
+        // icon when the pattern is hidden.
+        if (hidePattern)
+        {
+            _selfEnemy.ActionIconList.Add(EnemyActionManager.instance.ShowUnknownItem(_selfEnemy.PatternParent));
+        }
+        else
+        {
+            _selfEnemy.ActionIconList.Add(EnemyActionManager.instance.ShowAbilityItem(_selfEnemy.PatternParent, 0, elderlyFoxIllusionDescInfo, elderlyFoxIllusionIcon, false));
+        }
         return true;
     }
 
