@@ -514,10 +514,10 @@ public class Entity : MonoBehaviour
             return;
             
         Debug.Log($"Heal {heal}");
-        Singleton<TextEventManager>.instance.Healing(transform.position, heal);
+        Singleton<TextEventManager>.instance.Healing(target.transform.position, heal);
         target.Stats.AddCurrentHp(heal);
         animator?.SetTrigger(positiveAnimTrigger);
-        uiEntityStatPanel.StatHealthBar?.Heal(heal);
+        target.UiEntityStatPanel.StatHealthBar?.Heal(heal);
     }
     public void SkillDelayCoroutine(float time)
     {
