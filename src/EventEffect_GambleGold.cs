@@ -31,7 +31,11 @@ public class EventEffect_GambleGold : BaseMysteryEventEffect
         }
         
         // 1. 골드 소모
-        SingletonPass<GameDataManager>.instance.TrySpendGold(loseAmount);
+        if (!SingletonPass<GameDataManager>.instance.TrySpendGold(loseAmount))
+        {
+            onCompleteWithResultIndex?.Invoke(null);
+            return;
+        }
 
         // 2. 도박 결과 판정 및 로직 실행을 코루틴으로 위임
         mysteryEventUIMgr.StartCoroutine(GambleLogic(isAbyss, onCompleteWithResultIndex));
