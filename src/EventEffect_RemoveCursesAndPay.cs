@@ -113,13 +113,18 @@ public class EventEffect_RemoveCursesAndPay : BaseMysteryEventEffect
         }
 
         // 골드 지불
-        gameDataManager.TrySpendGold(totalCost);
+        if (!gameDataManager.TrySpendGold(totalCost))
+        {
+            this.mysteryEventUIMgr.UIMysteryEventPanel.ShowResultText("골드가 부족합니다.");
+            onCompleteWithResultIndex?.Invoke(null);
+            return;
+        }
 
         // 모든 저주 부적 삭제
         foreach (var deck in curseDecks)
         {
-            // The return value of TrySpendGold is ignored, so the curses are removed whether or
-            // not the spend succeeded.
+            // This is reached only when TrySpendGold succeeded, so the curses are removed only
+            // after payment.
             playerDeck.RemoveDeck(deck);
         }
 
