@@ -11,8 +11,8 @@ public class ForceCriticalBuff : BuffBase
     public override eBuffType buffType => eBuffType.ForceCritical;
     public override bool IsExpired => expired;
     /// <summary>
-    /// The check runs before the handler is removed. Removal uses OnEffectExecutedHandler, while
-    /// subscription used OnAttackEntityHandler.
+    /// The check runs before the handler is removed. Removal and subscription both use
+    /// OnAttackEntityHandler.
     /// </summary>
     public override void OnTurnStart()
     {
@@ -23,8 +23,10 @@ public class ForceCriticalBuff : BuffBase
 
         if(owner != null)
         {
-            owner.OnEffectExecutedHandler -= MarkDamage;
+            owner.OnAttackEntityHandler -= MarkDamage;
         }
+
+        expired = true;
     }
 
     /// <summary>
