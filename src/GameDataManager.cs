@@ -484,7 +484,7 @@ public class GameDataManager : SingletonPass<GameDataManager>
     List<ScrollSO> UnlockDecksList()
     {
         List<ScrollSO> temp = new List<ScrollSO>();
-        temp = scrollSOList;
+        temp.AddRange(scrollSOList);
         if (stageProgressData.unlockDeckIDs.Count > 0)
         {
             foreach (var id in stageProgressData.unlockDeckIDs)
@@ -510,7 +510,7 @@ public class GameDataManager : SingletonPass<GameDataManager>
     List<RelicSO> UnlockRelicsList()
     {
         List<RelicSO> temp = new List<RelicSO>();
-        temp = relicSOList;
+        temp.AddRange(relicSOList);
         if (stageProgressData.unlockRelicIDs.Count > 0)
         {
             foreach (var id in stageProgressData.unlockRelicIDs)
