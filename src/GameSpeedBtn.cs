@@ -42,6 +42,7 @@ public class GameSpeedBtn : MonoBehaviour, IPointerClickHandler, IPointerEnterHa
     private void OnEnable()
     {
         transform.localScale = Vector2.one;
+        Time.timeScale = speedValues[currentSpeedIndex];
         SetAlpha(gameSpeedArrow, 0f);
         UpdateUI(true);
     }
