@@ -95,9 +95,9 @@ public class GateOfTheHellAbility : EnemyAbilityBase
 
     public override int SelectPatternIndex()
     {
-        // With no card waiting or on the field there is nothing to swallow, so pattern 6 is
+        // With no card held, waiting or on the field there is nothing to swallow, so pattern 6 is
         // forced. AbilityDivision has no case for it.
-        if (ScrollSpawner.instance.WaitingSpawnList.Count + ScrollSpawner.instance.SpawnedList.Count == 0)
+        if (gulpObjectInfo == null && ScrollSpawner.instance.WaitingSpawnList.Count + ScrollSpawner.instance.SpawnedList.Count == 0)
         {
             patternIndex = 6;
         }
@@ -396,11 +396,9 @@ public class GateOfTheHellAbility : EnemyAbilityBase
 
             ScrollSpawner.instance.WaitingSpawnList.Add(gulpObjectInfo);
             gulpObjectInfo = null;
-            // This removes gulpBuffItem, but by pattern 5 Digesting has already cleared it and set
-            // digestingBuffItem.
-            _selfEnemy.BuffAbilityList.Remove(gulpBuffItem);
-            gulpBuffItem.gameObject.SetActive(false);
-            gulpBuffItem = null;
+            // By pattern 5 Digesting has already cleared gulpBuffItem and set digestingBuffItem,
+            // so the digesting item and its orb are removed here.
+            RemoveDigestingItem();
 
             stunEff.Play();
             AudioController.PlaySound(stunSnd);
