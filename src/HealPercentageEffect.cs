@@ -9,10 +9,10 @@ public class HealPercentageEffect : BaseDeckEffect
     public override IEnumerator Execute(Player user, ScrollSO scrollSO)
     {
         // 보상비 증가
-        value = _GDM.AbyssLevelManager.RestSiteHeal(value);
+        var healValue = _GDM.AbyssLevelManager.RestSiteHeal(value);
 
         // value is a percentage of max HP, e.g. 200 max HP at 15 heals 30.
-        var heal = System.Convert.ToInt32(user.Stats.MaxHp * value * 0.01f);
+        var heal = System.Convert.ToInt32(user.Stats.MaxHp * healValue * 0.01f);
         user.Heal(user, heal);
 
         yield return new WaitForSeconds(delay);
