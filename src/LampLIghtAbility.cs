@@ -89,8 +89,8 @@ public class LampLIghtAbility : EnemyAbilityBase
             eclipsingTerror = _battleSystem.MainEnemies[0];
             eclipsingTerrorAbility = eclipsingTerror.AbilityBase as EclipsingTerrorAbility;
         }
-        // Each turn, the first ability trigger is the hope release and any later trigger is a
-        // position swap.
+        // Each turn in front, the first ability trigger is the hope release and any later trigger
+        // is a position swap. At the back, every trigger is a position swap.
         isFirstAbility = true;
 
         if (isFront == true)
@@ -113,7 +113,7 @@ public class LampLIghtAbility : EnemyAbilityBase
     private void AbilityDivision()
     {
         // With no hope stored, the first trigger does nothing except let the next trigger swap.
-        if (isFirstAbility == true)
+        if (isFirstAbility == true && isFront == true)
         {
             if(hopeStack == 0)
             {
