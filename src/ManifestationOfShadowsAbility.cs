@@ -51,8 +51,7 @@ public class ManifestationOfShadowsAbility : EnemyAbilityBase
         }
         else
         {
-            // Later picks roll 1 or 2; 2 has no case in AbilityBranch and only plays the
-            // animation.
+            // Later picks roll 1 or 2; both are handled as Darkness in AbilityBranch.
             patternIndex = Random.Range(1, 3);
 
             // Same no-three-in-a-row rule as other enemies; the history only records picks made
@@ -87,6 +86,7 @@ public class ManifestationOfShadowsAbility : EnemyAbilityBase
                 Loss();
                 break;
             case 1:
+            case 2:
                 _selfEnemy.SpriteController.SetSkillIndex(2);
                 Darkness();
                 break;
@@ -154,7 +154,7 @@ public class ManifestationOfShadowsAbility : EnemyAbilityBase
         UpdateLoss();
         // Loss runs every time so its player debuff text stays current; Darkness overrides the
         // preview only when pending.
-        if (patternIndex == 1)
+        if (patternIndex != 0)
         {
             UpdateDarkness();
         }
