@@ -22,15 +22,15 @@ public class MoveVelocity : MonoBehaviour, IProjectileMovement
     {
         rb = GetComponent<Rigidbody2D>();
 
-        // The force is speed times 20 in world space, yet AddRelativeForce applies it in the
-        // body's local frame.
+        // The force is speed times 20 in world space, and AddForce applies it in the
+        // world frame.
         Vector2 force = transform.right * speed * 20f;
 
         if (rb != null)
         {
             rb.gravityScale = 1f; // 중력 적용
             rb.linearDamping = 0f;
-            rb.AddRelativeForce(force);
+            rb.AddForce(force);
         }
     }
 

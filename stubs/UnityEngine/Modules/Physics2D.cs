@@ -33,7 +33,7 @@ namespace UnityEngine
         public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force) =>
             AddForce(Quaternion.Euler(0f, 0f, rotation) * relativeForce, mode);
 
-        void AddForce(Vector2 force, ForceMode2D mode)
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             if (bodyType != RigidbodyType2D.Dynamic) return;
             // A force acts over one physics step; an impulse changes the velocity at once.
