@@ -458,6 +458,7 @@ public class MysteryEventUIManager : MonoBehaviour
         resultCG.alpha = 0f;
         resultCG.gameObject.SetActive(true);
 
+        sceneSeq = DOTween.Sequence();
         sceneSeq.Append(resultRT.DOAnchorPosY(reusableOriginalPositions[resultRT].y, 0.5f).SetEase(Ease.OutCubic));
         sceneSeq.Join(resultCG.DOFade(1f, 0.5f));
         sceneSeq.AppendInterval(0.5f);
