@@ -28,6 +28,7 @@ public class MysterySceneManager : MonoBehaviour
     private Sequence sceneSeq;
     private MysterySceneData currentScene;
     private int currentSceneIndex = 0; 
+    private bool choiceMade = false;
 
     // 🔁 재사용: 원래 anchoredPosition 저장
     private Dictionary<RectTransform, Vector2> reusableOriginalPositions = new();
@@ -45,6 +46,7 @@ public class MysterySceneManager : MonoBehaviour
         if (index < 0 || index >= sceneDataList.Count) return;
         
         currentSceneIndex = index;
+        choiceMade = false;
 
         foreach (var s in sceneDataList)
             s.gameObject.SetActive(false);
@@ -160,6 +162,9 @@ public class MysterySceneManager : MonoBehaviour
     
     private void OnClickChoice(int choiceIndex)
     {
+        if (choiceMade) return;
+        choiceMade = true;
+
         sceneSeq?.Kill();
         sceneSeq = DOTween.Sequence();
 
