@@ -42,8 +42,7 @@ public class OffensiveGuardEffect : AttackEffect
         foreach (var b in buffs)
         {
             b.SetTarget(target);
-            // Enemy buffs here are called without fold.
-            enemy.StartCoroutine(b.Execute(enemy));
+            enemy.StartCoroutine(b.Execute(enemy, null, fold));
         }
 
         hitPattern.OnCompleteHit?.Invoke();
