@@ -202,16 +202,26 @@ public class PlayerBuffIconManager : Singleton<PlayerBuffIconManager>
             if (buff is IAmplifyBuff AmplifyBuff)
             {
                 txt = $"{AmplifyBuff.MultiplierValue}";
-                newIcon.ShowBuffItem(txt, SingletonPass<GameDataManager>.instance.GetBuffIcon(buff.BuffType));
+                if (buff.StatusType == eStatusType.DeBuff)
+                    newIcon.ShowBuffItem(txt, SingletonPass<GameDataManager>.instance.GetBuffIcon(buff.DebuffType));
+                else
+                    newIcon.ShowBuffItem(txt, SingletonPass<GameDataManager>.instance.GetBuffIcon(buff.BuffType));
+            }
+            else if (buff.StatusType == eStatusType.DeBuff)
+            {
+                newIcon.ShowBuffItem(buff.GetDisplayValue(), SingletonPass<GameDataManager>.instance.GetBuffIcon(buff.DebuffType));
             }
             else
             {
                 newIcon.ShowBuffItem(buff.GetDisplayValue(), SingletonPass<GameDataManager>.instance.GetBuffIcon(buff.BuffType));
             }
             newIcon.SetTextVisibility(!buff.ShowIconOnly);
-            // Individual icons always use the buff description, even for debuff statuses. Update
-            // and hide, however, do branch on the status type.
-            var desc = SingletonPass<GameDataManager>.instance.DescManager.BuffDescription(buff);
+            // Individual icons use the description that matches the status type, as update does.
+            Description desc;
+            if (buff.StatusType == eStatusType.Buff)
+                desc = SingletonPass<GameDataManager>.instance.DescManager.BuffDescription(buff);
+            else
+                desc = SingletonPass<GameDataManager>.instance.DescManager.DebuffDescription(buff);
             newIcon.SetDescInfo(desc.descName, desc.descTxt, desc.spriteType);
             activeIndividualIcons[buff] = newIcon;
         }
