@@ -16,6 +16,7 @@ public class PoisonBuffInstance : DebuffBase
 
     public override void OnTurnStart()
     {
+        SelfDamage();
         totalDamage--;
         remainingTurns = totalDamage;
     }
