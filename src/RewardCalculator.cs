@@ -84,6 +84,7 @@ public class RewardCalculator : MonoBehaviour
         {
             uncommonBonus*=0.5f;
         }
+        uncommonRate += uncommonBonus;
 
         List<RewardData> resultRewards = new List<RewardData>();
 
