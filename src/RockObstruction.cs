@@ -53,6 +53,7 @@ public class RockObstruction : SpawnableItem
         // Non-trigger makes projectiles collide and bounce, so hits arrive through
         // OnCollisionEnter2D.
         collider2d.isTrigger = false;
+        reflectiveCollider.isTrigger = false;
     }
 
     public override void OnTriggerEnter2D(Collider2D other)
