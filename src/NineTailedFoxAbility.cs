@@ -340,9 +340,6 @@ public class NineTailedFoxAbility : EnemyAbilityBase
             {
                 triggerOnRemovalScrollList.Add(item.DeckData);
             }
-
-            //제거 확정
-            _battleSystem.ScrollSpawner.CompletedRemoveScroll(item);
         }
 
         //정기 흡수 연출

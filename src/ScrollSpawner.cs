@@ -200,9 +200,8 @@ public class ScrollSpawner : MonoBehaviour
             var deckData = new DeckData(obstaclesSOs[randValue], 0);
             var spawnInfo = new SpawnObjectInfo(deckData, 0);
 
-            // The result is not checked, so lastSpawnedItem still refers to the obstacle even when
-            // no place was found and it was destroyed.
-            Spawn(spawnInfo);
+            // When no place was found the obstacle was destroyed, so it is not tracked.
+            if (!Spawn(spawnInfo)) continue;
 
             var item = lastSpawnedItem;
             spawnedObstacles.Add(item);
@@ -256,6 +255,7 @@ public class ScrollSpawner : MonoBehaviour
             return true;
         }
 
+        spawnedEnemyObs.Remove(item);
         return false;
     }
 
@@ -325,10 +325,6 @@ public class ScrollSpawner : MonoBehaviour
                             deckDataListWithPublish.Add(info.DeckData);
                         }
                     }
-
-                    // Called right away rather than waiting for the dissolve, so the entry is back
-                    // in the waiting list within this call.
-                    CompletedRemoveScroll(info);
                 }
             }
             else if (item is SpawnableItem spawnable)
@@ -374,8 +370,6 @@ public class ScrollSpawner : MonoBehaviour
                             deckDataListWithPublish.Add(info.DeckData);
                         }
                     }
-
-                    CompletedRemoveScroll(info);
                 }
             }
             else if (item is SpawnableItem spawnable)
@@ -398,11 +392,12 @@ public class ScrollSpawner : MonoBehaviour
     /// spawnDebuff is the value actually subtracted from each turn's spawn request.
     /// </summary>
     private int spawnDebuff = 0;
+    private int baseSpawnDebuff = 0;
     private int relicRespawnPenalty = 0;
 
     public void SetRespawnDebuff(int debuff)
     {
-        spawnDebuff = debuff;
+        baseSpawnDebuff = debuff;
         RecalculateTotalDebuff();
     }
 
@@ -413,12 +408,11 @@ public class ScrollSpawner : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds the relic penalty onto the stored debuff each call, so the total grows with every call
-    /// to either setter.
+    /// Sets the total as the relic penalty plus the base debuff.
     /// </summary>
     private void RecalculateTotalDebuff()
     {
-        spawnDebuff = relicRespawnPenalty + spawnDebuff;
+        spawnDebuff = relicRespawnPenalty + baseSpawnDebuff;
     }
 
     public void NotifyDeckStateChanged()
