@@ -45,9 +45,9 @@ public class SeductionDeckDebuff : DeckDebuff
             float toDest_angle = Mathf.Atan2(toDest.y, toDest.x) * Mathf.Rad2Deg;
             Vector3 dir = projectile.transform.right;
 
-            // Used only to catch NaN; toDest isn't normalized, so most dot products fall outside
-            // [-1,1] and skip the pull.
-            float projecTileAngle = Mathf.Acos(Vector3.Dot(toDest, dir)) * Mathf.Rad2Deg;
+            // Used only to catch NaN; toDest is normalized here, so the dot product stays within
+            // [-1,1].
+            float projecTileAngle = Mathf.Acos(Vector3.Dot(toDest.normalized, dir)) * Mathf.Rad2Deg;
             if (float.IsNaN(projecTileAngle)) return;
 
             // The sign of the target angle picks the turn side, and whether rotation is below 90°
