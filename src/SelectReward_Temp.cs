@@ -36,7 +36,7 @@ public class SelectReward_Temp : MonoBehaviour
         // The return value is discarded, so this call has no effect on the flow.
         IsEliteOrBoss();
         
-        SetupButtons(deckRewardUI, OnScrollRewardSelected, OnClickSkip);
+        SetupButtons(deckRewardUI, OnScrollRewardSelected, OnScrollRewardSkipped);
         SetupButtons(relicRewardUI, OnRelicRewardSelected, OnClickSkip);
         
         deckRewardUI.panel.SetActive(true);
@@ -104,12 +104,13 @@ public class SelectReward_Temp : MonoBehaviour
     private void OnScrollRewardSelected()
     {
         var sel = currentRewardUIItems.FirstOrDefault(x => x.Toggle.isOn);
-        if (sel == null) return;
-
-        // RewardIndex is the item's position in the list it was set up with, and that list is
-        // currentRewardList.
-        RewardData data = currentRewardList[sel.RewardIndex];
-        SingletonPass<GameDataManager>.instance.AddDeck((ScrollSO)data.data);
+        if (sel != null)
+        {
+            // RewardIndex is the item's position in the list it was set up with, and that list is
+            // currentRewardList.
+            RewardData data = currentRewardList[sel.RewardIndex];
+            SingletonPass<GameDataManager>.instance.AddDeck((ScrollSO)data.data);
+        }
 
         deckRewardUI.panel.SetActive(false);
 
@@ -123,6 +124,11 @@ public class SelectReward_Temp : MonoBehaviour
         else if (SingletonPass<GameDataManager>.instance.currentNode == Map.NodeType.EliteEnemy)
         {
             var rewards = PickRelics(1);
+            if (rewards.Count == 0)
+            {
+                SaveAndReturn();
+                return;
+            }
             
             relicRewardUI.panel.SetActive(true);
             ShowRewardUI(relicRewardUI, rewards);
@@ -131,8 +137,8 @@ public class SelectReward_Temp : MonoBehaviour
             relicRewardTitleTxt.text = 
                 "유물을 획득했습니다";
             
-            // This assumes PickRelics(1) returned a relic. If every relic is excluded the list is
-            // empty and indexing it throws.
+            // PickRelics(1) returned a relic here, since an empty pick has already returned to
+            // the map.
             var relicItem = currentRewardUIItems[0];
             
             // The single relic is claimed through the button alone, so its toggle is locked and
@@ -171,6 +177,12 @@ public class SelectReward_Temp : MonoBehaviour
     }
     
     private void OnClickSkip() => SaveAndReturn();
+
+    private void OnScrollRewardSkipped()
+    {
+        currentRewardUIItems.Clear();
+        OnScrollRewardSelected();
+    }
 
     private void SaveAndReturn()
     {
@@ -237,9 +249,12 @@ public class SelectReward_Temp : MonoBehaviour
         
         if (SingletonPass<GameDataManager>.instance.AbyssLevelManager.CurseDeckRewardCheck())
         {
-            // Curse odds come out of the common share. However, the curse branch itself is checked
-            // no matter what CurseDeckRewardCheck returns.
+            // Curse odds come out of the common share.
             commonChance -= cursedChance;
+        }
+        else
+        {
+            cursedChance = 0f;
         }
         
         float blessingBonusChance = 0f;
