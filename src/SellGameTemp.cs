@@ -78,8 +78,22 @@ public class SellGameTemp : MonoBehaviour
     /// </summary>
     private void InitSellGame()
     {
+        sgStartBtn.onClick.RemoveAllListeners();
         sgStartBtn.onClick.AddListener(() => PlaySellGame());
         sgStartBtn.enabled = false;
+
+        foreach (var oldCup in sgCupClones)
+        {
+            if (oldCup == null) continue;
+            DOTween.Kill("CupFloat_" + oldCup.name);
+            Destroy(oldCup.gameObject);
+        }
+        sgCupClones.Clear();
+        foreach (var oldDice in sgDiceClones)
+        {
+            if (oldDice != null) Destroy(oldDice.gameObject);
+        }
+        sgDiceClones.Clear();
 
         for (int i = 0; i < 3; i++)
         {
@@ -213,6 +227,7 @@ public class SellGameTemp : MonoBehaviour
         float offset = 40f;
         
         List<Vector2> orignPos = new List<Vector2>() {sgCupMixPos[0].anchoredPosition, sgCupMixPos[1].anchoredPosition, sgCupMixPos[2].anchoredPosition};
+        List<Vector2> cupCurPos = new List<Vector2>(orignPos);
         List<RectTransform> cupRect = new List<RectTransform>();
         foreach (var cup in sgCupClones)
         {
@@ -240,8 +255,9 @@ public class SellGameTemp : MonoBehaviour
             {
                 // Every Join targets the current step's start, so all cups in a round move at once
                 // and read where they were before this round began.
-                var currentPos = cupRect[j].anchoredPosition;
+                var currentPos = cupCurPos[j];
                 var nextPos = shuffledPositions[j];
+                cupCurPos[j] = nextPos;
                 
                 // The arc flips above and below on alternate rounds; each cup passes a midpoint
                 // raised or lowered by 40 units.
