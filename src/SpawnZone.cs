@@ -157,9 +157,9 @@ public class SpawnZone : MonoBehaviour
     public Vector3 RandomPositionWater(float fill)
     {
         var x = Random.Range(minX, maxX);
-        // The upper Y bound is maxY times the water fill; with fill 0.5 and maxY 4 the range ends
-        // at 2.
-        var y = Random.Range(minY, maxY * fill);
+        // The upper Y bound rises from minY to maxY with the water fill; with fill 0.5, minY -4 and
+        // maxY 4 the range ends at 0.
+        var y = Random.Range(minY, minY + (maxY - minY) * fill);
         return new Vector3(x, y, 0);
     }
 
