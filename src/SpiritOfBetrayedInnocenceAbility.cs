@@ -175,6 +175,7 @@ public class SpiritOfBetrayedInnocenceAbility : EnemyAbilityBase
     {
         if (silenceDebuffItem != null)
         {
+            _battleSystem.OnDeckCollectEnd -= RemoveFirstScroll;
             _battleSystem.Player.BuffAbilityList.Remove(silenceDebuffItem);
             silenceDebuffItem.gameObject.SetActive(false);
             silenceDebuffItem = null;
