@@ -27,5 +27,6 @@ public class StageZone : MonoBehaviour
             float heightRatio = targetRatio / screenRatio;
             cam.orthographicSize = (stageZone.bounds.size.y / 2) * heightRatio;
         }
+        cam.orthographicSize *= Screen.height / safeArea.height;
     }
 }
