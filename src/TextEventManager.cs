@@ -62,7 +62,10 @@ public class TextEventManager : Singleton<TextEventManager>
     }
     void JustUpMove(GameObject obj)
     {
-        obj.transform.DOMoveY(obj.transform.position.y + 1.8f, 1f);
+        obj.transform.DOMoveY(obj.transform.position.y + 1.8f, 1f).OnComplete(() =>
+        {
+            obj.SetActive(false);
+        });
         obj.GetComponent<TextMeshProUGUI>().DOFade(0f, 1f).SetEase(Ease.InQuad);
     }
 
