@@ -63,8 +63,8 @@ public class TutorialGuidePanel : MonoBehaviour
         videoPlayer.loopPointReached -= OnVideoClipLoopEnd;
 
         OnVideoClipLoopEnd = null;
-        // OnTutorialEnd has already run once from the confirm click, so its handlers run twice per
-        // guide.
+        // OnTutorialEnd has already run and been cleared by the confirm click, so its handlers run
+        // once per guide.
         OnTutorialEnd?.Invoke();
         OnTutorialEnd = null;
 
@@ -149,6 +149,7 @@ public class TutorialGuidePanel : MonoBehaviour
     {
         AudioController.PlaySound(AudioController.Sounds.uiDoubleTap);
         OnTutorialEnd?.Invoke();
+        OnTutorialEnd = null;
         // isConfirmed is set only when the fade-out completes, so StartGuide does not deactivate
         // the object mid-fade.
         canvasGroup.DOFade(0, 0.3f).OnComplete(() => isConfirmed = true);
