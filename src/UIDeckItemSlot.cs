@@ -62,6 +62,7 @@ public class UIDeckItemSlot : UIBaseItemSlot, IPointerEnterHandler, IPointerExit
         // 캐시 초기화
         _cachedEffectDesc = null;
         _cachedUpgradeDesc = null;
+        showNextDesc = false;
 
         string rawName = I2.Loc.LocalizationManager.GetTranslation($"DeckName/Name_{deckData.SO.ID}");
         if (deckData.IsUpgraded) nameText.text = $"<color=#00FF00>{rawName}+</color>";
