@@ -99,9 +99,17 @@ public class UIRemoveScrollPanel : MonoBehaviour
             // group on creation.
             slot.Toggle.group = toggleGroup;
 
-            // Needed because newly created slots have no parent, and a slot animated on removal
-            // was moved under selectedItemParent; this returns it to the list.
+            // Needed because a slot animated on removal was moved under selectedItemParent;
+            // this returns it to the list.
             slot.transform.SetParent(deckItemParent);
+            slot.transform.DOKill();
+            slot.transform.localScale = Vector3.one;
+            var slotCg = slot.GetComponent<CanvasGroup>();
+            if (slotCg != null)
+            {
+                slotCg.DOKill();
+                slotCg.alpha = 1f;
+            }
             slot.gameObject.SetActive(true);
         }
     }
@@ -118,7 +126,7 @@ public class UIRemoveScrollPanel : MonoBehaviour
     /// </summary>
     private void CreateAndStoreSlot()
     {
-        var go = Instantiate(deckItemPrefab);
+        var go = Instantiate(deckItemPrefab, deckItemParent, false);
         var slot = go.GetComponent<UIDeckItemSlot>();
         slot.gameObject.SetActive(false);
         scrollSlotPool.Add(slot);
