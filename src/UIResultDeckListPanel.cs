@@ -399,10 +399,7 @@ public class UIResultDeckListPanel : MonoBehaviour
         yield return new WaitForSeconds(1.5f);
 
         leaveBtn.onClick.RemoveAllListeners();
-        leaveBtn.onClick.AddListener(() => {
-            onComplete?.Invoke();
-        });
-        // onComplete runs here right away and again on every leave press.
+        // onComplete runs here right away, and only once.
         onComplete?.Invoke();
     }
 
