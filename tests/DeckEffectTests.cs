@@ -81,6 +81,79 @@ public class DeckEffectTests : BattleTest
         AssertNoExceptions();
     }
 
+    /// <summary>A scroll an effect spawns is no deck card: removed from the board it leaves the battle, while a removed deck card waits to respawn.</summary>
+    [Fact]
+    public void ScrollSpawnedByAnEffectAndRemovedFromTheBoardDoesNotJoinTheWaitingList()
+    {
+        var spawn = ScrollOf(Effect<SpawnRandomScrollEffect>(1));
+        var removeAll = ScrollOf(Set(Effect<ExtinctionScrollEffect>(0), "removeAll", true));
+        Build(EnemyOf(40, Attack(3)), new[] { spawn, removeAll, Typed(eDeckType.Shield, typeof(ShieldEffect)) });
+        EffectParts();
+        Assert.True(Host.RunUntil(() => Player.CanAim, 600), Log());
+        var onBoard = Battle.ScrollSpawner.SpawnedList.Single(i => EffectOf(i) is ShieldEffect);
+        DragAndRelease();
+        Collect(typeof(SpawnRandomScrollEffect), typeof(ExtinctionScrollEffect)); // the new scroll is spawned, then every scroll on the board is removed
+        Assert.True(RunDeliveringDeckHits(() => Battle.TurnState is eTurnState.EnemyTurn), Log());
+        Assert.Empty(Battle.ScrollSpawner.SpawnedList);
+        Assert.Contains(onBoard, Battle.ScrollSpawner.WaitingSpawnList);
+        Assert.Equal(3, Battle.ScrollSpawner.WaitingSpawnList.Count); // the deck's three cards, not the spawned one
+        AssertNoExceptions();
+    }
+
+    /// <summary>An obstacle that finds no place is destroyed and not kept, so removing every scroll and obstacle afterwards does not reach it.</summary>
+    [Fact]
+    public void ObstacleWithNoPlaceLeftIsNotKeptForALaterRemoval()
+    {
+        var obstacle = ScrollOf(Effect<SpawnObstacleEffect>(1));
+        var removeAll = ScrollOf(Set(Effect<ExtinctionScrollEffect>(0), "removeAll", true));
+        Build(EnemyOf(40, Attack(3)), new[] { obstacle, removeAll });
+        EffectParts();
+        Assert.True(Host.RunUntil(() => Player.CanAim, 600), Log());
+        Set(Battle.ScrollSpawner, "maxAttempts", 0); // the board has no free spot left
+        var obstacles = Get<List<SpawnableItem>>(Battle.ScrollSpawner, "spawnedObstacles");
+        var tracked = new List<int>(); // obstacles the spawner keeps, after each scroll's use
+        Player.OnUseDeck += () => tracked.Add(obstacles.Count + Battle.ScrollSpawner.SpawnedEnemyObs.Count);
+        DragAndRelease();
+        Collect(typeof(SpawnObstacleEffect), typeof(ExtinctionScrollEffect));
+        Assert.True(RunDeliveringDeckHits(() => Battle.TurnState is eTurnState.EnemyTurn), Log());
+        Assert.Equal(new[] { 0, 0 }, tracked);
+        AssertNoExceptions();
+    }
+
+    /// <summary>At abyss 9 the rest-site cut (-3 points) applies to each use alone: the same heal scroll heals 17% on each turn.</summary>
+    [Fact]
+    public void HealPercentageScrollAtTheRestSiteCutHealsTheSameOnEachUse()
+    {
+        Build(EnemyOf(40, Attack(3)), new[] { ScrollOf(Effect<HealPercentageEffect>(20)) }, playerHp: 100);
+        Gdm.AbyssLevelManager.SetAbyssLevel(9);
+        Assert.True(Host.RunUntil(() => Player.CanAim, 600), Log());
+        Enemy.Attack(Player, 60);
+        var healed = new List<int>();
+        var before = 0;
+        Player.OnUseDeck += () => healed.Add(Player.CurrentHp - before);
+        for (int turn = 0; turn < 2; turn++) // the deck's one scroll, collected on two turns
+        {
+            before = Player.CurrentHp;
+            DragAndRelease();
+            Assert.Equal(1, ShotTouchesScrolls(1));
+            Assert.True(RunDeliveringDeckHits(() => Battle.TurnState is eTurnState.EnemyTurn), Log());
+            Assert.True(Host.RunUntil(() => Player.CanAim, 1200), Log());
+        }
+        Assert.Equal(new[] { 17, 17 }, healed);
+        AssertNoExceptions();
+    }
+
+    /// <summary>The live shot collects the spawned scroll of each effect type, in this order, then ends.</summary>
+    void Collect(params Type[] effects)
+    {
+        var shot = UnityEngine.Object.FindObjectsOfType<DragProjectile>().Single();
+        foreach (var type in effects)
+            Send(shot.GetComponentInChildren<CollectTrigger>(), "OnTriggerEnter2D", Battle.ScrollSpawner.SpawnedList.First(i => EffectOf(i).GetType() == type).CurrentItem.GetComponent<Collider2D>());
+        shot.DestroyAfterFrame();
+    }
+
+    static BaseDeckEffect EffectOf(SpawnObjectInfo info) => ((ScrollSO)info.DeckData.SO).GetEffectsByLevel(0)[0];
+
     /// <summary>What the battle scene holds for the effects: status templates, buff icons, the scroll pool, an obstacle, wisps and split shots.</summary>
     void EffectParts()
     {

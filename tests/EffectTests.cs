@@ -369,6 +369,35 @@ public class EffectTests : BattleTest
         AssertNoExceptions();
     }
 
+    /// <summary>The gate swallows the last card on the field (2), then, holding it, goes on to digest it (4, then 5); a hit
+    /// that leaves it no shield while the digestion is pending stuns it and gives the card back.</summary>
+    [Fact]
+    public void GateOfTheHellDigestsTheLastCardItSwallowedUnlessAHitStunsIt()
+    {
+        Scene(AbilityEnemy(typeof(GateOfTheHellAbility), EnemyPattern.Ability), new[] { ScrollOf(Effect<AttackEffect>(1)) });
+        AddStatusTemplates(Enemy.StatusMgr, new[] { Debuff<DebuffFainting>(eDebuffType.Fainting, eBuffTickTiming.OnMyTurnEnd) });
+        var gate = Enemy.GetComponent<GateOfTheHellAbility>();
+        Set(gate, "orbPrefab", Get<UIPlayerDeckItem>(Player.ScrollCollector, "orbPrefab"));
+        Battle.ScrollSpawner.RequestSpawn(1);
+        var patterns = new List<int>();
+        for (int turn = 0; turn < 3; turn++)
+        {
+            SetStatic(typeof(UnityEngine.Random), "rng", new System.Random(0)); // rolls 2 fresh, 4 once a card is held
+            Enemy.EnemyPatternSetup(Player);
+            patterns.Add(Get<int>(gate, "patternIndex"));
+            if (turn == 2) break; // the digestion is shown; the player's hit comes before it plays
+            Enemy.StartCoroutine(Enemy.EnemyPatternPlay(Player));
+            Assert.True(Host.RunUntil(() => Enemy.isPatternEnd, 300), Log());
+            Assert.Empty(Battle.ScrollSpawner.SpawnedList.Concat(Battle.ScrollSpawner.WaitingSpawnList));
+        }
+        Assert.Equal(new[] { 2, 4, 5 }, patterns);
+        Player.Attack(Enemy, 5);
+        Assert.True(Enemy.StatusMgr.HasDebuffType(eDebuffType.Fainting));
+        Assert.Single(Battle.ScrollSpawner.WaitingSpawnList);
+        Assert.DoesNotContain(Enemy.BuffAbilityList, b => b.gameObject.activeSelf);
+        AssertNoExceptions();
+    }
+
     /// <summary>Every ability class with its first pattern (the prefab's list); a passive ability rides on an attack.</summary>
     public static TheoryData<System.Type, EnemyPattern> Abilities() => new()
     {

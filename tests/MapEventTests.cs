@@ -149,8 +149,13 @@ public class MapEventTests : GameTest
         }, answers.transform).GetComponent<Button>()).ToArray();
         var (exit, catcher) = (UI<Button>(), UI<Button>());
         var notice = UI<UIMysteryEventPanel>(p => Wire(p));
-        var deckPanel = UI<UIDeckListPanel>(p => { Set(p, "confirmBtn", UI<Button>()); Set(p, "cancelBtn", UI<Button>()); });
-        var resultPanel = UI<UIResultDeckListPanel>(r => Set(Wire(r), "relicAcquisitionSlot", UI<UIBRPRelicListItem>(i => Wire(i, 1, typeof(DescriptionHandler)))));
+        var deckPanel = UI<UIDeckListPanel>(p => { Set(Wire(p), "scrollVisual", Visuals()); Set(p, "itemSlotPrefab", UI<UIDeckItemSlot>(s => Wire(s, 0, typeof(DescriptionHandler)))); });
+        var resultPanel = UI<UIResultDeckListPanel>(r =>
+        {
+            Set(Wire(r), "relicAcquisitionSlot", UI<UIBRPRelicListItem>(i => Wire(i, 1, typeof(DescriptionHandler))));
+            Set(r, "scrollVisual", Visuals());
+            Set(r, "removeDeckSlotItem", UI<RemoveDeckSlotItem>(i => Wire(i, 3)));
+        });
         Make<MysteryEventUIManager>(m =>
         {
             Set(m, "uiTurnPanel", TurnPanel());
@@ -163,6 +168,7 @@ public class MapEventTests : GameTest
             Set(m, "resultTxt", UI<TextMeshProUGUI>());
             Set(m, "exitBtn", exit);
             Set(m, "resultClickCatcher", catcher);
+            Set(m, "uiDeckListPanel", deckPanel);
             Set(m, "info_uiDeckListPanel", deckPanel);
             Set(m, "uiResultDeckPanel", resultPanel);
         });
@@ -218,6 +224,27 @@ public class MapEventTests : GameTest
     }
 
     [Fact]
+    public void ResultShownAfterAPickedRemovalFadesInBeforeTheExitButtonSlidesIn()
+    {
+        var gdm = NewRun(StageWith(Event(new MysteryEventChoice { resultTexts = { "" }, effects = { new EventEffect_RemoveScroll() } }, new MysteryEventChoice { resultTexts = { "" } })));
+        gdm.AddDeck(Item<ScrollSO>(10001, eObjectRarity.Common, s => Set(s, "levelEffects", new List<LevelEffect> { Set(new LevelEffect(), "effects", new BaseDeckEffect[0]) }))); // removable
+        gdm.mapDataSave = new Map.Map();
+        var (_, exit, answers, _, _) = MysteryScene();
+        var ui = UnityEngine.Object.FindAnyObjectByType<MysteryEventUIManager>();
+
+        Choose(exit, answers, 0);
+        Host.Frames(5); // the choice's sequence has started when the card is picked
+        Get<Transform>(ui.UIDeckListPanel, "container").GetComponentInChildren<UIDeckItemSlot>().Toggle.isOn = true;
+        Get<Button>(ui.UIDeckListPanel, "confirmBtn").onClick.Invoke();
+        var result = Get<CanvasGroup>(ui, "resultCG");
+        var exitRT = exit.GetComponent<RectTransform>();
+        Assert.True(Host.RunUntil(() => result.gameObject.activeSelf && result.alpha == 1f, 300));
+        Assert.Equal(400f, exitRT.anchoredPosition.x); // it slides in only after the fade and a pause
+        Assert.True(Host.RunUntil(() => exitRT.anchoredPosition.x == 153f, 300));
+        AssertNoExceptions();
+    }
+
+    [Fact]
     public void ChallengeChoiceLendsItsRelicAndTheResultClickStartsTheEliteBattle()
     {
         var lent = Item<TemporaryRelicSO>(30001, eObjectRarity.Common, r => { Set(r, "effect", new GoldBonusEffect()); Set(r, "combatDuration", 2); });
@@ -239,6 +266,39 @@ public class MapEventTests : GameTest
         catcher.onClick.Invoke();
         Assert.Equal("02_Battle", SceneAfterFade());
         AssertNoExceptions();
+    }
+
+    [Fact]
+    public void GambleTheRunCannotPayForLeavesTheGoldAsItWas()
+    {
+        var gamble = Set(Set(Set(new EventEffect_GambleGold(), "baseLoseGold", 50), "smallWinGold", 100), "bigWinGold", 200);
+        var gdm = NewRun(StageWith(Event(new MysteryEventChoice { resultTexts = { "", "", "" }, effects = { gamble } }, new MysteryEventChoice { resultTexts = { "" } })));
+        gdm.mapDataSave = new Map.Map();
+        gdm.stageProgressData.gold = 30; // the gamble costs 50
+        var (_, exit, answers, _, _) = MysteryScene();
+        SetStatic(typeof(UnityEngine.Random), "rng", new System.Random(2)); // the roll: a win of 100
+
+        Choose(exit, answers, 0);
+        Assert.True(Host.RunUntil(() => exit.gameObject.activeSelf, 300));
+        Assert.Equal(30, gdm.stageProgressData.gold);
+    }
+
+    [Fact]
+    public void CursesTheRunCannotPayForStayInTheDeck()
+    {
+        var curse = Item<ScrollSO>(90001, eObjectRarity.Common);
+        var gdm = NewRun(StageWith(Event(new MysteryEventChoice { resultTexts = { "" }, effects = { new EventEffect_RemoveCursesAndPay() } }, new MysteryEventChoice { resultTexts = { "" } })));
+        Set(gdm, "cursesScrollSOList", new List<ScrollSO> { curse });
+        gdm.AddDeck(curse);
+        gdm.AddDeck(curse);
+        gdm.mapDataSave = new Map.Map();
+        gdm.stageProgressData.gold = 159; // two curses at 80 gold each: one short
+        var (_, exit, answers, _, _) = MysteryScene();
+
+        Choose(exit, answers, 0);
+        Assert.True(Host.RunUntil(() => exit.gameObject.activeSelf, 300));
+        Assert.Equal(159, gdm.stageProgressData.gold);
+        Assert.Equal(2, gdm.PlayerDeck.DeckList.Count(d => d.SO.ID == curse.ID));
     }
 
     [Theory]

@@ -364,12 +364,10 @@ public class RelicShopTests : GameTest
         Assert.False(scrollSlots[0].SlotData.IsSoldOut);
     }
 
-    [Fact]
-    public void BossRewardPanelHandsOutAChosenScrollAndRelicThenReturnsToTheMap()
+    /// <summary>The reward panel after a won fight at the node: its scroll group and its relic group.</summary>
+    static (RewardUIGroup decks, RewardUIGroup relics) RewardPanel(GameDataManager gdm, Map.NodeType node)
     {
-        var gdm = NewRun(Relic(1, Effect<FirstAttackBonusEffect>()), Scroll(10000), new List<ScrollSO> { Scroll(11), Scroll(13, eObjectRarity.Rare) },
-            new List<RelicSO> { Relic(21, Effect<FirstAttackBonusEffect>()), Relic(22, Effect<FirstAttackBonusEffect>(), eObjectRarity.Rare) });
-        gdm.currentNode = Map.NodeType.Boss;
+        gdm.currentNode = node;
         gdm.mapDataSave = new Map.Map();
         var battle = Make<BattleSystem>(b => { b.enabled = false; Set(b, "player", MakePlayer()); });
         RewardUIGroup Group() => new RewardUIGroup
@@ -379,6 +377,15 @@ public class RelicShopTests : GameTest
         };
         RewardUIGroup decks = Group(), relics = Group();
         MakeUi<SelectReward_Temp>(p => { Set(p, "battleSystem", battle); Set(p, "deckRewardUI", decks); Set(p, "relicRewardUI", relics); });
+        return (decks, relics);
+    }
+
+    [Fact]
+    public void BossRewardPanelHandsOutAChosenScrollAndRelicThenReturnsToTheMap()
+    {
+        var gdm = NewRun(Relic(1, Effect<FirstAttackBonusEffect>()), Scroll(10000), new List<ScrollSO> { Scroll(11), Scroll(13, eObjectRarity.Rare) },
+            new List<RelicSO> { Relic(21, Effect<FirstAttackBonusEffect>()), Relic(22, Effect<FirstAttackBonusEffect>(), eObjectRarity.Rare) });
+        var (decks, relics) = RewardPanel(gdm, Map.NodeType.Boss);
 
         void Pick(RewardUIGroup group, int index, int count)
         {
@@ -397,6 +404,28 @@ public class RelicShopTests : GameTest
         var saved = Load<StageProgressData>($"{gdm.GetSaveKey(SaveKey.Progress)}0");
         Assert.Equal(new[] { 10000, 10000, 13 }, saved.playerDecks.Select(d => d.id));
         Assert.Equal(new[] { 1, 22 }, saved.ownedRelicIDs);
+        AssertNoExceptions();
+    }
+
+    [Theory]
+    [InlineData(true, true)]   // a skipped scroll still leads to the elite's one relic
+    [InlineData(false, false)] // with every relic owned, the chosen scroll goes straight back to the map
+    public void EliteRewardPanelGivesItsRelicAfterTheScrollOrReturnsToTheMapWhenNoneIsLeft(bool skipScroll, bool relicLeft)
+    {
+        var relic = Relic(21, Effect<FirstAttackBonusEffect>());
+        var gdm = NewRun(Relic(1, Effect<FirstAttackBonusEffect>()), Scroll(10000), new List<ScrollSO> { Scroll(12, eObjectRarity.Uncommon) }, new List<RelicSO> { relic });
+        if (!relicLeft) gdm.AddRelic(relic);
+        var (decks, relics) = RewardPanel(gdm, Map.NodeType.EliteEnemy);
+
+        if (!skipScroll) decks.rewardParent.GetComponentInChildren<UIRewardItem>().Toggle.isOn = true;
+        (skipScroll ? decks.skipBtn : decks.getRewardBtn).onClick.Invoke();
+        Assert.Equal(relicLeft, relics.panel.activeSelf);
+        if (relicLeft) relics.getRewardBtn.onClick.Invoke();
+
+        Assert.True(Host.RunUntil(() => ActiveScene == "01_Map", 300));
+        var saved = Load<StageProgressData>($"{gdm.GetSaveKey(SaveKey.Progress)}0");
+        Assert.Equal(skipScroll ? new[] { 10000, 10000 } : new[] { 10000, 10000, 12 }, saved.playerDecks.Select(d => d.id));
+        Assert.Equal(new[] { 1, 21 }, saved.ownedRelicIDs);
         AssertNoExceptions();
     }
 

@@ -234,6 +234,21 @@ public class TitleTests : GameTest
         AssertNoExceptions();
     }
 
+    // Job 3: a run's level-up unlocks join the reward pools of that run only, not of a later run in another slot.
+    [Fact]
+    public void UnlockedRewardsStayInTheirOwnRun()
+    {
+        Boot();
+        gdm.SelectGameSlot(0);
+        gdm.slotsaveData.characterExp[gdm.GetCharacterSoClone(0).ID] = 30; // levels 1 and 2: the rare scroll and the locked relic
+        gdm.CreateStageProgressData(gdm.GetCharacterSoClone(0));
+        Assert.Contains(rare, gdm.ScrollSOList);
+        Assert.Contains(lockedRelic, gdm.RelicSOList);
+        SavedRun(1);
+        Assert.DoesNotContain(rare, gdm.ScrollSOList);
+        Assert.DoesNotContain(lockedRelic, gdm.RelicSOList);
+    }
+
     // Job 3: the depth arrows stay within one past the character's clear level and wrap; the chosen abyss
     // level cuts starting hp from 16 and adds a curse scroll from 15.
     [Theory]

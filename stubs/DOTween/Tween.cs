@@ -114,7 +114,8 @@ namespace DG.Tweening
 
         public Sequence Insert(float atPosition, Tween t)
         {
-            if (!active || t == null) return this;
+            // A sequence is locked once it has started: the tween is not added and plays on its own.
+            if (!active || started || t == null) return this;
             DOTween.tweens.Remove(t);
             t.inSequence = true;
             items.Add((atPosition, t, null));
@@ -125,6 +126,7 @@ namespace DG.Tweening
 
         public Sequence AppendInterval(float interval)
         {
+            if (!active || started) return this;
             lastStart = duration;
             duration += interval;
             return this;
@@ -135,7 +137,7 @@ namespace DG.Tweening
 
         Sequence AddCallback(float at, TweenCallback callback)
         {
-            if (!active) return this;
+            if (!active || started) return this;
             items.Add((at, null, callback));
             lastStart = at;
             return this;
