@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 8: each deck (scroll) effect, carried by a scroll the shot collects, used in a real battle round.</summary>
+/// <summary>Each deck (scroll) effect, carried by a scroll the shot collects, used in a real battle round.</summary>
 public class DeckEffectTests : BattleTest
 {
     // Covered in EffectTests: AttackEffect, ShieldEffect, DelayedAttackEffect, StrengthDownOnTurnEndEffect. BuffEffect is abstract.

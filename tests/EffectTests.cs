@@ -30,7 +30,7 @@ public class EffectTests : BattleTest
     static StatusBase Add(Entity e, eDebuffType type, int value) => e.StatusMgr.AddBuff(e.StatusMgr.GetDebuffBaseForType(type), value);
     static StatusBase Add(Entity e, eBuffType type, int value) => e.StatusMgr.AddBuff(e.StatusMgr.GetBuffBaseForType(type), value);
 
-    // ---- Job 10: statuses ----
+    // ---- Statuses ----
 
     [Fact]
     public void PoisonHurtsAtEachTurnStartThenWearsOff()
@@ -120,7 +120,7 @@ public class EffectTests : BattleTest
         AssertNoExceptions();
     }
 
-    // ---- Job 8: deck (scroll) effects ----
+    // ---- Deck (scroll) effects ----
 
     /// <summary>The shot's pickups as the collector holds them once they have landed (extra damage/shield from amplifiers).</summary>
     CollectedScroll Collected(ScrollSO so, int extraDamage = 0, int extraShield = 0)
@@ -197,7 +197,7 @@ public class EffectTests : BattleTest
         AssertNoExceptions();
     }
 
-    // ---- Job 7: enemy abilities ----
+    // ---- Enemy abilities ----
 
     /// <summary>The enemy's prefab carries the ability component, as its asset does.</summary>
     static EnemySO EnemyWith<T>(int hp, params Pattern[] patterns) where T : EnemyAbilityBase

@@ -9,7 +9,7 @@ using Xunit;
 
 public class MapEventTests : GameTest
 {
-    /// <summary>The boot scene's GameDataManager (its Start is job 1, so it stays off) with a run made as the game makes it.</summary>
+    /// <summary>The boot scene's GameDataManager (its Start boots the game, so it stays off) with a run made as the game makes it.</summary>
     static GameDataManager NewRun(StageSO stage = null, params RelicSO[] relics)
     {
         var relic = Relic(20001, eObjectRarity.Common);

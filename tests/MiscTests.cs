@@ -68,7 +68,6 @@ public class MiscTests : GameTest
         return player;
     }
 
-    // Job 20
     [Fact]
     public void SteamServicesFallBackWithoutAClient()
     {
@@ -93,7 +92,6 @@ public class MiscTests : GameTest
         Assert.Null(avatar);
     }
 
-    // Job 22
     [Fact]
     public void AudioSwitchesMusicAndAppliesVolumes()
     {
@@ -181,7 +179,7 @@ public class MiscTests : GameTest
         Assert.Equal(4, Host.Log.Count(l => l.Contains("Audio clip is null")));
     }
 
-    // Job 24: GM toggles the post-processing volume with the camera's flag.
+    // GM toggles the post-processing volume with the camera's flag.
     [Fact]
     public void GmButtonTogglesVolumeAndPostProcessing()
     {
@@ -204,7 +202,7 @@ public class MiscTests : GameTest
         Assert.True(cam.GetUniversalAdditionalCameraData().renderPostProcessing);
     }
 
-    // Job 24: BowController's drag shot launches an Arrow whose contact damages what it hits.
+    // BowController's drag shot launches an Arrow whose contact damages what it hits.
     [Fact]
     public void BowDragShootsArrowThatDamagesAndSticks()
     {
@@ -238,7 +236,7 @@ public class MiscTests : GameTest
         Assert.DoesNotContain(Host.Log, l => l.Contains("Exception:"));
     }
 
-    // Job 24: PlayerController follows the bow's power through the animator's BowState.
+    // PlayerController follows the bow's power through the animator's BowState.
     [Fact]
     public void PlayerControllerDrivesBowStateFromDragPower()
     {
@@ -268,7 +266,7 @@ public class MiscTests : GameTest
         Assert.Single(Object.FindObjectsOfType<Arrow>());
     }
 
-    // Job 24: WeaponChangeTest's toggles swap the player's character and weapon, keeping the current HP.
+    // WeaponChangeTest's toggles swap the player's character and weapon, keeping the current HP.
     [Fact]
     public void WeaponChangeToggleSwapsCharacterAndWeapon()
     {
@@ -312,7 +310,7 @@ public class MiscTests : GameTest
         Assert.Contains(Host.Log, l => l.EndsWith("Player not found in the scene."));
     }
 
-    // Job 24: ResolutionTest sets up the current character and fits the camera and background to the stage.
+    // ResolutionTest sets up the current character and fits the camera and background to the stage.
     [Theory]
     [InlineData(1920, 1080, 9.6f, 19.2f * 16f / 9f / 10f)] // wider than the zone: the zone's height fills the view
     [InlineData(1080, 2400, 12f, 1.2f)]                     // narrower: the view widens by 0.5625 / 0.45

@@ -124,7 +124,6 @@ public class RelicShopTests : GameTest
         return (shop, relics, scrollSlots, relicSlots, remove, deckList);
     }
 
-    // Job 9
     [Fact]
     public void RelicManagerAcquiresRelicsAndTheirEffectsChangeTheBattleNumbers()
     {
@@ -209,7 +208,7 @@ public class RelicShopTests : GameTest
         Assert.DoesNotContain(30, gdm.stageProgressData.ownedRelicIDs);
         AssertNoExceptions();
     }
-    // Job 11
+
     [Fact]
     public void BattleRewardHandsOutAScrollAndARelicThenSavesAndReturnsToTheMap()
     {
@@ -253,7 +252,7 @@ public class RelicShopTests : GameTest
         Assert.Empty(player.RelicMgr.GetAllRuntimeRelics());
         AssertNoExceptions();
     }
-    // Job 13
+
     [Fact]
     public void ShopSellsAScrollAndARelicAndRemovesAScroll()
     {
@@ -465,7 +464,7 @@ public class RelicShopTests : GameTest
     }
 }
 
-/// <summary>Job 9 across the relic family: each effect, owned by the player, goes through a battle on the fixture's scene.</summary>
+/// <summary>The relic family: each effect, owned by the player, goes through a battle on the fixture's scene.</summary>
 public class RelicEffectBattleTests : BattleTest
 {
     // Left out: BaseRelicEffect, BaseStartBattleEffect, BaseDynamicEffectOnLowHealth, BaseSpawnScrollThresholdEffect (abstract bases).

@@ -117,7 +117,7 @@ public class TitleTests : GameTest
         return Get<List<SlotItemBtn>>(slots, "slotItems");
     }
 
-    // Job 2: the slot panel lists the three slots and a slot is deleted through the confirm popup.
+    // the slot panel lists the three slots and a slot is deleted through the confirm popup.
     [Fact]
     public void SlotIsDeletedThroughConfirmPopup()
     {
@@ -154,7 +154,7 @@ public class TitleTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 2: a slot without a run still lists its collection (no character shown); a slot with nothing
+    // a slot without a run still lists its collection (no character shown); a slot with nothing
     // collected is cleared and its save removed.
     [Theory]
     [InlineData(true, true)]
@@ -177,7 +177,7 @@ public class TitleTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 2: a new slot opens the character panel on the title's panel stack (the back button pops it); a
+    // a new slot opens the character panel on the title's panel stack (the back button pops it); a
     // saved run goes to the map, or to the tutorial while the tutorial is not cleared.
     [Theory]
     [InlineData(false, false, "")]
@@ -207,7 +207,7 @@ public class TitleTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 3: a new slot goes through character and difficulty to "01_Map" with the run's progress saved.
+    // a new slot goes through character and difficulty to "01_Map" with the run's progress saved.
     [Fact]
     public void NewSlotGoesThroughCharacterAndDifficultyToMap()
     {
@@ -234,7 +234,7 @@ public class TitleTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 3: a run's level-up unlocks join the reward pools of that run only, not of a later run in another slot.
+    // a run's level-up unlocks join the reward pools of that run only, not of a later run in another slot.
     [Fact]
     public void UnlockedRewardsStayInTheirOwnRun()
     {
@@ -249,7 +249,7 @@ public class TitleTests : GameTest
         Assert.DoesNotContain(lockedRelic, gdm.RelicSOList);
     }
 
-    // Job 3: the depth arrows stay within one past the character's clear level and wrap; the chosen abyss
+    // the depth arrows stay within one past the character's clear level and wrap; the chosen abyss
     // level cuts starting hp from 16 and adds a curse scroll from 15.
     [Theory]
     [InlineData(-1, 1, 0, 80, 2)]
@@ -276,7 +276,7 @@ public class TitleTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 3: holding the intro's skip button skips it; the first time it makes the first run in slot 0 and
+    // holding the intro's skip button skips it; the first time it makes the first run in slot 0 and
     // goes to the tutorial, afterwards it only closes the intro.
     [Theory]
     [InlineData(false)]
@@ -317,7 +317,7 @@ public class TitleTests : GameTest
         return panel;
     }
 
-    // Job 12: the run result scores the run's quests, saves the experience, shows the level-up unlocks.
+    // the run result scores the run's quests, saves the experience, shows the level-up unlocks.
     [Fact]
     public void RunResultSavesExperience()
     {
@@ -351,7 +351,7 @@ public class TitleTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 12: experience is capped at the last level's total, and a clear records the clear level (a fail
+    // experience is capped at the last level's total, and a clear records the clear level (a fail
     // records none: RunResultSavesExperience).
     [Theory]
     [InlineData(eResultType.Clear, 140, 150, 3)]
@@ -372,7 +372,7 @@ public class TitleTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 12: a MinDeck quest scores its base per goal tier reached, at most the goal (the other quests are
+    // a MinDeck quest scores its base per goal tier reached, at most the goal (the other quests are
     // scored in RunResultSavesExperience).
     [Theory]
     [InlineData(eExpQuest.MinDeck, 10, new[] { 5, 2, 1 }, 20)]
@@ -389,7 +389,7 @@ public class TitleTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 12: the final result lists each scroll of the deck once with its count; its button ends the run
+    // the final result lists each scroll of the deck once with its count; its button ends the run
     // and returns to the title.
     [Fact]
     public void FinalResultListsDeckAndEndsRun()
@@ -409,7 +409,7 @@ public class TitleTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 12: the result's deck list shows one row per scroll and upgrade state, with its count.
+    // the result's deck list shows one row per scroll and upgrade state, with its count.
     [Fact]
     public void ResultDeckListGroupsScrolls()
     {
@@ -474,7 +474,7 @@ public class TitleTests : GameTest
     static string[] Shown<T>(UICodexPanel codex, string list, string text) where T : Component =>
         Get<List<T>>(codex, list).Where(i => i.gameObject.activeSelf).Select(i => Get<Text>(i, text).text).ToArray();
 
-    // Job 18: the codex opens on the scroll tab and switches to the relic tab, showing what the slot has found.
+    // the codex opens on the scroll tab and switches to the relic tab, showing what the slot has found.
     [Fact]
     public void CodexOpensOnBothTabs()
     {
@@ -490,7 +490,7 @@ public class TitleTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 18: rarity filters show one rarity; the tab's own button filters curses on scrolls and events on relics.
+    // rarity filters show one rarity; the tab's own button filters curses on scrolls and events on relics.
     [Theory]
     [InlineData(false, "commonBtn", 1)]
     [InlineData(false, "dynamicCategoryBtn", 1)]
