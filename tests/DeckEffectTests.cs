@@ -45,10 +45,7 @@ public class DeckEffectTests : BattleTest
         Player.OnUseDeck += () => used++;
         Assert.True(Host.RunUntil(() => Player.CanAim, 600), Log());
         DragAndRelease();
-        var shot = UnityEngine.Object.FindObjectsOfType<DragProjectile>().Single();
-        var item = Battle.ScrollSpawner.SpawnedList.Single(i => ((ScrollSO)i.DeckData.SO).GetEffectsByLevel(0)[0].GetType() == type).CurrentItem;
-        Send(shot.GetComponentInChildren<CollectTrigger>(), "OnTriggerEnter2D", item.GetComponent<Collider2D>());
-        shot.DestroyAfterFrame();
+        Collect(type);
         Assert.True(RunDeliveringDeckHits(() => Battle.TurnState is eTurnState.EnemyTurn or eTurnState.Won), Log());
         Assert.Equal((1, 1), (Player.ScrollCollector.TotalCollectCount, used));
         Assert.True(Host.RunUntil(() => Player.CanAim || Battle.TurnState is eTurnState.Won or eTurnState.Lost, 1200), Log());
@@ -148,7 +145,7 @@ public class DeckEffectTests : BattleTest
     {
         var shot = UnityEngine.Object.FindObjectsOfType<DragProjectile>().Single();
         foreach (var type in effects)
-            Send(shot.GetComponentInChildren<CollectTrigger>(), "OnTriggerEnter2D", Battle.ScrollSpawner.SpawnedList.First(i => EffectOf(i).GetType() == type).CurrentItem.GetComponent<Collider2D>());
+            Send(shot.GetComponentInChildren<CollectTrigger>(), "OnTriggerEnter2D", Battle.ScrollSpawner.SpawnedList.Single(i => EffectOf(i).GetType() == type).CurrentItem.GetComponent<Collider2D>());
         shot.DestroyAfterFrame();
     }
 
