@@ -11,9 +11,11 @@ public class AddShieldBlockEffect : BuffEffect
 
     public override IEnumerator Execute(Player user, ScrollSO scrollSO)
     {
-        var cur = user.StatusMgr.GetDebuffBaseForType(eDebuffType.ShieldBlock);
-        // Always one stack, whatever value is.
-        user.StatusMgr.AddBuff(cur, 1);
+        // The opponent is the preset target, or else the first living enemy; always one stack,
+        // whatever value is.
+        Entity opponent = target != null ? target : user.BattleSystem.AliveEnemies[0];
+        var cur = opponent.StatusMgr.GetDebuffBaseForType(eDebuffType.ShieldBlock);
+        opponent.StatusMgr.AddBuff(cur, 1);
         user.PlayPositiveAnim();
         yield return new WaitForSeconds(delay);
     }
@@ -22,8 +24,9 @@ public class AddShieldBlockEffect : BuffEffect
     {
         // With fold below 0.5 this rounds to zero stacks.
         var buffValue = Mathf.RoundToInt(1 * fold);
-        var curBuffBase = enemy.StatusMgr.GetDebuffBaseForType(eDebuffType.ShieldBlock);
-        enemy.StatusMgr.AddBuff(curBuffBase, buffValue);
+        // An enemy's opponent is the player.
+        var curBuffBase = enemy.BattleSystem.Player.StatusMgr.GetDebuffBaseForType(eDebuffType.ShieldBlock);
+        enemy.BattleSystem.Player.StatusMgr.AddBuff(curBuffBase, buffValue);
 
         yield return new WaitForSeconds(delay);
     }

@@ -197,6 +197,23 @@ public class EffectTests : BattleTest
         AssertNoExceptions();
     }
 
+    [Fact]
+    public void ShieldBlockScrollBlocksTheOpponentsShields()
+    {
+        Scene();
+        Collected(ScrollOf(Effect<AddShieldBlockEffect>(1)));
+        UseDeck();
+        Assert.Equal((true, false), (Enemy.StatusMgr.HasDebuffType(eDebuffType.ShieldBlock), Player.StatusMgr.HasDebuffType(eDebuffType.ShieldBlock)));
+
+        var so = (ScrollSO)new DeckData(ScrollOf(Effect<AddShieldBlockEffect>(1))).SO; // replayed by an enemy
+        bool done = false;
+        Enemy.StartCoroutine(Run(so.GetEffectsByLevel(0)[0].Execute(Enemy, so, 1f), () => done = true));
+        Assert.True(Host.RunUntil(() => done, 300));
+        Player.AddShield(5);
+        Assert.Equal(0, Player.ShieldPoint);
+        AssertNoExceptions();
+    }
+
     // ---- Enemy abilities ----
 
     /// <summary>The enemy's prefab carries the ability component, as its asset does.</summary>
