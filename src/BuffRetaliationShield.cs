@@ -81,14 +81,14 @@ public class BuffRetaliationShield : StatusBase
 
         yield return new WaitForSeconds(delay);
 
-        // If the attacker dies during the delays, the flags set earlier stay true.
+        // An attacker that died during the delays takes no damage, but the flags are still cleared.
         if (attacker != null && !attacker.IsDead)
         {
             attacker.TakeDamage(damageToDeal, owner);
-            owner.enemyActionTime = false;
-            owner.isCounterAttack = false;
-            owner.EffectExecuted();
         }
+        owner.enemyActionTime = false;
+        owner.isCounterAttack = false;
+        owner.EffectExecuted();
         
     }
 }

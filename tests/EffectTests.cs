@@ -120,6 +120,25 @@ public class EffectTests : BattleTest
         AssertNoExceptions();
     }
 
+    /// <summary>The retaliation shield strikes back with the shield left after the hit, and frees its owner even when the
+    /// attacker has died before the strike.</summary>
+    [Theory]
+    [InlineData(false, 37)]
+    [InlineData(true, 0)]
+    public void RetaliationShieldStrikesBackAndFreesItsOwner(bool attackerDies, int enemyHp)
+    {
+        Scene();
+        AddStatusTemplates(Player.StatusMgr, new[] { Buff<BuffRetaliationShield>(eBuffType.Retribution) });
+        Add(Player, eBuffType.Retribution, 1);
+        Player.AddShield(5);
+        Enemy.Attack(Player, 2);
+        Assert.True(Player.isCounterAttack);
+        if (attackerDies) Player.Attack(Enemy, 999);
+        Host.Frames(60);
+        Assert.Equal((enemyHp, false, false), (System.Math.Max(Enemy.CurrentHp, 0), Player.enemyActionTime, Player.isCounterAttack));
+        AssertNoExceptions();
+    }
+
     // ---- Deck (scroll) effects ----
 
     /// <summary>The shot's pickups as the collector holds them once they have landed (extra damage/shield from amplifiers).</summary>
