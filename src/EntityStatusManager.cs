@@ -82,6 +82,14 @@ public class EntityStatusManager : MonoBehaviour
             {
                 return null; // 디버프 적용 차단
             }
+
+            // An active DebuffImmunity buff blocks the debuff and counts itself down once
+            // through OnEffectActive.
+            if (HasBuffType(eBuffType.DebuffImmunity))
+            {
+                OnEffectActive(eStatusType.Buff, (int)eBuffType.DebuffImmunity);
+                return null;
+            }
         }
 
         // existingStatus stays null when CanStackMultipleIcons is false. Such statuses then always
@@ -97,14 +105,6 @@ public class EntityStatusManager : MonoBehaviour
             }
             else if (newStatus.StatusType == eStatusType.DeBuff)
             {
-                // An active DebuffImmunity buff blocks the debuff and counts itself down once
-                // through OnEffectActive.
-                if (HasBuffType(eBuffType.DebuffImmunity))
-                {
-                    OnEffectActive(eStatusType.Buff, (int)eBuffType.DebuffImmunity);
-                    return null;
-                }
-
                 existingStatus = activeStatus.FirstOrDefault(b => b.StatusType == eStatusType.DeBuff && b.DebuffType == newStatus.DebuffType);
             }
         }

@@ -117,7 +117,18 @@ public class EffectTests : BattleTest
         Assert.Null(Add(Player, eDebuffType.Poison, 4));
         Assert.False(Player.StatusMgr.HasBuffType(eBuffType.DebuffImmunity));
         Assert.NotNull(Add(Player, eDebuffType.Poison, 4));
+
+        Add(Player, eBuffType.DebuffImmunity, 1); // a debuff shown with an icon of its own is blocked too
+        Assert.Null(Player.StatusMgr.AddBuff(OwnIcon(Debuff<DebuffChills>(eDebuffType.Chills)), 2));
+        Assert.False(Player.StatusMgr.HasDebuffType(eDebuffType.Chills));
         AssertNoExceptions();
+    }
+
+    /// <summary>A status template whose every application gets an icon of its own.</summary>
+    static StatusBase OwnIcon(StatusBase template)
+    {
+        Set(template.StatusSO, "canStackMultipleIcons", false);
+        return template;
     }
 
     /// <summary>The retaliation shield strikes back with the shield left after the hit, and frees its owner even when the
