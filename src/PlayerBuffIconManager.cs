@@ -259,7 +259,16 @@ public class PlayerBuffIconManager : Singleton<PlayerBuffIconManager>
             // Individual icon behavior - direct update
             if (activeIndividualIcons.TryGetValue(buff, out var icon))
             {
-                icon.UseBuffItem(buff.GetDisplayValue());
+                // Amplify buffs keep showing their multiplier, as when the icon was shown.
+                if (buff is IAmplifyBuff AmplifyBuff)
+                {
+                    icon.ShowBuffItem($"{AmplifyBuff.MultiplierValue}", icon.BuffIcon);
+                    icon.SetTextVisibility(!buff.ShowIconOnly);
+                }
+                else
+                {
+                    icon.UseBuffItem(buff.GetDisplayValue());
+                }
                 Description desc;
                 if (buff.StatusType == eStatusType.Buff)
                 {

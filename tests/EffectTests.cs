@@ -131,6 +131,19 @@ public class EffectTests : BattleTest
         return template;
     }
 
+    [Fact]
+    public void AmplifyIconKeepsShowingItsMultiplierAsItsTurnsRunDown()
+    {
+        Scene();
+        Player.StatusMgr.AddBuff(OwnIcon(Buff<BuffStrengthAmplify>(eBuffType.StrengthAmplify)), 2, 1.5f);
+        var text = Get<TextMeshProUGUI>(Player.StatusMgr.GetComponentInChildren<UIEntityBuffItem>(), "valueTxt");
+        Assert.Equal("1.5", text.text);
+        Player.StatusMgr.OnTurnEnd();
+        Assert.True(Player.StatusMgr.HasBuffType(eBuffType.StrengthAmplify));
+        Assert.Equal("1.5", text.text);
+        AssertNoExceptions();
+    }
+
     /// <summary>The retaliation shield strikes back with the shield left after the hit, and frees its owner even when the
     /// attacker has died before the strike.</summary>
     [Theory]
