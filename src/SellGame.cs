@@ -1,6 +1,7 @@
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -23,8 +24,13 @@ public class SellGame : MonoBehaviour
 
     private void OnEnable()
     {
-        // Listeners are added on each enable; buttons stay disabled until the shuffle finishes so
-        // no cup can be picked mid-animation.
+        // Listeners are replaced on each enable, and relics drawn anew; buttons stay disabled until
+        // the shuffle finishes so no cup can be picked mid-animation.
+        foreach (Button btn in _cupBtnList)
+        {
+            btn.onClick.RemoveAllListeners();
+        }
+        _selectRelicSOList.Clear();
         _cupBtnList[0].onClick.AddListener(() => OnClickButton(0));
         _cupBtnList[0].enabled = false;
         _cupBtnList[1].onClick.AddListener(() => OnClickButton(1));
@@ -140,6 +146,9 @@ public class SellGame : MonoBehaviour
     private IEnumerator Cor_EndGame(int index)
     {
         yield return new WaitForSeconds(1);
+        // The shuffle moved the items: the relic given is the one whose item is now nearest the cup.
+        float cupX = _cupBtnList[index].transform.position.x;
+        index = _relicItemList.IndexOf(_relicItemList.OrderBy(item => Mathf.Abs(item.transform.position.x - cupX)).First());
         _treasureManager.GetRelic(_selectRelicSOList[index]);
         _treasureManager.OpenResult(_selectRelicSOList[index]);
     }

@@ -463,21 +463,31 @@ public class MapEventTests : GameTest
     [Fact]
     public void TreasureRoomThreeCupsGiveTheRelicUnderThePickedCup()
     {
+        SetStatic(typeof(UnityEngine.Random), "rng", new System.Random(2)); // draws and a shuffle that moves every item
         var gdm = TreasureRun(4);
         var cups = Enumerable.Range(0, 3).Select(_ => UI<Button>()).ToList();
         var items = Items(3);
+        for (int i = 0; i < 3; i++) cups[i].transform.position = items[i].transform.position = new Vector3(100 * i, 0, 0);
+        SellGame game = null;
         var (result, ok) = TreasureRoom<SellGame>((g, m) =>
         {
+            game = g;
             Set(g, "_treasureManager", m);
             Set(g, "_cupBtnList", cups);
             Set(g, "_relicItemList", items);
             Set(g, "_fogParticle", UI<ParticleSystem>(active: false));
         });
+        var first = items.Select(Shown).ToList();
+        game.gameObject.SetActive(false);
+        game.gameObject.SetActive(true); // opened again: the relics are drawn anew
+        Assert.NotEqual(first, items.Select(Shown));
         Assert.Equal(3, items.Select(Shown).Distinct().Count());
         Assert.True(Host.RunUntil(() => cups.All(c => c.enabled), 900)); // the cups are shuffled first
 
+        var under = items.Single(i => i.transform.position.x == 200f);
+        Assert.NotSame(items[2], under);
         cups[2].onClick.Invoke();
-        AssertRelicGivenAndBackToMap(gdm, result, ok, Shown(items[2]));
+        AssertRelicGivenAndBackToMap(gdm, result, ok, Shown(under));
     }
 
     /// <summary>A bare treasure room over three closed game panels.</summary>
