@@ -24,13 +24,13 @@ public class WeakenEliteBossEffect : BaseStartBattleEffect
         if (trigger != RelicEffectTrigger.OnBattleStart)
             return;
 
-        // Normal enemies are left untouched. Example: 150 max HP gives RoundToInt(30) = 30 HP
-        // removed.
+        // Normal enemies are left untouched. Example: 150 max HP at a ratio of 0.2 gives
+        // RoundToInt(30) = 30 HP removed.
         if (enemySO.EnemyKind == EnemyKind.Elite || enemySO.EnemyKind == EnemyKind.Boss)
         {
             PlayRelicIconEffect();
 
-            int reduceHP = Mathf.RoundToInt(enemy.MaxHp * 0.2f);
+            int reduceHP = Mathf.RoundToInt(enemy.MaxHp * hpReduceRatio);
             enemy.ReduceHp(reduceHP);
 
             hasTriggeredThisBattle = true;

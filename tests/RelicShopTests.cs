@@ -540,6 +540,7 @@ public class RelicEffectBattleTests : BattleTest
 
         Assert.True(Host.RunUntil(() => Player.CanAim, 300), Log());
         Assert.Equal(effect is BaseStartBattleEffect, icons.GetComponentInChildren<RelicIconView>(true) != null);
+        if (type == typeof(WeakenEliteBossEffect)) Assert.Equal(25, Enemy.CurrentHp); // its ratio of 0.5 taken from 50 hp
         Assert.True(Host.RunUntil(() =>
         {
             if (Player.CanAim && Battle.TurnState == eTurnState.PlayerTurn)
