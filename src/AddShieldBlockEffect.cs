@@ -25,8 +25,9 @@ public class AddShieldBlockEffect : BuffEffect
         // With fold below 0.5 this rounds to zero stacks.
         var buffValue = Mathf.RoundToInt(1 * fold);
         // An enemy's opponent is the player.
-        var curBuffBase = enemy.BattleSystem.Player.StatusMgr.GetDebuffBaseForType(eDebuffType.ShieldBlock);
-        enemy.BattleSystem.Player.StatusMgr.AddBuff(curBuffBase, buffValue);
+        Entity opponent = enemy.BattleSystem.Player;
+        var curBuffBase = opponent.StatusMgr.GetDebuffBaseForType(eDebuffType.ShieldBlock);
+        opponent.StatusMgr.AddBuff(curBuffBase, buffValue);
 
         yield return new WaitForSeconds(delay);
     }
