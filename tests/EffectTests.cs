@@ -248,10 +248,7 @@ public class EffectTests : BattleTest
         UseDeck();
         Assert.Equal((true, false), (Enemy.StatusMgr.HasDebuffType(eDebuffType.ShieldBlock), Player.StatusMgr.HasDebuffType(eDebuffType.ShieldBlock)));
 
-        var so = (ScrollSO)new DeckData(ScrollOf(Effect<AddShieldBlockEffect>(1))).SO; // replayed by an enemy
-        bool done = false;
-        Enemy.StartCoroutine(Run(so.GetEffectsByLevel(0)[0].Execute(Enemy, so, 1f), () => done = true));
-        Assert.True(Host.RunUntil(() => done, 300));
+        ReplayedByEnemy(Effect<AddShieldBlockEffect>(1), 1f);
         Player.AddShield(5);
         Assert.Equal(0, Player.ShieldPoint);
         AssertNoExceptions();
@@ -309,13 +306,18 @@ public class EffectTests : BattleTest
     public void ScrollReplayedByAnEnemyScalesByItsFold(string kind, int value, float fold, int playerHpLost, int enemyShield, int playerPoison)
     {
         Scene();
-        BaseDeckEffect effect = kind == "Attack" ? Effect<AttackEffect>(value) : kind == "Shield" ? Effect<ShieldEffect>(value) : Effect<PoisonEffect>(value);
+        ReplayedByEnemy(kind == "Attack" ? Effect<AttackEffect>(value) : kind == "Shield" ? Effect<ShieldEffect>(value) : Effect<PoisonEffect>(value), fold);
+        Assert.Equal((playerHpLost, enemyShield, playerPoison), (30 - Player.CurrentHp, Enemy.ShieldPoint, Player.StatusMgr.GetDebuffValue(eDebuffType.Poison)));
+        AssertNoExceptions();
+    }
+
+    /// <summary>The effect, on a scroll of the deck, run by the enemy's side to its end.</summary>
+    void ReplayedByEnemy(BaseDeckEffect effect, float fold)
+    {
         var so = (ScrollSO)new DeckData(ScrollOf(effect)).SO;
         bool done = false;
         Enemy.StartCoroutine(Run(so.GetEffectsByLevel(0)[0].Execute(Enemy, so, fold), () => done = true));
         Assert.True(Host.RunUntil(() => done, 300));
-        Assert.Equal((playerHpLost, enemyShield, playerPoison), (30 - Player.CurrentHp, Enemy.ShieldPoint, Player.StatusMgr.GetDebuffValue(eDebuffType.Poison)));
-        AssertNoExceptions();
     }
 
     static System.Collections.IEnumerator Run(System.Collections.IEnumerator inner, System.Action after)
